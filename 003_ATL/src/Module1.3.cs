@@ -1,0 +1,901 @@
+using System;
+using System.Runtime.InteropServices;
+
+internal partial class Module1
+{
+    /// <summary>
+    /// WM_COMMAND (273) to the parent window. The low word carries this control's ID from dhy and
+    /// the high word carries the notification code.
+    /// </summary>
+    internal static unsafe void SendMenuCommand(CdrsMenu* b)
+    {
+        var i = dhz(GetParent(*(int*)((nint)b + 32)));
+        var l = (uint)((ushort)dhy((CWnd*)b) | 0x80830000u);
+        SendMessageW(*(int*)((nint)i + 32), 273u, l, 0);
+    }
+
+    internal static unsafe CPoint* InitPoint(CPoint* b, int initX, int initY)
+    {
+        *(int*)b = initX;
+        *(int*)((nint)b + 4) = initY;
+        return b;
+    }
+
+    internal static unsafe void ResetTimeLine2(CTimeLine2Wnd* b) { cxx((CTimeLineWnd*)b); }
+
+    internal static unsafe void RegisterExitHandler()
+    {
+        _atexit_m((delegate*<void>)(&EmptyExitHandler));
+    }
+    internal static void EmptyExitHandler() { }
+
+    internal static unsafe EmoticonData* InitEmoticonData(EmoticonData* b)
+    {
+        dcw((ComHandle*)b);
+        return b;
+    }
+    internal static unsafe void DestroyEmoticonData(EmoticonData* b) { dcy((ComHandle*)b); }
+
+    /// <summary>
+    /// Shut GDI+ down with its startup token before COM is released, then let the base class
+    /// finish. The base class result is the exit code.
+    /// </summary>
+    internal static unsafe int ExitInstance(CdrsMotionEditorApp* b)
+    {
+        GdiplusShutdown(*(uint*)((nint)b + 232));
+        CoUninitialize();
+        return dmb((CWinAppEx*)b);
+    }
+
+    /// <summary>
+    /// The three-step mask method below gives a transparent colour key using plain GDI. hdcMem
+    /// keeps a copy of the source pixels, hdcTrans and hdcImage hold one-bit masks, and hdcOld
+    /// builds the result before it reaches hdc.
+    /// </summary>
+    internal static unsafe void DrawTransparentBitmap(HDC__* hdc, HDC__* hdcBitmap, int nX, int nY, int nWidth, int nHeight, int nCoordX, int nCoordY, uint cTransparentColor)
+    {
+        var hdcImage = CreateCompatibleDC(hdc);
+        var hdcTrans = CreateCompatibleDC(hdc);
+        var hdcOld = CreateCompatibleDC(hdc);
+        var hdcMem = CreateCompatibleDC(hdc);
+
+        HBITMAP__* maskBitmap = CreateBitmap(nWidth, nHeight, 1u, 1u, 0), transBitmap = CreateBitmap(nWidth, nHeight, 1u, 1u, 0);
+        HBITMAP__* hbmOldTrans = CreateCompatibleBitmap(hdc, nWidth, nHeight), hbmOldImage = CreateCompatibleBitmap(hdc, nWidth, nHeight);
+
+        var hbmImageOld = (HBITMAP__*)SelectObject(hdcImage, maskBitmap);
+        var hbmTransOld = (HBITMAP__*)SelectObject(hdcTrans, transBitmap);
+        var hbmOld = (HBITMAP__*)SelectObject(hdcOld, hbmOldTrans);
+        var hbmMemOld = (HBITMAP__*)SelectObject(hdcMem, hbmOldImage);
+
+        // Save the untouched source rectangle first. Line 68 overwrites hdcBitmap, and line 71
+        // copies this back so the caller's source is unchanged afterwards.
+        BitBlt(hdcMem, 0, 0, nWidth, nHeight, hdcBitmap, nCoordX, nCoordY, 13369376u);
+        // When a colour block is copied into a monochrome bitmap, pixels equal to the source
+        // background colour become 1 (white) and all others 0. Setting the background to the key
+        // colour makes hdcTrans a mask with 1 exactly where the pixel is transparent.
+        var oldBkColor = SetBkColor(hdcBitmap, cTransparentColor);
+        BitBlt(hdcTrans, 0, 0, nWidth, nHeight, hdcBitmap, nCoordX, nCoordY, 13369376u);
+        // Restore the caller's background colour at once, so the only lasting change to hdcBitmap
+        // is the one undone at line 71.
+        SetBkColor(hdcBitmap, oldBkColor);
+        // NOTSRCCOPY inverts the mask into hdcImage, giving 1 on opaque pixels and 0 on
+        // transparent ones.
+        BitBlt(hdcImage, 0, 0, nWidth, nHeight, hdcTrans, 0, 0, 3342344u);
+        // Take the current destination background, so transparent areas show what was already
+        // drawn.
+        BitBlt(hdcOld, 0, 0, nWidth, nHeight, hdc, nX, nY, 13369376u);
+        // SRCAND with the transparency mask keeps the background only where the key colour was
+        // found and blacks out the opaque area.
+        BitBlt(hdcOld, 0, 0, nWidth, nHeight, hdcTrans, 0, 0, 8913094u);
+        // SRCAND with the inverted mask turns the transparent pixels of the source black. The next
+        // OR then leaves the background there untouched.
+        BitBlt(hdcBitmap, nCoordX, nCoordY, nWidth, nHeight, hdcImage, 0, 0, 8913094u);
+        // SRCPAINT ORs the masked sprite into the cleared holes of the background copy.
+        BitBlt(hdcOld, 0, 0, nWidth, nHeight, hdcBitmap, nCoordX, nCoordY, 15597702u);
+        // One SRCCOPY to the real destination, so the screen never shows a half-built image.
+        BitBlt(hdc, nX, nY, nWidth, nHeight, hdcOld, 0, 0, 13369376u);
+        BitBlt(hdcBitmap, nCoordX, nCoordY, nWidth, nHeight, hdcMem, 0, 0, 13369376u);
+
+        // SelectObject returns the bitmap created above, so each one is deleted only after the
+        // DC's original bitmap is selected back in. A bitmap still selected into a DC would not be
+        // freed.
+        DeleteObject(SelectObject(hdcImage, hbmImageOld));
+        DeleteObject(SelectObject(hdcTrans, hbmTransOld));
+        DeleteObject(SelectObject(hdcOld, hbmOld));
+        DeleteObject(SelectObject(hdcMem, hbmMemOld));
+        DeleteDC(hdcOld);
+        DeleteDC(hdcImage);
+        DeleteDC(hdcTrans);
+        DeleteDC(hdcMem);
+    }
+
+    /// <summary>
+    /// Same mask sequence as DrawTransparentBitmap, but every step uses StretchBlt. The
+    /// intermediate bitmaps are sized to the destination width and height.
+    /// </summary>
+    internal static unsafe void DrawTransparentStretchBit(HDC__* hdc, HDC__* hdcBitmap, int xDest, int yDest, int wDest, int hDest, int xScr, int ySrc, int wSrc, int hSrc, uint cTransparentColor)
+    {
+        var hdcImage = CreateCompatibleDC(hdc);
+        var hdcTrans = CreateCompatibleDC(hdc);
+        var hdcOld = CreateCompatibleDC(hdc);
+        var hdcMem = CreateCompatibleDC(hdc);
+
+        HBITMAP__* maskBitmap = CreateBitmap(wDest, hDest, 1u, 1u, 0), transBitmap = CreateBitmap(wDest, hDest, 1u, 1u, 0);
+        HBITMAP__* hbmOldTrans = CreateCompatibleBitmap(hdc, wDest, hDest), hbmOldImage = CreateCompatibleBitmap(hdc, wDest, hDest);
+
+        var hbmImageOld = (HBITMAP__*)SelectObject(hdcImage, maskBitmap);
+        var hbmTransOld = (HBITMAP__*)SelectObject(hdcTrans, transBitmap);
+        var hbmOld = (HBITMAP__*)SelectObject(hdcOld, hbmOldTrans);
+        var hbmMemOld = (HBITMAP__*)SelectObject(hdcMem, hbmOldImage);
+
+        // Keep this step before any change to hdcBitmap. Line 108 restores the source from this
+        // copy.
+        StretchBlt(hdcMem, 0, 0, wDest, hDest, hdcBitmap, xScr, ySrc, wSrc, hSrc, 13369376u);
+        // The key colour must be the background colour during the colour-to-monochrome copy, or
+        // the mask does not mark the transparent pixels.
+        var oldBkColor = SetBkColor(hdcBitmap, cTransparentColor);
+        StretchBlt(hdcTrans, 0, 0, wDest, hDest, hdcBitmap, xScr, ySrc, wSrc, hSrc, 13369376u);
+        SetBkColor(hdcBitmap, oldBkColor);
+        StretchBlt(hdcImage, 0, 0, wDest, hDest, hdcTrans, 0, 0, wSrc, hSrc, 3342344u);
+        StretchBlt(hdcOld, 0, 0, wDest, hDest, hdc, xDest, yDest, wSrc, hSrc, 13369376u);
+        StretchBlt(hdcOld, 0, 0, wDest, hDest, hdcTrans, 0, 0, wSrc, hSrc, 8913094u);
+        StretchBlt(hdcBitmap, xScr, ySrc, wDest, hDest, hdcImage, 0, 0, wSrc, hSrc, 8913094u);
+        StretchBlt(hdcOld, 0, 0, wDest, hDest, hdcBitmap, xScr, ySrc, wSrc, hSrc, 15597702u);
+        StretchBlt(hdc, xDest, yDest, wDest, hDest, hdcOld, 0, 0, wSrc, hSrc, 13369376u);
+        StretchBlt(hdcBitmap, xScr, ySrc, wDest, hDest, hdcMem, 0, 0, wSrc, hSrc, 13369376u);
+
+        DeleteObject(SelectObject(hdcImage, hbmImageOld));
+        DeleteObject(SelectObject(hdcTrans, hbmTransOld));
+        DeleteObject(SelectObject(hdcOld, hbmOld));
+        DeleteObject(SelectObject(hdcMem, hbmMemOld));
+        DeleteDC(hdcOld);
+        DeleteDC(hdcImage);
+        DeleteDC(hdcTrans);
+        DeleteDC(hdcMem);
+    }
+
+    /// <summary>
+    /// The slot is zeroed after Free so it no longer holds the freed handle.
+    /// </summary>
+    [System.Diagnostics.DebuggerStepThrough]
+    internal static unsafe void ReleaseFirstGcHandle(PinnedHandle* b)
+    {
+        nint i = new IntPtr(*(int*)b);
+        System.Runtime.InteropServices.GCHandle h = (GCHandle)i;
+        h.Free();
+        *(int*)b = 0;
+    }
+    [System.Diagnostics.DebuggerStepThrough]
+    internal static unsafe void ReleaseSecondGcHandle(PinnedHandleAlt* b)
+    {
+        nint i = new IntPtr(*(int*)b);
+        System.Runtime.InteropServices.GCHandle h = (GCHandle)i;
+        h.Free();
+        *(int*)b = 0;
+    }
+    [System.Diagnostics.DebuggerStepThrough]
+    internal static unsafe void ReleaseThirdGcHandle(PinnedHandleThird* b)
+    {
+        nint i = new IntPtr(*(int*)b);
+        System.Runtime.InteropServices.GCHandle h = (GCHandle)i;
+        h.Free();
+        *(int*)b = 0;
+    }
+
+    internal static unsafe void FreeVectorStorage(VectorProxy* b) { delete(*(int*)b); }
+    internal static unsafe void FreeVectorStorageConst(VectorProxyConst* b) { delete(*(int*)b); }
+
+    /// <summary>
+    /// Stores a back-pointer to b in a new 4-byte block and keeps the block in b. If the allocation
+    /// returns null, b holds null.
+    /// </summary>
+    internal static unsafe VectorProxy* AllocateVectorCont(VectorProxy* b, IteratorBaseA* _Al)
+    {
+        void* n = @new(4);
+        std._Aux_cont* h;
+        std._Aux_cont* m = (std._Aux_cont*)n;
+        bool s = false;
+        try
+        {
+            if (n != null)
+            {
+                *(int*)n = (int)(nint)(void*)b;
+                h = (std._Aux_cont*)n;
+            }
+            else
+            {
+                h = null;
+            }
+            s = true;
+        }
+        finally
+        {
+            // s is set only after the body completes, so the cleanup runs only if an exception
+            // left early.
+            if (!s)
+            {
+                delete((void*)m, n);
+            }
+        }
+        *(int*)b = (int)(nint)(void*)h;
+        return b;
+    }
+    internal static unsafe VectorProxyConst* AllocateVectorContConst(VectorProxyConst* b, IteratorBaseB* _Al)
+    {
+        void* n = @new(4);
+        std._Aux_cont* h;
+        std._Aux_cont* m = (std._Aux_cont*)n;
+        bool s = false;
+        try
+        {
+            if (n != null)
+            {
+                *(int*)n = (int)(nint)(void*)b;
+                h = (std._Aux_cont*)n;
+            }
+            else
+            {
+                h = null;
+            }
+            s = true;
+        }
+        finally
+        {
+            if (!s)
+            {
+                delete((void*)m, n);
+            }
+        }
+        *(int*)b = (int)(nint)(void*)h;
+        return b;
+    }
+
+    internal static unsafe void FreeMapNode(MapNodeHolder* b, MapNodeAlt._Node* _Ptr, uint __unnamed001) { delete((void*)_Ptr); }
+    internal static unsafe void FreeSetNode(SetNodeHolder* b, SetNodeAlt._Node* _Ptr, uint __unnamed001) { delete((void*)_Ptr); }
+
+    internal static unsafe void OnBeforeAppExit(CWinAppEx* b) { }
+    internal static unsafe void OnAfterAppLoad(CWinAppEx* b) { }
+    internal static unsafe void OnPreAppSave(CWinAppEx* b) { }
+    internal static unsafe void OnPostAppLoad(CWinAppEx* b) { }
+    internal static unsafe int IsMainWindowHandled(CWinAppEx* b, CWnd* i) { return 0; }
+
+    internal static unsafe void delete(void* b, void* i) { }
+
+    /// <summary>
+    /// Returns null for an index below zero or not below the count at +23040. Entries are 90 bytes
+    /// apart from the start of the object, so index 2 is at offset 180.
+    /// </summary>
+    internal static unsafe DhfAxisInfo* GetAxisInfo(CDhfData* b, int index)
+    {
+        if (((index >= 0) && (index < *(int*)((nint)b + 23040))))
+        {
+            return (DhfAxisInfo*)(index * 90 + (nint)(void*)b);
+        }
+        return (DhfAxisInfo*)(void*)0;
+    }
+
+    internal static unsafe void OnTimeLineReset(CTimeLine2Wnd* b) { }
+    internal static unsafe void DoDataExchange(CdrsMotionEditorDlg* b, CDataExchange* pDX) { }
+    internal static unsafe AFX_MSGMAP* GetMessageMap(CdrsMotionEditorDlg* b) { return cae(); }
+    internal static unsafe HICON__* GetDialogIcon(CdrsMotionEditorDlg* b) { return (HICON__*)*(int*)((nint)b + 324); }
+    internal static unsafe void OnSize(CdrsMotionEditorDlg* b, uint nType, int cx, int cy) { cpn((CSkinDialog*)b, nType, cx, cy); caj(b); }
+    /// <summary>
+    /// Returning nonzero without painting skips the background erase, which the child views cover.
+    /// </summary>
+    internal static unsafe int OnEraseBkgnd(CdrsMotionEditorDlg* b, CDC* pDC) { return 1; }
+    /// <summary>
+    /// WM_CLOSE (16) is posted, not sent, so the window closes after the current message finishes.
+    /// </summary>
+    internal static unsafe void RequestClose(CdrsMotionEditorDlg* b) { PostMessageW(*(int*)((nint)b + 32), 16u, 0u, 0); }
+
+    /// <summary>
+    /// Both timelines are set to the same mode and refreshed, so they stay in step.
+    /// </summary>
+    internal static unsafe void SetTimeLinesStateThree(CdrsMotionEditorDlg* b)
+    {
+        var m = (CTimeLineWnd*)((nint)b + 6184);
+        *(int*)((nint)m + 100) = 3;
+        czm(m);
+        var f = (CTimeLineWnd*)((nint)b + 7856);
+        *(int*)((nint)f + 100) = 3;
+        czm(f);
+    }
+
+    internal static unsafe void SetTimeLinesStateTwo(CdrsMotionEditorDlg* b)
+    {
+        var m = (CTimeLineWnd*)((nint)b + 6184);
+        *(int*)((nint)m + 100) = 2;
+        czm(m);
+        var f = (CTimeLineWnd*)((nint)b + 7856);
+        *(int*)((nint)f + 100) = 2;
+        czm(f);
+    }
+
+    internal static unsafe void SetTimeLinesStateOne(CdrsMotionEditorDlg* b)
+    {
+        var m = (CTimeLineWnd*)((nint)b + 6184);
+        *(int*)((nint)m + 100) = 1;
+        czm(m);
+        var f = (CTimeLineWnd*)((nint)b + 7856);
+        *(int*)((nint)f + 100) = 1;
+        czm(f);
+    }
+
+    internal static unsafe void SelectPrevTimeLine(CdrsMotionEditorDlg* b) { czi((CTimeLineWnd*)((nint)b + 6184)); }
+    internal static unsafe void SelectNextTimeLine(CdrsMotionEditorDlg* b) { czj((CTimeLineWnd*)((nint)b + 6184)); }
+    internal static unsafe void RefreshTimeLine(CdrsMotionEditorDlg* b) { czf((CTimeLineWnd*)((nint)b + 6184)); }
+
+    internal static unsafe void RefreshAndRedrawTimeLine(CdrsMotionEditorDlg* b)
+    {
+        var l = (CTimeLineWnd*)((nint)b + 6184);
+        czf(l);
+        czh(l);
+    }
+
+    internal static unsafe void ClearTimeLine(CdrsMotionEditorDlg* b) { czg((CTimeLineWnd*)((nint)b + 6184)); }
+    internal static unsafe void RedrawTimeLine(CdrsMotionEditorDlg* b) { czh((CTimeLineWnd*)((nint)b + 6184)); }
+    internal static unsafe void OnPlaybackStopped(CdrsMotionEditorDlg* b) { }
+    internal static unsafe void OnPlaybackPaused(CdrsMotionEditorDlg* b) { }
+
+    /// <summary>
+    /// Each render window keeps a ring of 50 entries with indices at +10284 and +10288. The count
+    /// wraps, for example 3 and 48 give 3 - 48 + 50 = 5. cvz is called only when that count exceeds
+    /// the value at +10280 by more than one.
+    /// </summary>
+    internal static unsafe void FlushRenderQueues(CdrsMotionEditorDlg* b)
+    {
+        var mainWnd = (CRenderWnd*)((nint)b + 9628);
+        var head = *(int*)((nint)mainWnd + 10284);
+        var tail = *(int*)((nint)mainWnd + 10288);
+        var pending = (head >= tail) ? (head - tail) : (head - tail + 50);
+        if (pending - *(int*)((nint)mainWnd + 10280) - 1 > 0)
+        {
+            cvz(mainWnd);
+        }
+        // Three optional extra windows hang off pointer slots. A zero slot is skipped, and a set
+        // slot points at an object whose render window sits 324 bytes in.
+        var slot = (int*)((nint)b + 270240);
+        for (var n = 0; n < 3; n++)
+        {
+            var owner = (uint)slot[n];
+            if (owner != 0u)
+            {
+                var wnd = (CRenderWnd*)(owner + 324u);
+                head = *(int*)((nint)wnd + 10284);
+                tail = *(int*)((nint)wnd + 10288);
+                pending = (head >= tail) ? (head - tail) : (head - tail + 50);
+                if (pending - *(int*)((nint)wnd + 10280) - 1 > 0)
+                {
+                    cvz(wnd);
+                }
+            }
+        }
+    }
+
+    /// <summary>
+    /// Unlike FlushRenderQueues, this loop moves b forward by 4 each pass, so the fixed offset
+    /// 270240 reads the three consecutive slots.
+    /// </summary>
+    internal static unsafe void ResetAllRenderWindows(CdrsMotionEditorDlg* b)
+    {
+        cvt((CRenderWnd*)((nint)b + 9628));
+        for (nint i = 0; i != 3; i++)
+        {
+            var n = *(int*)((nint)b + 270240);
+            if (n != 0)
+            {
+                cvt((CRenderWnd*)(nint)(n + 324));
+            }
+            // This moves b itself. After the loop, b no longer points at the dialog.
+            b = (CdrsMotionEditorDlg*)((nint)b + 4);
+        }
+    }
+
+    internal static unsafe void ClearRenderWindow(CdrsMotionEditorDlg* b) { cvu((CRenderWnd*)((nint)b + 9628)); }
+    internal static unsafe void ResetMainRenderWindow(CdrsMotionEditorDlg* b) { cvt((CRenderWnd*)((nint)b + 9628)); }
+    internal static unsafe void UpdateLayout(CdrsMotionEditorDlg* b) { ccl(b); }
+    internal static unsafe void OnPreCreateHook(CdrsMotionEditorDlg* b) { }
+
+    /// <summary>
+    /// Both timelines step their mode through 0 to 5 and wrap, so 5 becomes 0. Each is redrawn with
+    /// czm after its change.
+    /// </summary>
+    internal static unsafe void CycleTimeLineMode(CdrsMotionEditorDlg* b)
+    {
+        var l = (CTimeLineWnd*)((nint)b + 6184);
+        *(int*)((nint)l + 100) = unchecked(*(int*)((nint)l + 100) + 1) % 6;
+        czm(l);
+        var f = (CTimeLineWnd*)((nint)b + 7856);
+        *(int*)((nint)f + 100) = unchecked(*(int*)((nint)f + 100) + 1) % 6;
+        czm(f);
+    }
+
+    internal static unsafe int OnCommandHandler(CdrsMotionEditorDlg* b, uint wParam, int lParam)
+    {
+        ccv(b, (int)wParam);
+        return 0;
+    }
+    internal static unsafe int OnCommandUpdate(CdrsMotionEditorDlg* b, uint wParam, int lParam)
+    {
+        ccf(b);
+        return 0;
+    }
+    internal static unsafe int OnHelpInfo(CdrsMotionEditorDlg* b, tagHELPINFO* pHelpInfo) { return 0; }
+    internal static unsafe void OnMenuSelect(CdrsMotionEditorDlg* b, uint dwData, uint nCmd) { }
+
+    internal static unsafe void ShowIfHidden(CdrsMotionEditorDlg* b)
+    {
+        if (IsWindowVisible(*(int*)((nint)b + 270284)) == 0)
+        {
+            dds((CWnd*)((nint)b + 270252), 5);
+        }
+    }
+    /// <summary>
+    /// A -1 from the base create is passed through so window creation fails. Only after success is
+    /// the window registered for dropped files.
+    /// </summary>
+    internal static unsafe int OnCreate(CdrsMotionEditorDlg* b, tagCREATESTRUCTW* lpCreateStruct)
+    {
+        if (cpx((CSkinDialog*)b, lpCreateStruct) == -1) { return -1; }
+        DragAcceptFiles(*(int*)((nint)b + 32), 1);
+        return 0;
+    }
+
+    internal static unsafe void OnDestroyHook(CdrsMotionEditorDlg* b) { }
+    internal static unsafe void OnTimerHook(CdrsMotionEditorDlg* b) { }
+    internal static unsafe void OnHScrollHook(CdrsMotionEditorDlg* b) { }
+    internal static unsafe void OnVScrollHook(CdrsMotionEditorDlg* b) { }
+    internal static unsafe void OnMouseMoveHook(CdrsMotionEditorDlg* b) { }
+    internal static unsafe void OnLButtonUpHook(CdrsMotionEditorDlg* b) { }
+    internal static unsafe void OnLButtonDownHook(CdrsMotionEditorDlg* b) { }
+    internal static unsafe void OnKeyDownHook(CdrsMotionEditorDlg* b) { }
+    internal static unsafe void OnSetFocusHook(CdrsMotionEditorDlg* b) { }
+    internal static unsafe void OnKillFocusHook(CdrsMotionEditorDlg* b) { }
+    internal static unsafe void OnActivateHook(CdrsMotionEditorDlg* b) { }
+
+    internal static unsafe IteratorBaseIter* CopyIteratorPosition(IteratorBase* b, IteratorBaseIter* i)
+    {
+        *(uint*)((nint)i + 4) = *(uint*)((nint)b + 20);
+        *(int*)i = *(int*)b;
+        return i;
+    }
+
+    internal static unsafe uint GetIteratorSize(IteratorBase* b) { return *(uint*)((nint)b + 24); }
+
+    /// <summary>
+    /// Releases the buffer if there is one and zeroes the fields at +4 and +8. The fields at +12
+    /// and +16 are left as they are.
+    /// </summary>
+    internal static unsafe void ClearQueue(CirQueue* b)
+    {
+        var i = (uint)*(int*)b;
+        if (i != 0)
+        {
+            dcn(i);
+            *(int*)b = 0;
+        }
+        *(int*)((nint)b + 8) = 0;
+        *(int*)((nint)b + 4) = 0;
+    }
+
+    /// <summary>
+    /// Any earlier buffer is freed first, so calling this again does not leak. If dcz returns null,
+    /// the function returns 0 with both sizes already zeroed.
+    /// </summary>
+    internal static unsafe int InitQueue(CirQueue* b, int nBufferSize)
+    {
+        var i = (uint)*(int*)b;
+        if (i != 0)
+        {
+            dcn(i);
+            *(int*)b = 0;
+        }
+        *(int*)((nint)b + 8) = 0;
+        *(int*)((nint)b + 4) = 0;
+        var n = dcz((uint)nBufferSize);
+        *(int*)b = (int)n;
+        if (n == (void*)0)
+        {
+            return 0;
+        }
+        *(int*)((nint)b + 8) = nBufferSize;
+        *(int*)((nint)b + 4) = nBufferSize;
+        return 1;
+    }
+
+    /// <summary>
+    /// Returns 0 with no change when no buffer exists. Otherwise it reports whether length bytes
+    /// are available and, only if so, moves the start index forward, wrapping at the size stored at
+    /// +8.
+    /// </summary>
+    internal static unsafe int TryReserveSpace(CirQueue* b, int length)
+    {
+        if (*(int*)b == 0) { return 0; }
+        var end = *(int*)((nint)b + 12);
+        var start = *(int*)((nint)b + 16);
+        // Equal indices count as zero available. With wrapping, size 10, start 7 and end 2 give
+        // (10 - 7) + 2 = 5.
+        var available = (end >= start) ? (end - start) : ((*(int*)((nint)b + 8) - start) + end);
+        if (available >= length)
+        {
+            *(int*)((nint)b + 16) = unchecked((start + length) % *(int*)((nint)b + 8));
+            return 1;
+        }
+        return 0;
+    }
+
+    /// <summary>
+    /// Same count as in TryReserveSpace, read without changing anything.
+    /// </summary>
+    internal static unsafe int GetAvailableBytes(CirQueue* b)
+    {
+        return (*(int*)((nint)b + 12) >= *(int*)((nint)b + 16))
+            ? (*(int*)((nint)b + 12) - *(int*)((nint)b + 16))
+            : ((*(int*)((nint)b + 8) - *(int*)((nint)b + 16)) + *(int*)((nint)b + 12));
+    }
+
+    internal static unsafe void FreeListHolder(ListHolder* b) { delete(*(int*)b); }
+
+    internal static unsafe ListHolder* AllocateListHolder(ListHolder* b, TraitsTag* _Al)
+    {
+        void* m = @new(4);
+        std._Aux_cont* h;
+        std._Aux_cont* k = (std._Aux_cont*)m;
+        bool q = false;
+        try
+        {
+            if (m != null)
+            {
+                *(int*)m = (int)(nint)(void*)b;
+                h = (std._Aux_cont*)m;
+            }
+            else
+            {
+                h = null;
+            }
+            q = true;
+        }
+        finally
+        {
+            if (!q)
+            {
+                delete((void*)k, m);
+            }
+        }
+        *(int*)b = (int)(nint)(void*)h;
+        return b;
+    }
+
+    internal static unsafe void FreeListNode(ListNodeHolderAlt* b, ListNodeHolder._Node* _Ptr, uint __unnamed001) { delete((void*)_Ptr); }
+    internal static unsafe CRuntimeClass* GetRuntimeClassOne() { return den(); }
+
+    internal static unsafe void DoDataExchange(CdrsProgress2Dlg* b, CDataExchange* pDX)
+    {
+        DDX_Text(pDX, 1060, (ComHandle*)((nint)b + 116));
+        DDX_Text(pDX, 1064, (ComHandle*)((nint)b + 120));
+        DDX_Control(pDX, 1065, (CWnd*)((nint)b + 124));
+        DDX_Control(pDX, 1064, (CWnd*)((nint)b + 212));
+    }
+    internal static unsafe int OnInitDialog(CdrsProgress2Dlg* b)
+    {
+        ddt((CDialog*)b);
+        // PBM_SETRANGE (1025) takes the minimum in the low word and the maximum in the high word.
+        // The range is 0 up to the value at +208, cut to 16 bits.
+        SendMessageW(*(int*)((nint)b + 156), 1025u, 0u, (int)(ushort)*(int*)((nint)b + 208) << 16);
+        return 1;
+    }
+    /// <summary>
+    /// For a WM_KEYDOWN (256) of Esc (27) or Enter (13), the function returns 0 and never calls
+    /// ddm. Other messages go through ddm as usual.
+    /// </summary>
+    internal static unsafe int PreTranslateMessage(CdrsProgress2Dlg* b, tagMSG* pMsg)
+    {
+        if (*(int*)((nint)pMsg + 4) == 256)
+        {
+            var i = (uint)*(int*)((nint)pMsg + 8);
+            if ((i == 27) || (i == 13)) { return 0; }
+        }
+        return ddm((CDialog*)b, pMsg);
+    }
+    /// <summary>
+    /// PBM_SETPOS (1026) with the position in wParam.
+    /// </summary>
+    internal static unsafe void SetProgressPosition(CdrsProgress2Dlg* b, int pos) { SendMessageW(*(int*)((nint)b + 156), 1026u, (uint)pos, 0); }
+    internal static unsafe CRuntimeClass* GetRuntimeClassTwo() { return den(); }
+    internal static unsafe void DoDataExchange(CdrsProgressDlg* b, CDataExchange* pDX) { DDX_Text(pDX, 1060, (ComHandle*)((nint)b + 116)); }
+    internal static unsafe CRuntimeClass* GetRuntimeClassThree() { return dkc(); }
+    internal static unsafe AFX_MSGMAP* GetMessageMap(CdrsServoWnd* b) { return cgt(); }
+    internal static unsafe CRuntimeClass* GetRuntimeClassFour() { return dkc(); }
+    internal static unsafe AFX_MSGMAP* GetMessageMap(CdrsTool* b) { return chm(); }
+
+    /// <summary>
+    /// Only the low word of wParam, the command ID, is compared. Whether or not an ID matched, the
+    /// message still reaches the base handler dgw, and its result is returned.
+    /// </summary>
+    internal static unsafe int OnCommand(CdrsTool* b, uint wParam, int lParam)
+    {
+        var i = (ushort)wParam;
+        if (9100 == i)
+        {
+            var l = dhz(GetParent(*(int*)((nint)b + 32)));
+            var n = (uint)((ushort)dhy((CWnd*)b) | 0xE1010000u);
+            SendMessageW(*(int*)((nint)l + 32), 273u, n, 0);
+        }
+        else if (9101 == i)
+        {
+            ToolCommandFirst(b);
+        }
+        else if (9102 == i)
+        {
+            ToolCommandSecond(b);
+        }
+        else if (9103 == i)
+        {
+            ToolCommandThird(b);
+        }
+        else if (9104 == i)
+        {
+            ToolCommandFourth(b);
+        }
+        else if (9105 == i)
+        {
+            ToolCommandFifth(b);
+        }
+        else if (9106 == i)
+        {
+            ToolCommandSixth(b);
+        }
+        else if (9107 == i)
+        {
+            ToolCommandSeventh(b);
+        }
+        else if (9108 == i)
+        {
+            ToolCommandEighth(b);
+        }
+        else if (9109 == i)
+        {
+            ToolCommandNinth(b);
+        }
+        else if (9111 == i)
+        {
+            ToolCommandTenth(b);
+        }
+        else if (9112 == i)
+        {
+            ToolCommandEleventh(b);
+        }
+        else if (9113 == i)
+        {
+            ToolCommandTwelfth(b);
+        }
+        else if (9114 == i)
+        {
+            ToolCommandThirteenth(b);
+        }
+        else if (9115 == i)
+        {
+            ToolCommandFourteenth(b);
+        }
+        else if (9116 == i)
+        {
+            ToolCommandFifteenth(b);
+        }
+        else if (9117 == i)
+        {
+            ToolCommandSixteenth(b);
+        }
+        else if (9118 == i)
+        {
+            ToolCommandSeventeenth(b);
+        }
+        else if (9119 == i)
+        {
+            ToolCommandEighteenth(b);
+        }
+        else if (9120 == i)
+        {
+            ToolCommandNineteenth(b);
+        }
+        return dgw((CWnd*)b, wParam, lParam);
+    }
+
+    /// <summary>
+    /// Each ToolCommand method differs only in the notification code it places in the high word of
+    /// the WM_COMMAND sent to the parent.
+    /// </summary>
+    internal static unsafe void ToolCommandFirst(CdrsTool* b)
+    {
+        var i = dhz(GetParent(*(int*)((nint)b + 32)));
+        var l = (uint)((ushort)dhy((CWnd*)b) | 0xE1030000u);
+        SendMessageW(*(int*)((nint)i + 32), 273u, l, 0);
+    }
+    internal static unsafe void ToolCommandSecond(CdrsTool* b)
+    {
+        var i = dhz(GetParent(*(int*)((nint)b + 32)));
+        var l = (uint)((ushort)dhy((CWnd*)b) | 0x80350000u);
+        SendMessageW(*(int*)((nint)i + 32), 273u, l, 0);
+    }
+    internal static unsafe void ToolCommandThird(CdrsTool* b)
+    {
+        var i = dhz(GetParent(*(int*)((nint)b + 32)));
+        var l = (uint)((ushort)dhy((CWnd*)b) | 0x80360000u);
+        SendMessageW(*(int*)((nint)i + 32), 273u, l, 0);
+    }
+    internal static unsafe void ToolCommandFourth(CdrsTool* b)
+    {
+        var i = dhz(GetParent(*(int*)((nint)b + 32)));
+        var l = (uint)((ushort)dhy((CWnd*)b) | 0x803F0000u);
+        SendMessageW(*(int*)((nint)i + 32), 273u, l, 0);
+    }
+    internal static unsafe void ToolCommandFifth(CdrsTool* b)
+    {
+        var i = dhz(GetParent(*(int*)((nint)b + 32)));
+        var l = (uint)((ushort)dhy((CWnd*)b) | 0x80400000u);
+        SendMessageW(*(int*)((nint)i + 32), 273u, l, 0);
+    }
+    internal static unsafe void ToolCommandSixth(CdrsTool* b)
+    {
+        var i = dhz(GetParent(*(int*)((nint)b + 32)));
+        var l = (uint)((ushort)dhy((CWnd*)b) | 0x80410000u);
+        SendMessageW(*(int*)((nint)i + 32), 273u, l, 0);
+    }
+    internal static unsafe void ToolCommandSeventh(CdrsTool* b)
+    {
+        var i = dhz(GetParent(*(int*)((nint)b + 32)));
+        var l = (uint)((ushort)dhy((CWnd*)b) | 0x80420000u);
+        SendMessageW(*(int*)((nint)i + 32), 273u, l, 0);
+    }
+    internal static unsafe void ToolCommandEighth(CdrsTool* b)
+    {
+        var i = dhz(GetParent(*(int*)((nint)b + 32)));
+        var l = (uint)((ushort)dhy((CWnd*)b) | 0x80430000u);
+        SendMessageW(*(int*)((nint)i + 32), 273u, l, 0);
+    }
+    internal static unsafe void ToolCommandNinth(CdrsTool* b)
+    {
+        var i = dhz(GetParent(*(int*)((nint)b + 32)));
+        var l = (uint)((ushort)dhy((CWnd*)b) | 0x80440000u);
+        SendMessageW(*(int*)((nint)i + 32), 273u, l, 0);
+    }
+    internal static unsafe void ToolCommandTenth(CdrsTool* b)
+    {
+        var i = dhz(GetParent(*(int*)((nint)b + 32)));
+        var l = (uint)((ushort)dhy((CWnd*)b) | 0x80460000u);
+        SendMessageW(*(int*)((nint)i + 32), 273u, l, 0);
+    }
+    internal static unsafe void ToolCommandEleventh(CdrsTool* b)
+    {
+        var i = dhz(GetParent(*(int*)((nint)b + 32)));
+        var l = (uint)((ushort)dhy((CWnd*)b) | 0x23980000u);
+        SendMessageW(*(int*)((nint)i + 32), 273u, l, 0);
+    }
+    internal static unsafe void ToolCommandTwelfth(CdrsTool* b)
+    {
+        var i = dhz(GetParent(*(int*)((nint)b + 32)));
+        var l = (uint)((ushort)dhy((CWnd*)b) | 0x23990000u);
+        SendMessageW(*(int*)((nint)i + 32), 273u, l, 0);
+    }
+    internal static unsafe void ToolCommandThirteenth(CdrsTool* b)
+    {
+        var i = dhz(GetParent(*(int*)((nint)b + 32)));
+        var l = (uint)((ushort)dhy((CWnd*)b) | 0x239A0000u);
+        SendMessageW(*(int*)((nint)i + 32), 273u, l, 0);
+    }
+    internal static unsafe void ToolCommandFourteenth(CdrsTool* b)
+    {
+        var i = dhz(GetParent(*(int*)((nint)b + 32)));
+        var l = (uint)((ushort)dhy((CWnd*)b) | 0x239B0000u);
+        SendMessageW(*(int*)((nint)i + 32), 273u, l, 0);
+    }
+    internal static unsafe void ToolCommandFifteenth(CdrsTool* b)
+    {
+        var i = dhz(GetParent(*(int*)((nint)b + 32)));
+        var l = (uint)((ushort)dhy((CWnd*)b) | 0x239C0000u);
+        SendMessageW(*(int*)((nint)i + 32), 273u, l, 0);
+    }
+    internal static unsafe void ToolCommandSixteenth(CdrsTool* b)
+    {
+        var i = dhz(GetParent(*(int*)((nint)b + 32)));
+        var l = (uint)((ushort)dhy((CWnd*)b) | 0x239D0000u);
+        SendMessageW(*(int*)((nint)i + 32), 273u, l, 0);
+    }
+    internal static unsafe void ToolCommandSeventeenth(CdrsTool* b)
+    {
+        var i = dhz(GetParent(*(int*)((nint)b + 32)));
+        var l = (uint)((ushort)dhy((CWnd*)b) | 0x239E0000u);
+        SendMessageW(*(int*)((nint)i + 32), 273u, l, 0);
+    }
+    internal static unsafe void ToolCommandEighteenth(CdrsTool* b)
+    {
+        var i = dhz(GetParent(*(int*)((nint)b + 32)));
+        var l = (uint)((ushort)dhy((CWnd*)b) | 0x239F0000u);
+        SendMessageW(*(int*)((nint)i + 32), 273u, l, 0);
+    }
+    internal static unsafe void ToolCommandNineteenth(CdrsTool* b)
+    {
+        var i = dhz(GetParent(*(int*)((nint)b + 32)));
+        var l = (uint)((ushort)dhy((CWnd*)b) | 0x23A00000u);
+        SendMessageW(*(int*)((nint)i + 32), 273u, l, 0);
+    }
+
+    internal static unsafe void OnToolSize(CdrsTool* b, uint nType, int cx, int cy) { djf((CWnd*)b); cik(b); }
+    internal static unsafe CRuntimeClass* GetRuntimeClassFive() { return den(); }
+    internal static unsafe void DoDataExchange(CdrsVideoDlg* b, CDataExchange* pDX) { }
+    internal static unsafe AFX_MSGMAP* GetMessageMap(CdrsVideoDlg* b) { return cja(); }
+
+    internal static unsafe int OnCreate(CdrsVideoDlg* b, tagCREATESTRUCTW* lpCreateStruct)
+    {
+        if (cpx((CSkinDialog*)b, lpCreateStruct) == -1) { return -1; }
+        // Starts the window at 320 by 240 at the origin.
+        bop((CWnd*)b, 0, 0, 320, 240, 1);
+        dmw((CWnd*)b, 0);
+        return 0;
+    }
+
+    /// <summary>
+    /// Two GDI objects at +116 and +124 are released before cje runs.
+    /// </summary>
+    internal static unsafe void OnDestroy(CdrsVideoDlg* b)
+    {
+        ddn((CWnd*)b);
+        dee((CGdiObject*)((nint)b + 124));
+        dee((CGdiObject*)((nint)b + 116));
+        cje(b);
+    }
+
+    /// <summary>
+    /// A child at +324 is resized only if it exists. The invalidate passes no erase, which matches
+    /// a view that paints its whole area.
+    /// </summary>
+    internal static unsafe void OnSize(CdrsVideoDlg* b, uint nType, int cx, int cy)
+    {
+        cpn((CSkinDialog*)b, nType, cx, cy);
+        var i = (uint)*(int*)((nint)b + 324);
+        if (i != 0)
+        {
+            cmb(i, 0, 0, cx, cy);
+        }
+        InvalidateRect(*(int*)((nint)b + 32), 0, 0);
+    }
+
+    /// <summary>
+    /// Message 32769 (WM_APP + 1) is passed to the child at +324 when one exists. Every message,
+    /// this one included, still goes to the base handler.
+    /// </summary>
+    internal static unsafe int OnWindowMessage(CdrsVideoDlg* b, uint message, uint wParam, int lParam)
+    {
+        if (message == 32769u)
+        {
+            var i = (uint)*(int*)((nint)b + 324);
+            if (i != 0)
+            {
+                cma(i, wParam, lParam);
+            }
+        }
+        return dhb((CWnd*)b, message, wParam, lParam);
+    }
+
+    internal static unsafe void CloseVideoDialog(CdrsVideoDlg* b) { cje(b); djf((CWnd*)b); }
+    internal static unsafe int OnInitDialog(CdrsVideoDlg* b) { ddt((CDialog*)b); return 1; }
+    /// <summary>
+    /// Returns 1, 0 or -1 from the sign of the combined products. For a=(0,0), b=(1,0), c=(0,1) the
+    /// value is 1, so the result is 1. Large inputs wrap inside the unchecked part instead of
+    /// throwing.
+    /// </summary>
+    internal static int CrossProductSign(int ax, int ay, int bx, int by, int cx, int cy)
+    {
+        var val = unchecked(((ax * by) - (ay * bx)) - (ax * cy) - (by * cx) + (ay * cx)) + (bx * cy);
+        if (val > 0)
+        {
+            return 1;
+        }
+        var n = -1;
+        if (val >= 0)
+        {
+            // ~(-1) is 0, the result for a value of exactly zero.
+            return ~n;
+        }
+        return n;
+    }
+}

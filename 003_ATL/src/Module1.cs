@@ -1,0 +1,849 @@
+using System;
+using System.Diagnostics;
+using System.Runtime.CompilerServices;
+using System.Runtime.ConstrainedExecution;
+using System.Runtime.InteropServices;
+using System.Threading;
+using c;
+
+internal partial class Module1
+{
+    internal static bool ShouldSkipNativeCleanup()
+    {
+        // 0xFFFFFFFF means no DllMain reason was recorded. Cleanup goes ahead only for reasons 0
+        // and 1, and only while no vcclrit reason is set.
+        if (__native_dllmain_reason == 0xFFFFFFFF)
+            return true;
+
+        if (__native_vcclrit_reason != 0xFFFFFFFF)
+            return true;
+
+        return (__native_dllmain_reason != 1) && (__native_dllmain_reason != 0);
+    }
+
+    internal unsafe static int KeepAliveSentinel(void* cookie)
+    {
+        GC.KeepAlive(int.MaxValue);
+        return 0;
+    }
+
+    internal static bool NeedsExitCleanup() => (bhv() && !lk) || (bhw() && !lm && ((int) __native_startup_state == 0));
+
+    internal static void ClearExitGuard() => lc = 0;
+
+    internal static void ResetExitHandled() => ks = 0;
+
+    internal static void ClearPendingFlag() => kx = false;
+
+    internal static void ResetLoadProgress() => lf = Progress.State.None;
+
+    internal static void ResetUnloadProgress() => la = Progress.State.None;
+
+    internal static void ResetRegisterProgress() => li = Progress.State.None;
+
+    internal static void ResetInitProgress() => kv = Progress.State.None;
+
+    internal unsafe static void ReportAppDomainInitFailure(LanguageSupport* a)
+    {
+        SetFailureMessage((g*) a, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
+        bhy();
+    }
+
+    [DebuggerStepThrough]
+    internal unsafe static void ReportUnloadRegistrationFailure(LanguageSupport* a)
+    {
+        SetFailureMessage((g*) a, "The C++ module failed to load during registration for the unload events.\n");
+        dci(new EventHandler(OnAppDomainUnload));
+    }
+
+    internal static void RunAppExitCallback() => _app_exit_callback();
+
+    /// <summary>
+    /// _cexit runs only when lq is set, so the C runtime is torn down once. The startup state is
+    /// then reset to uninitialized.
+    /// </summary>
+    internal unsafe static int RunExitCleanup(void* cookie)
+    {
+        _exit_callback();
+        lk = false;
+        if (lq)
+        {
+            _cexit();
+            __native_startup_state = __enative_startup_state.__uninitialized;
+            lq = false;
+        }
+        lm = false;
+        return 0;
+    }
+
+    /// <summary>
+    /// Runs at most once per domain: the exchange on ks lets a single caller through. It also does
+    /// nothing if lc was cleared. Native cleanup runs only when the module reference count ln
+    /// reaches zero.
+    /// </summary>
+    [PrePrepareMethod, ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
+    internal static void OnAppDomainUnload(object source, EventArgs arguments)
+    {
+        if ((lc == 0) || (Interlocked.Exchange(ref ks, 1) != 0))
+            return;
+        bool performNativeCleanup = Interlocked.Decrement(ref ln) == 0;
+        _app_exit_callback();
+        if (performNativeCleanup)
+            bip();
+    }
+
+    /// <summary>
+    /// Mirrors the unload path. Exceptions raised while releasing are reported together with the
+    /// original failure instead of replacing it.
+    /// </summary>
+    [DebuggerStepThrough, ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
+    internal unsafe static void ReleaseAfterFailure(LanguageSupport* a, Exception innerException)
+    {
+        try
+        {
+            bool flag = Interlocked.Decrement(ref ln) == 0;
+            RunAppExitCallback();
+            if (flag)
+                bip();
+        }
+        catch (Exception ex2)
+        {
+            dch(innerException, ex2);
+        }
+        catch
+        {
+            dch(innerException, null);
+        }
+    }
+
+    /// <summary>
+    /// The count is raised inside a finally block so it cannot be skipped by an asynchronous abort.
+    /// The flag records whether it happened, so a failure path decrements only what was actually
+    /// incremented.
+    /// </summary>
+    [DebuggerStepThrough, ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
+    internal unsafe static void InitializeNativeModule(LanguageSupport* a)
+    {
+        bool flag = false;
+        RuntimeHelpers.PrepareConstrainedRegions();
+        try
+        {
+            SetFailureMessage((g*) a, "The C++ module failed to load.\n");
+            RuntimeHelpers.PrepareConstrainedRegions();
+            try
+            {
+            }
+            finally
+            {
+                Interlocked.Increment(ref ln);
+                flag = true;
+            }
+
+            // If this throws, the stored failure message, whichever was set last, is what gets
+            // reported.
+            bim(a);
+        }
+        catch (Exception ex2)
+        {
+            if (flag)
+                ReleaseAfterFailure(a, ex2);
+            dcf(GetFailureMessage((g*) a), ex2);
+        }
+        catch
+        {
+            if (flag)
+                ReleaseAfterFailure(a, null);
+            dcf(GetFailureMessage((g*) a), (Exception) null);
+        }
+    }
+
+    internal unsafe static LanguageSupport* AllocGcHandleSlotPtr(LanguageSupport* a)
+    {
+        AllocGcHandleSlot((g*) a);
+        return a;
+    }
+
+    internal unsafe static void ReleaseGcHandleSlot(LanguageSupport* a) => FreeGcHandleSlotValue((g*) a);
+
+    /// <summary>
+    /// The slot stores a GCHandle as a 32-bit int, so this layout assumes a 32-bit process. The
+    /// handle must be released with FreeGcHandleSlotValue or it leaks.
+    /// </summary>
+    [DebuggerStepThrough]
+    internal unsafe static g* AllocGcHandleSlot(g* a)
+    {
+        *(int*) a = (int) GCHandle.ToIntPtr(GCHandle.Alloc(null));
+        return a;
+    }
+
+    [DebuggerStepThrough]
+    internal unsafe static void FreeGcHandleSlotValue(g* a)
+    {
+        GCHandle.FromIntPtr(new IntPtr(*(int*) a)).Free();
+        *(int*) a = 0;
+    }
+
+    [DebuggerStepThrough]
+    internal unsafe static g* SetFailureMessage(g* a, string value)
+    {
+        GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(int*) a));
+        handle.Target = value;
+        return a;
+    }
+
+    internal unsafe static string GetFailureMessage(g* a) => (string) GCHandle.FromIntPtr(new IntPtr(*(int*) a)).Target;
+
+    [DebuggerStepThrough]
+    internal unsafe static ValueType GetHandleTarget() => lx == null ? null : (ValueType) GCHandle.FromIntPtr(new IntPtr(lx));
+
+    [DebuggerStepThrough]
+    internal unsafe static bool HasHandleTarget() => bjc() != null;
+
+    /// <summary>
+    /// Nested calls only raise the depth count. The lock object is created on the first call and
+    /// released when DecrementLockDepth brings the count back to zero.
+    /// </summary>
+    [DebuggerStepThrough]
+    internal unsafe static void EnsureLockHandle()
+    {
+        if (!HasHandleTarget())
+        {
+            object lockContext = new();
+            lx = null;
+            bjb(lockContext);
+            ly = 0;
+        }
+        ly++;
+    }
+
+    [DebuggerStepThrough]
+    internal unsafe static bool TryEnterLock()
+    {
+        bool result = false;
+        if (HasHandleTarget())
+        {
+            Monitor.Enter(bjc());
+            result = true;
+        }
+        return result;
+    }
+
+    [DebuggerStepThrough]
+    internal unsafe static bool TryExitLock()
+    {
+        bool result = false;
+        if (HasHandleTarget())
+        {
+            Monitor.Exit(bjc());
+            result = true;
+        }
+        return result;
+    }
+
+    [DebuggerStepThrough]
+    internal unsafe static bool EnsureAndCheckLock()
+    {
+        EnsureLockHandle();
+        return HasHandleTarget();
+    }
+
+    [DebuggerStepThrough]
+    internal unsafe static void DecrementLockDepth()
+    {
+        ly--;
+        if (ly == 0)
+            bjd();
+    }
+
+    /// <summary>
+    /// The 128-byte block holds 32 entries of 4-byte pointers, matching the capacity of 32. Begin
+    /// and end start out equal, meaning the list is empty.
+    /// </summary>
+    [DebuggerStepThrough]
+    internal unsafe static int _initatexit_m()
+    {
+        bool flag = true;
+        int result = 0;
+        if (EnsureAndCheckLock() == flag)
+        {
+            IntPtr ptr = Marshal.AllocHGlobal(128);
+            lv = (delegate*<void>*) _encode_pointer(ptr.ToPointer());
+            lw = lv;
+            lu = 32u;
+            result = 1;
+        }
+        return result;
+    }
+
+    /// <summary>
+    /// Unlike _initatexit_m, this always returns 1, even when the lock could not be set up.
+    /// </summary>
+    [DebuggerStepThrough]
+    internal unsafe static int _initatexit_app_domain()
+    {
+        bool flag = true;
+        if (EnsureAndCheckLock() == flag)
+        {
+            IntPtr ptr = Marshal.AllocHGlobal(128);
+            __onexitbegin_app_domain = (delegate*<void>*) _encode_pointer(ptr.ToPointer());
+            __onexitend_app_domain = __onexitbegin_app_domain;
+            __exit_list_size_app_domain = 32u;
+        }
+        return 1;
+    }
+
+    internal unsafe static sbyte* GetExceptionMessage(std.logic_error* a) => dcm((std.z*)((nint) a + 12));
+
+    [DebuggerStepThrough]
+    internal static ModuleHandle GetThisModuleHandle() => typeof(ThisModule).Module.ModuleHandle;
+
+    [DebuggerStepThrough]
+    internal unsafe static delegate*<void*> ResolveMethodPointer(delegate*<void*> methodToken)
+    {
+        var ptr = GetThisModuleHandle().ResolveMethodHandle((int) methodToken).GetFunctionPointer();
+        return (delegate*<void*>) ptr.ToPointer();
+    }
+
+    /// <summary>
+    /// The bootloader protocol echoes each command byte back. A handshake counts only if exactly
+    /// one byte returns and it equals the sent byte. On failure the port handle is closed and the
+    /// connected flag at +0xC is cleared, so callers must reopen before retrying.
+    /// </summary>
+    internal unsafe static int SendSyncHandshake(CBootloader* pBootloader)
+    {
+        *(sbyte*) pBootloader = 0x53;
+        CBootloader* pNumBytesRead = (CBootloader*)((nint) pBootloader + 8);
+        WriteFile(*(nint*)((nint) pBootloader + 0x10), pBootloader, 1, (uint*) pNumBytesRead, null);
+        ReadFile(*(nint*)((nint) pBootloader + 0x10), pBootloader, 1, (uint*) pNumBytesRead, null);
+        if (*(int*) pNumBytesRead == 1 && *(sbyte*) pBootloader == 0x53)
+        {
+            *(int*)((nint) pBootloader + 0xC) = 1;
+            *(int*)((nint) pBootloader + 0x18) = 0;
+            return 1;
+        }
+        CloseHandle(*(nint*)((nint) pBootloader + 0x10));
+        *(int*)((nint) pBootloader + 0xC) = 0;
+        return 0;
+    }
+
+    /// <summary>
+    /// After a confirmed quit, the port is closed and the code waits 2 s before the connection is
+    /// marked closed. On failure the flag at +0xC is only normalised to 1 if it was already
+    /// nonzero.
+    /// </summary>
+    internal unsafe static int SendQuitCommand(CBootloader* pBootloader)
+    {
+        *(sbyte*) pBootloader = 0x51;
+        CBootloader* pNumBytesRead = (CBootloader*)((nint) pBootloader + 8);
+        WriteFile(*(nint*)((nint) pBootloader + 0x10), pBootloader, 1, (uint*) pNumBytesRead, null);
+        ReadFile(*(nint*)((nint) pBootloader + 0x10), pBootloader, 1, (uint*) pNumBytesRead, null);
+        if (*(int*) pNumBytesRead == 1 && *(sbyte*) pBootloader == 0x51)
+        {
+            CloseHandle(*(nint*)((nint) pBootloader + 0x10));
+            Sleep(2000);
+            *(int*)((nint) pBootloader + 0xC) = 0;
+            return 1;
+        }
+        if (*(int*)((nint) pBootloader + 0xC) != 0)
+            *(int*)((nint) pBootloader + 0xC) = 1;
+        return 0;
+    }
+
+    /// <summary>
+    /// The address goes out low byte first, then high byte, each echoed. If the command echo fails,
+    /// no address bytes are sent.
+    /// </summary>
+    internal unsafe static void SendSetAddress(CBootloader* pBootloader, ushort address)
+    {
+        *(sbyte*) pBootloader = 0x41;
+        CBootloader* pNumBytesRead = (CBootloader*)((nint) pBootloader + 8);
+        WriteFile(*(nint*)((nint) pBootloader + 0x10), pBootloader, 1, (uint*) pNumBytesRead, null);
+        ReadFile(*(nint*)((nint) pBootloader + 0x10), pBootloader, 1, (uint*) pNumBytesRead, null);
+        if (*(int*) pNumBytesRead != 1 || *(sbyte*) pBootloader != 0x41)
+            return;
+        *(sbyte*) pBootloader = (sbyte) address;
+        WriteFile(*(nint*)((nint) pBootloader + 0x10), pBootloader, 1, (uint*) pNumBytesRead, null);
+        ReadFile(*(nint*)((nint) pBootloader + 0x10), pBootloader, 1, (uint*) pNumBytesRead, null);
+        *(sbyte*) pBootloader = (sbyte) (address >> 8);
+        WriteFile(*(nint*)((nint) pBootloader + 0x10), pBootloader, 1, (uint*) pNumBytesRead, null);
+        ReadFile(*(nint*)((nint) pBootloader + 0x10), pBootloader, 1, (uint*) pNumBytesRead, null);
+    }
+
+    /// <summary>
+    /// Returns the low byte first, then the high byte. 0xFFFF means the command echo failed, and a
+    /// missing data byte reads as 0. This means 0xFFFF cannot be told apart from real data of
+    /// 0xFFFF.
+    /// </summary>
+    internal unsafe static ushort ReadFlashWord(CBootloader* pBootloader)
+    {
+        *(sbyte*) pBootloader = 0x61;
+        CBootloader* pNumBytesRead = (CBootloader*)((nint) pBootloader + 8);
+        WriteFile(*(nint*)((nint) pBootloader + 0x10), pBootloader, 1, (uint*) pNumBytesRead, null);
+        ReadFile(*(nint*)((nint) pBootloader + 0x10), pBootloader, 1, (uint*) pNumBytesRead, null);
+        if (*(int*) pNumBytesRead == 1 && *(sbyte*) pBootloader == 0x61)
+        {
+            ReadFile(*(nint*)((nint) pBootloader + 0x10), pBootloader, 1, (uint*) pNumBytesRead, null);
+            byte r, q;
+            if (*(int*) pNumBytesRead != 1)
+                q = 0;
+            else
+                q = *(byte*) pBootloader;
+            ReadFile(*(nint*)((nint) pBootloader + 0x10), pBootloader, 1, (uint*) pNumBytesRead, null);
+            if (*(int*) pNumBytesRead != 1)
+                r = 0;
+            else
+                r = *(byte*) pBootloader;
+            return (ushort) (r << 8 | q);
+        }
+        return 0xFFFF;
+    }
+
+    internal unsafe static ushort ReadDataWord(CBootloader* pBootloader)
+    {
+        *(sbyte*) pBootloader = 0x52;
+        CBootloader* pNumBytesRead = (CBootloader*)((nint) pBootloader + 8);
+        WriteFile(*(nint*)((nint) pBootloader + 0x10), pBootloader, 1, (uint*) pNumBytesRead, null);
+        ReadFile(*(nint*)((nint) pBootloader + 0x10), pBootloader, 1, (uint*) pNumBytesRead, null);
+        if (*(int*) pNumBytesRead == 1 && *(sbyte*) pBootloader == 0x52)
+        {
+            ReadFile(*(nint*)((nint) pBootloader + 0x10), pBootloader, 1, (uint*) pNumBytesRead, null);
+            byte r, q;
+            if (*(int*) pNumBytesRead != 1)
+                q = 0;
+            else
+                q = *(byte*) pBootloader;
+            ReadFile(*(nint*)((nint) pBootloader + 0x10), pBootloader, 1, (uint*) pNumBytesRead, null);
+            if (*(int*) pNumBytesRead != 1)
+                r = 0;
+            else
+                r = *(byte*) pBootloader;
+            return (ushort) (r << 8 | q);
+        }
+        return 0xFFFF;
+    }
+
+    /// <summary>
+    /// The buffer offset is twice the word offset within the page. Example: address 0x0205 gives
+    /// (0x0205 &amp; 0x7F) &lt;&lt; 1 = 10. A new address reloads the page first, so untouched
+    /// bytes keep their flash contents.
+    /// </summary>
+    internal unsafe static void WriteBufferedByte(CBootloader* pBootloader, byte Data, uint Address, byte* dBuffer)
+    {
+        if (0xFFFF != Address)
+        {
+            SendSetAddress(pBootloader, (ushort) Address);
+            nb = Address;
+            na = Address & 0x7F;
+            na =  na << 1;
+            ReadPageToBuffer(pBootloader, dBuffer);
+        }
+        *(byte*) (na + dBuffer) = Data;
+        // An odd offset means the high byte of a word was just stored, so the word address moves
+        // to the next word.
+        if ((na & 1) == 1)
+            nb++;
+        // Offset 0xFF is the last byte of the page. The page is flushed, the next page is loaded,
+        // and the offset wraps to 0.
+        if (na == 0xFF)
+        {
+            WritePageFromBuffer(pBootloader, dBuffer);
+            SendSetAddress(pBootloader, (ushort) nb);
+            ReadPageToBuffer(pBootloader, dBuffer);
+            na = 0;
+            return;
+        }
+        na++;
+    }
+
+    /// <summary>
+    /// Same paging scheme as WriteBufferedByte, except that address 0 (not 0xFFFF) means "continue
+    /// at the current position". When both the flags at +0xC and +0x18 are set, the quit command is
+    /// sent instead and nothing is written.
+    /// </summary>
+    internal unsafe static void WriteBufferedByteShort(CBootloader* pBootloader, byte Data, ushort Address, byte* dBuffer)
+    {
+        if (*(int*)((nint) pBootloader + 0xC) != 0 && *(int*)((nint) pBootloader + 0x18) != 0)
+        {
+            SendQuitCommand(pBootloader);
+            return;
+        }
+        if (Address != 0)
+        {
+            SendSetAddress(pBootloader, Address);
+            mz = Address;
+            my = (ushort)(Address % 128);
+            my <<= 1;
+            ReadPageToBuffer(pBootloader, dBuffer);
+        }
+        *(byte*) (my + dBuffer) = Data;
+        if (my % 2 == 1)
+            mz++;
+        if (my == 0xFF)
+        {
+            WritePageFromBuffer(pBootloader, dBuffer);
+            SendSetAddress(pBootloader, mz);
+            ReadPageToBuffer(pBootloader, dBuffer);
+            my = 0;
+            return;
+        }
+        my++;
+    }
+
+    /// <summary>
+    /// A page is 128 words (256 bytes). The current address is read back, rounded down to the page
+    /// start, then restored at the end. Example: 0x1234 &gt;&gt; 7 &lt;&lt; 7 = 0x1200.
+    /// </summary>
+    internal unsafe static void ReadPageToBuffer(CBootloader* pBootloader, byte* dBuffer)
+    {
+        ushort address = ReadFlashWord(pBootloader);
+        SendSetAddress(pBootloader, (ushort)(address >> 7 << 7));
+        for (ushort i = 0; 128 > i; i++)
+        {
+            *(sbyte*) pBootloader = 0x52;
+            WriteFile(*(nint*)((nint) pBootloader + 0x10), pBootloader, 1, (uint*)((nint) pBootloader + 8), null);
+            ReadFile(*(nint*)((nint) pBootloader + 0x10), pBootloader, 1, (uint*)((nint) pBootloader + 8), null);
+            // A word whose command echo fails is skipped, so its two buffer bytes keep their
+            // previous contents rather than being zeroed.
+            if (*(int*)((nint) pBootloader + 8) != 1 || *(sbyte*) pBootloader != 0x52)
+                continue;
+            ReadFile(*(nint*)((nint) pBootloader + 0x10), pBootloader, 1, (uint*)((nint) pBootloader + 8), null);
+            byte r, q;
+            byte* p;
+            if (*(int*)((nint) pBootloader + 8) != 1)
+                q = 0;
+            else
+                q = *(byte*) pBootloader;
+            // Each word fills two buffer bytes, low byte first, so word i lands at offsets 2*i and
+            // 2*i+1.
+            p = dBuffer + (i << 1);
+            *p = q;
+            ReadFile(*(nint*)((nint) pBootloader + 0x10), pBootloader, 1, (uint*)((nint) pBootloader + 8), null);
+            if (*(int*)((nint) pBootloader + 8) != 1)
+                r = 0;
+            else
+                r = *(byte*) pBootloader;
+            *(byte*) (p + 1) = r;
+        }
+        SendSetAddress(pBootloader, address);
+    }
+
+    /// <summary>
+    /// The buffer must hold a full 256-byte page. The page is streamed word by word, then the
+    /// address is restored before the two closing commands are sent. Those commands are skipped on
+    /// no failure path, so they run even if every word echo failed.
+    /// </summary>
+    internal unsafe static void WritePageFromBuffer(CBootloader* pBootloader, byte* dBuffer)
+    {
+        // The word read here is used only as an address: its page start is where the writes begin,
+        // and it is re-sent as the address afterward.
+        ushort p = ReadFlashWord(pBootloader);
+        SendSetAddress(pBootloader, (ushort)(p >> 7 << 7));
+        for (ushort i = 0; 128 > i; i++)
+        {
+            *(sbyte*) pBootloader = 0x54;
+            WriteFile(*(nint*)((nint) pBootloader + 0x10), pBootloader, 1, (uint*)((nint) pBootloader + 8), null);
+            ReadFile(*(nint*)((nint) pBootloader + 0x10), pBootloader, 1, (uint*)((nint) pBootloader + 8), null);
+            if (*(int*)((nint) pBootloader + 8) != 1 || *(sbyte*) pBootloader != 0x54)
+                continue;
+            byte* q = dBuffer + (i << 1);
+            *(byte*) pBootloader = *q;
+            WriteFile(*(nint*)((nint) pBootloader + 0x10), pBootloader, 1, (uint*)((nint) pBootloader + 8), null);
+            ReadFile(*(nint*)((nint) pBootloader + 0x10), pBootloader, 1, (uint*)((nint) pBootloader + 8), null);
+            *(byte*) pBootloader = *(byte*) (q + 1);
+            WriteFile(*(nint*)((nint) pBootloader + 0x10), pBootloader, 1, (uint*)((nint) pBootloader + 8), null);
+            ReadFile(*(nint*)((nint) pBootloader + 0x10), pBootloader, 1, (uint*)((nint) pBootloader + 8), null);
+        }
+        SendSetAddress(pBootloader, p);
+        *(sbyte*) pBootloader = 0x45;
+        WriteFile(*(nint*)((nint) pBootloader + 0x10), pBootloader, 1, (uint*)((nint) pBootloader + 8), null);
+        ReadFile(*(nint*)((nint) pBootloader + 0x10), pBootloader, 1, (uint*)((nint) pBootloader + 8), null);
+        *(sbyte*) pBootloader = 0x57;
+        WriteFile(*(nint*)((nint) pBootloader + 0x10), pBootloader, 1, (uint*)((nint) pBootloader + 8), null);
+        ReadFile(*(nint*)((nint) pBootloader + 0x10), pBootloader, 1, (uint*)((nint) pBootloader + 8), null);
+    }
+
+    /// <summary>
+    /// Accepts '0'-'9' and uppercase 'A'-'F' only. Lowercase or other characters give wrong values
+    /// without any error. Example: '3','F' gives 0x30 + 15 = 0x3F.
+    /// </summary>
+    internal unsafe static byte ParseHexByte(CBootloader* pBootloader, byte High, byte Low)
+    {
+        byte z = (byte) ((byte) (High >= 65 ? High - 55 : High - 0x30) << 4);
+        return (byte) ((Low >= 65 ? Low - 55 : Low - 0x30) + z);
+    }
+
+    internal unsafe static void AttachNumericEdit(CNumericEdit* @this) => der((CEdit*) @this);
+
+    internal unsafe static CRuntimeClass* GetRuntimeClassInfo() => den();
+
+    internal unsafe static void DoCalibrationDataExchange(CCalibrationDlg* @this, CDataExchange* pDX)
+    {
+        DDX_Control(pDX, 1019, (CWnd*)((nint) @this + 116));
+        DDX_Control(pDX, 1040, (CWnd*)((nint) @this + 200));
+        DDX_Control(pDX, 1041, (CWnd*)((nint) @this + 284));
+        DDX_Control(pDX, 1042, (CWnd*)((nint) @this + 368));
+        DDX_Control(pDX, 1043, (CWnd*)((nint) @this + 452));
+        DDX_Control(pDX, 1044, (CWnd*)((nint) @this + 536));
+        DDX_Control(pDX, 1045, (CWnd*)((nint) @this + 620));
+        DDX_Control(pDX, 1046, (CWnd*)((nint) @this + 704));
+        DDX_Control(pDX, 1047, (CWnd*)((nint) @this + 788));
+        DDX_Control(pDX, 1048, (CWnd*)((nint) @this + 872));
+        DDX_Control(pDX, 1049, (CWnd*)((nint) @this + 956));
+        DDX_Control(pDX, 1050, (CWnd*)((nint) @this + 1040));
+        DDX_Control(pDX, 1051, (CWnd*)((nint) @this + 1124));
+        DDX_Control(pDX, 1052, (CWnd*)((nint) @this + 1208));
+        DDX_Control(pDX, 1053, (CWnd*)((nint) @this + 1292));
+        DDX_Control(pDX, 1054, (CWnd*)((nint) @this + 1376));
+        DDX_Control(pDX, 1055, (CWnd*)((nint) @this + 1460));
+        DDX_Control(pDX, 1056, (CWnd*)((nint) @this + 1544));
+        DDX_Control(pDX, 1057, (CWnd*)((nint) @this + 1628));
+        DDX_Control(pDX, 1058, (CWnd*)((nint) @this + 1712));
+        DDX_Text(pDX, 1020, (int*)((nint) @this + 1796));
+        DDX_Text(pDX, 1021, (int*)((nint) @this + 1800));
+        DDX_Text(pDX, 1022, (int*)((nint) @this + 1804));
+        DDX_Text(pDX, 1023, (int*)((nint) @this + 1808));
+        DDX_Text(pDX, 1024, (int*)((nint) @this + 1812));
+        DDX_Text(pDX, 1025, (int*)((nint) @this + 1816));
+        DDX_Text(pDX, 1026, (int*)((nint) @this + 1820));
+        DDX_Text(pDX, 1027, (int*)((nint) @this + 1824));
+        DDX_Text(pDX, 1028, (int*)((nint) @this + 1828));
+        DDX_Text(pDX, 1029, (int*)((nint) @this + 1832));
+        DDX_Text(pDX, 1030, (int*)((nint) @this + 1836));
+        DDX_Text(pDX, 1031, (int*)((nint) @this + 1840));
+        DDX_Text(pDX, 1032, (int*)((nint) @this + 1844));
+        DDX_Text(pDX, 1033, (int*)((nint) @this + 1848));
+        DDX_Text(pDX, 1034, (int*)((nint) @this + 1852));
+        DDX_Text(pDX, 1035, (int*)((nint) @this + 1856));
+        DDX_Text(pDX, 1036, (int*)((nint) @this + 1860));
+        DDX_Text(pDX, 1037, (int*)((nint) @this + 1864));
+        DDX_Text(pDX, 1038, (int*)((nint) @this + 1868));
+        DDX_Text(pDX, 1039, (int*)((nint) @this + 1872));
+        // These controls reuse the ids bound as integers above. The text exchange must stay before
+        // the control binding for each id.
+        DDX_Control(pDX, 1020, (CWnd*)((nint) @this + 3660));
+        DDX_Control(pDX, 1021, (CWnd*)((nint) @this + 3748));
+        DDX_Control(pDX, 1022, (CWnd*)((nint) @this + 3836));
+        DDX_Control(pDX, 1023, (CWnd*)((nint) @this + 3924));
+        DDX_Control(pDX, 1024, (CWnd*)((nint) @this + 4012));
+        DDX_Control(pDX, 1025, (CWnd*)((nint) @this + 4100));
+        DDX_Control(pDX, 1026, (CWnd*)((nint) @this + 4188));
+        DDX_Control(pDX, 1027, (CWnd*)((nint) @this + 4276));
+        DDX_Control(pDX, 1028, (CWnd*)((nint) @this + 4364));
+        DDX_Control(pDX, 1029, (CWnd*)((nint) @this + 4452));
+        DDX_Control(pDX, 1030, (CWnd*)((nint) @this + 4540));
+        DDX_Control(pDX, 1031, (CWnd*)((nint) @this + 4628));
+        DDX_Control(pDX, 1032, (CWnd*)((nint) @this + 4716));
+        DDX_Control(pDX, 1033, (CWnd*)((nint) @this + 4804));
+        DDX_Control(pDX, 1034, (CWnd*)((nint) @this + 4892));
+        DDX_Control(pDX, 1035, (CWnd*)((nint) @this + 4980));
+        DDX_Control(pDX, 1036, (CWnd*)((nint) @this + 5068));
+        DDX_Control(pDX, 1037, (CWnd*)((nint) @this + 5156));
+        DDX_Control(pDX, 1038, (CWnd*)((nint) @this + 5244));
+        DDX_Control(pDX, 1039, (CWnd*)((nint) @this + 5332));
+    }
+
+    internal unsafe static AFX_MSGMAP* GetCalibrationMessageMap(CCalibrationDlg* @this) => bkq();
+
+    /// <summary>
+    /// A wParam of 0 signals that the worker finished, so its stored thread id is cleared. lParam 1
+    /// sends code 1, anything else sends code 2, and only when a nonzero passcode is stored.
+    /// </summary>
+    internal unsafe static int OnCalibrationThreadMessage(CCalibrationDlg* @this, uint wParam, int lParam)
+    {
+        if (0 == wParam)
+        {
+            *(int*)((nint) @this + 0xE34) = 0;
+            if (1 == lParam)
+            {
+                uint uPasscode = (uint) (*(int*)((nint) @this + 0xE38));
+                if (0 != uPasscode)
+                    ddo(uPasscode, 1);
+            }
+            else
+            {
+                uint uPasscode = (uint) (*(int*)((nint) @this + 0xE38));
+                if (0 != uPasscode)
+                    ddo(uPasscode, 2);
+            }
+        }
+        return 0;
+    }
+
+    /// <summary>
+    /// The worker is given 3 s to stop, and its id is cleared so that a repeat destroy does not
+    /// kill it again.
+    /// </summary>
+    internal unsafe static void OnCalibrationDestroy(CCalibrationDlg* @this)
+    {
+        ddn((CWnd*) @this);
+        uint uThreadID = (uint) (*(int*)((nint) @this + 0xE34));
+        if (0 != uThreadID)
+        {
+            KillThread(uThreadID, 3000);
+            *(int*)((nint) @this + 0xE34) = 0;
+        }
+    }
+
+    /// <summary>
+    /// Swallows Esc (27) and Enter (13) key-down messages (256) so the embedded dialog does not
+    /// close itself. Everything else goes to the normal dialog handling.
+    /// </summary>
+    internal unsafe static int FilterCalibrationMessage(CCalibrationDlg* @this, tagMSG* pMsg)
+    {
+        if (256 == *(int*)((nint) pMsg + 4))
+        {
+            uint wParam = (uint) (*(int*)((nint) pMsg + 8));
+            if (27 == wParam || 13 == wParam)
+                return 0;
+        }
+        return ddm((CDialog*) @this, pMsg);
+    }
+
+    internal unsafe static CDaldarexDesignerFunction.CDaldarexDesignerHeader GetDesignerHeader(PinnedHandleThird* a)
+    {
+        nint ptr = new IntPtr(*(int*) a);
+        GCHandle castHandle = GCHandle.FromIntPtr(ptr);
+        return (CDaldarexDesignerFunction.CDaldarexDesignerHeader) castHandle.Target;
+    }
+
+    internal unsafe static int CreateDialogFromResource(CDialog* obj, uint nIDTemplate, CWnd* pParentWnd) => blu(obj, (ushort) nIDTemplate, pParentWnd);
+
+    internal unsafe static int LoadBitmapResource(CBitmap* obj, uint nIDResource)
+    {
+        ushort id = (ushort) nIDResource;
+        return ddy((CGdiObject*) obj, (void*) LoadBitmapW(AfxFindResourceHandle(id, 2), id));
+    }
+
+    internal unsafe static int CopyBitmapBlock(CDC* obj, int x, int y, int nWidth, int nHeight, CDC* pSrcDC, int xSrc, int ySrc, uint dwRop) => BitBlt(*(HDC__**)((nint) obj + 4), x, y, nWidth, nHeight, null == pSrcDC ? null : *(HDC__**)((nint) pSrcDC + 4), xSrc, ySrc, dwRop);
+
+    internal unsafe static void* GetGdiObjectHandle(CGdiObject* obj) => null == obj ? null : *(void**)((nint) obj + 4);
+
+    internal unsafe static int CreateCompatibleDeviceContext(CDC* obj, CDC* pDC) => ddv(obj, CreateCompatibleDC(null == pDC ? null : *(HDC__**)((nint) pDC + 4)));
+
+    internal unsafe static void DeleteObjectMemory(void* p) => delete(p);
+
+    internal unsafe static void SerializeObject(CObject* obj, CArchive* ar)
+    {
+    }
+
+    internal unsafe static void ValidateObject(CObject* obj)
+    {
+    }
+
+    internal unsafe static void DumpObject(CObject* obj, CDumpContext* dc)
+    {
+    }
+
+    internal unsafe static void ExchangeWindowData(CWnd* obj, CDataExchange* pDX)
+    {
+    }
+
+    internal unsafe static void DisableWindowInput(CWnd* obj) => EnableWindow(*(int*)((nint) obj + 0x20), 0);
+
+    internal unsafe static void EnableWindowInput(CWnd* obj) => EnableWindow(*(int*)((nint) obj + 0x20), 1);
+
+    internal unsafe static CRuntimeClass* GetWindowRuntimeClass() => den();
+
+    internal unsafe static void ExchangeConfigData(CConfigDlg* @this, CDataExchange* pDX)
+    {
+        DDX_Control(pDX, 1085, (CWnd*)((nint) @this + 1156));
+        DDX_Control(pDX, 1086, (CWnd*)((nint) @this + 1240));
+        DDX_Control(pDX, 1068, (CWnd*)((nint) @this + 1324));
+        DDX_Control(pDX, 1069, (CWnd*)((nint) @this + 1408));
+        DDX_Control(pDX, 1070, (CWnd*)((nint) @this + 1492));
+        DDX_Control(pDX, 1071, (CWnd*)((nint) @this + 1576));
+        DDX_Text(pDX, 1068, (int*)((nint) @this + 1660));
+        DDX_Text(pDX, 1069, (int*)((nint) @this + 1664));
+        DDX_Text(pDX, 1070, (int*)((nint) @this + 1668));
+        DDX_Text(pDX, 1071, (int*)((nint) @this + 1672));
+        DDX_Control(pDX, 1011, (CWnd*)((nint) @this + 904));
+        DDX_Control(pDX, 1012, (CWnd*)((nint) @this + 988));
+        DDX_Control(pDX, 1013, (CWnd*)((nint) @this + 1072));
+        DDX_Control(pDX, 1067, (CWnd*)((nint) @this + 1676));
+        DDX_Text(pDX, 1067, (int*)((nint) @this + 1760));
+    }
+
+    internal unsafe static AFX_MSGMAP* GetConfigMessageMap(CConfigDlg* @this) => bnd();
+
+    internal unsafe static void NotifyParentConfigChanged(CConfigDlg* @this)
+    {
+        CWnd* pParent = dhz(GetParent(*(int*)((nint) @this + 0x20)));
+        // The command id packs the dialog id in the low word and notification code 0x66 in the
+        // high word, sent as message 273 to the parent.
+        uint nIDCtrl = (ushort) dhy((CWnd*) @this) | 0x660000u;
+        SendMessageW(*(int*)((nint) pParent + 0x20), 273, nIDCtrl, 0);
+    }
+
+    /// <summary>
+    /// Pulls the field values from the controls before copying the value at +0x6E0 into the global,
+    /// then tells the parent.
+    /// </summary>
+    internal unsafe static void OnConfigInitDialog(CConfigDlg* @this)
+    {
+        ddr((CWnd*) @this, 1);
+        g_mpsuId = *(int*)((nint) @this + 0x6E0);
+        CWnd* pParent = dhz(GetParent(*(int*)((nint) @this + 0x20)));
+        uint nIDCtrl = (ushort) dhy((CWnd*) @this) | 0x660000u;
+        SendMessageW(*(int*)((nint) pParent + 0x20), 273, nIDCtrl, 0);
+    }
+
+    /// <summary>
+    /// Each worker thread gets up to 3 s to stop, and its id is zeroed afterward so the kill is not
+    /// repeated.
+    /// </summary>
+    internal unsafe static void OnConfigDestroy(CConfigDlg* @this)
+    {
+        ddn((CWnd*) @this);
+        uint uThreadID = (uint) (*(int*)((nint) @this + 0x2E0));
+        if (0 != uThreadID)
+        {
+            KillThread(uThreadID, 3000);
+            *(int*)((nint) @this + 0x2E0) = 0;
+        }
+        uint uThreadID2 = (uint) (*(int*)((nint) @this + 740));
+        if (0 != uThreadID2)
+        {
+            KillThread(uThreadID2, 3000);
+            *(int*)((nint) @this + 740) = 0;
+        }
+    }
+
+    internal unsafe static int FilterConfigMessage(CConfigDlg* @this, tagMSG* pMsg)
+    {
+        if (256 == *(int*)((nint) pMsg + 4))
+        {
+            uint wParam = (uint) (*(int*)((nint) pMsg + 8));
+            if (27 == wParam || 13 == wParam)
+                return 0;
+        }
+        return ddm((CDialog*) @this, pMsg);
+    }
+
+    /// <summary>
+    /// The value is capped at 253. Only the upper bound is enforced, so negative values pass
+    /// through unchanged.
+    /// </summary>
+    internal unsafe static void ClampConfigValue(CConfigDlg* @this)
+    {
+        ddr((CWnd*) @this, 1);
+        int nValue = Math.Min(*(int*)((nint) @this + 0x6E0), 253);
+        *(int*)((nint) @this + 0x6E0) = nValue;
+        ddr((CWnd*) @this, 0);
+    }
+
+    internal unsafe static void ApplyCheckboxState(CConfigDlg* @this)
+    {
+        // Message 240 returns the checkbox state. Any nonzero state, checked or indeterminate,
+        // counts as on.
+        int nUserType = (0 == SendMessageW(*(int*)((nint) @this + 0x4A4), 240, 0, 0)) ? 0 : 1;
+        bool bAit = 0 != nUserType;
+        UpdateWifiControls(@this, bAit);
+    }
+
+    internal unsafe static void RefreshCheckboxState(CConfigDlg* @this)
+    {
+        int nUserType = (0 == SendMessageW(*(int*)((nint) @this + 0x4A4), 240, 0, 0)) ? 0 : 1;
+        bool bAit = 0 != nUserType;
+        UpdateWifiControls(@this, bAit);
+    }
+}
