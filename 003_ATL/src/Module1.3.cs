@@ -4,13 +4,13 @@ using System.Runtime.InteropServices;
 internal partial class Module1
 {
     /// <summary>
-    /// WM_COMMAND (273) to the parent window. The low word carries this control's ID from dhy and
+    /// WM_COMMAND (273) to the parent window. The low word carries this control's ID from CWnd_GetDlgCtrlID and
     /// the high word carries the notification code.
     /// </summary>
     internal static unsafe void SendMenuCommand(CdrsMenu* b)
     {
-        var i = dhz(GetParent(*(int*)((nint)b + 32)));
-        var l = (uint)((ushort)dhy((CWnd*)b) | 0x80830000u);
+        var i = CWnd_FromHandle(GetParent(*(int*)((nint)b + 32)));
+        var l = (uint)((ushort)CWnd_GetDlgCtrlID((CWnd*)b) | 0x80830000u);
         SendMessageW(*(int*)((nint)i + 32), 273u, l, 0);
     }
 
@@ -191,7 +191,7 @@ internal partial class Module1
     /// </summary>
     internal static unsafe VectorProxy* AllocateVectorCont(VectorProxy* b, IteratorBaseA* _Al)
     {
-        void* n = @new(4);
+        void* n = OperatorNew(4);
         std._Aux_cont* h;
         std._Aux_cont* m = (std._Aux_cont*)n;
         bool s = false;
@@ -222,7 +222,7 @@ internal partial class Module1
     }
     internal static unsafe VectorProxyConst* AllocateVectorContConst(VectorProxyConst* b, IteratorBaseB* _Al)
     {
-        void* n = @new(4);
+        void* n = OperatorNew(4);
         std._Aux_cont* h;
         std._Aux_cont* m = (std._Aux_cont*)n;
         bool s = false;
@@ -278,7 +278,7 @@ internal partial class Module1
     internal static unsafe void DoDataExchange(CdrsMotionEditorDlg* b, CDataExchange* pDX) { }
     internal static unsafe AFX_MSGMAP* GetMessageMap(CdrsMotionEditorDlg* b) { return cae(); }
     internal static unsafe HICON__* GetDialogIcon(CdrsMotionEditorDlg* b) { return (HICON__*)*(int*)((nint)b + 324); }
-    internal static unsafe void OnSize(CdrsMotionEditorDlg* b, uint nType, int cx, int cy) { cpn((CSkinDialog*)b, nType, cx, cy); caj(b); }
+    internal static unsafe void OnSize(CdrsMotionEditorDlg* b, uint nType, int cx, int cy) { CSkinDialog_OnSize((CSkinDialog*)b, nType, cx, cy); caj(b); }
     /// <summary>
     /// Returning nonzero without painting skips the background erase, which the child views cover.
     /// </summary>
@@ -427,7 +427,7 @@ internal partial class Module1
     {
         if (IsWindowVisible(*(int*)((nint)b + 270284)) == 0)
         {
-            dds((CWnd*)((nint)b + 270252), 5);
+            CWnd_ShowWindow((CWnd*)((nint)b + 270252), 5);
         }
     }
     /// <summary>
@@ -436,7 +436,7 @@ internal partial class Module1
     /// </summary>
     internal static unsafe int OnCreate(CdrsMotionEditorDlg* b, tagCREATESTRUCTW* lpCreateStruct)
     {
-        if (cpx((CSkinDialog*)b, lpCreateStruct) == -1) { return -1; }
+        if (CSkinDialog_OnCreate((CSkinDialog*)b, lpCreateStruct) == -1) { return -1; }
         DragAcceptFiles(*(int*)((nint)b + 32), 1);
         return 0;
     }
@@ -538,7 +538,7 @@ internal partial class Module1
 
     internal static unsafe ListHolder* AllocateListHolder(ListHolder* b, TraitsTag* _Al)
     {
-        void* m = @new(4);
+        void* m = OperatorNew(4);
         std._Aux_cont* h;
         std._Aux_cont* k = (std._Aux_cont*)m;
         bool q = false;
@@ -567,7 +567,7 @@ internal partial class Module1
     }
 
     internal static unsafe void FreeListNode(ListNodeHolderAlt* b, ListNodeHolder._Node* _Ptr, uint __unnamed001) { delete((void*)_Ptr); }
-    internal static unsafe CRuntimeClass* GetRuntimeClassOne() { return den(); }
+    internal static unsafe CRuntimeClass* GetRuntimeClassOne() { return CDialog_GetThisClass(); }
 
     internal static unsafe void DoDataExchange(CdrsProgress2Dlg* b, CDataExchange* pDX)
     {
@@ -601,24 +601,24 @@ internal partial class Module1
     /// PBM_SETPOS (1026) with the position in wParam.
     /// </summary>
     internal static unsafe void SetProgressPosition(CdrsProgress2Dlg* b, int pos) { SendMessageW(*(int*)((nint)b + 156), 1026u, (uint)pos, 0); }
-    internal static unsafe CRuntimeClass* GetRuntimeClassTwo() { return den(); }
+    internal static unsafe CRuntimeClass* GetRuntimeClassTwo() { return CDialog_GetThisClass(); }
     internal static unsafe void DoDataExchange(CdrsProgressDlg* b, CDataExchange* pDX) { DDX_Text(pDX, 1060, (ComHandle*)((nint)b + 116)); }
-    internal static unsafe CRuntimeClass* GetRuntimeClassThree() { return dkc(); }
+    internal static unsafe CRuntimeClass* GetRuntimeClassThree() { return CWnd_GetThisClass(); }
     internal static unsafe AFX_MSGMAP* GetMessageMap(CdrsServoWnd* b) { return cgt(); }
-    internal static unsafe CRuntimeClass* GetRuntimeClassFour() { return dkc(); }
+    internal static unsafe CRuntimeClass* GetRuntimeClassFour() { return CWnd_GetThisClass(); }
     internal static unsafe AFX_MSGMAP* GetMessageMap(CdrsTool* b) { return chm(); }
 
     /// <summary>
     /// Only the low word of wParam, the command ID, is compared. Whether or not an ID matched, the
-    /// message still reaches the base handler dgw, and its result is returned.
+    /// message still reaches the base handler CDialog_OnCommand, and its result is returned.
     /// </summary>
     internal static unsafe int OnCommand(CdrsTool* b, uint wParam, int lParam)
     {
         var i = (ushort)wParam;
         if (9100 == i)
         {
-            var l = dhz(GetParent(*(int*)((nint)b + 32)));
-            var n = (uint)((ushort)dhy((CWnd*)b) | 0xE1010000u);
+            var l = CWnd_FromHandle(GetParent(*(int*)((nint)b + 32)));
+            var n = (uint)((ushort)CWnd_GetDlgCtrlID((CWnd*)b) | 0xE1010000u);
             SendMessageW(*(int*)((nint)l + 32), 273u, n, 0);
         }
         else if (9101 == i)
@@ -697,7 +697,7 @@ internal partial class Module1
         {
             ToolCommandNineteenth(b);
         }
-        return dgw((CWnd*)b, wParam, lParam);
+        return CDialog_OnCommand((CWnd*)b, wParam, lParam);
     }
 
     /// <summary>
@@ -706,129 +706,129 @@ internal partial class Module1
     /// </summary>
     internal static unsafe void ToolCommandFirst(CdrsTool* b)
     {
-        var i = dhz(GetParent(*(int*)((nint)b + 32)));
-        var l = (uint)((ushort)dhy((CWnd*)b) | 0xE1030000u);
+        var i = CWnd_FromHandle(GetParent(*(int*)((nint)b + 32)));
+        var l = (uint)((ushort)CWnd_GetDlgCtrlID((CWnd*)b) | 0xE1030000u);
         SendMessageW(*(int*)((nint)i + 32), 273u, l, 0);
     }
     internal static unsafe void ToolCommandSecond(CdrsTool* b)
     {
-        var i = dhz(GetParent(*(int*)((nint)b + 32)));
-        var l = (uint)((ushort)dhy((CWnd*)b) | 0x80350000u);
+        var i = CWnd_FromHandle(GetParent(*(int*)((nint)b + 32)));
+        var l = (uint)((ushort)CWnd_GetDlgCtrlID((CWnd*)b) | 0x80350000u);
         SendMessageW(*(int*)((nint)i + 32), 273u, l, 0);
     }
     internal static unsafe void ToolCommandThird(CdrsTool* b)
     {
-        var i = dhz(GetParent(*(int*)((nint)b + 32)));
-        var l = (uint)((ushort)dhy((CWnd*)b) | 0x80360000u);
+        var i = CWnd_FromHandle(GetParent(*(int*)((nint)b + 32)));
+        var l = (uint)((ushort)CWnd_GetDlgCtrlID((CWnd*)b) | 0x80360000u);
         SendMessageW(*(int*)((nint)i + 32), 273u, l, 0);
     }
     internal static unsafe void ToolCommandFourth(CdrsTool* b)
     {
-        var i = dhz(GetParent(*(int*)((nint)b + 32)));
-        var l = (uint)((ushort)dhy((CWnd*)b) | 0x803F0000u);
+        var i = CWnd_FromHandle(GetParent(*(int*)((nint)b + 32)));
+        var l = (uint)((ushort)CWnd_GetDlgCtrlID((CWnd*)b) | 0x803F0000u);
         SendMessageW(*(int*)((nint)i + 32), 273u, l, 0);
     }
     internal static unsafe void ToolCommandFifth(CdrsTool* b)
     {
-        var i = dhz(GetParent(*(int*)((nint)b + 32)));
-        var l = (uint)((ushort)dhy((CWnd*)b) | 0x80400000u);
+        var i = CWnd_FromHandle(GetParent(*(int*)((nint)b + 32)));
+        var l = (uint)((ushort)CWnd_GetDlgCtrlID((CWnd*)b) | 0x80400000u);
         SendMessageW(*(int*)((nint)i + 32), 273u, l, 0);
     }
     internal static unsafe void ToolCommandSixth(CdrsTool* b)
     {
-        var i = dhz(GetParent(*(int*)((nint)b + 32)));
-        var l = (uint)((ushort)dhy((CWnd*)b) | 0x80410000u);
+        var i = CWnd_FromHandle(GetParent(*(int*)((nint)b + 32)));
+        var l = (uint)((ushort)CWnd_GetDlgCtrlID((CWnd*)b) | 0x80410000u);
         SendMessageW(*(int*)((nint)i + 32), 273u, l, 0);
     }
     internal static unsafe void ToolCommandSeventh(CdrsTool* b)
     {
-        var i = dhz(GetParent(*(int*)((nint)b + 32)));
-        var l = (uint)((ushort)dhy((CWnd*)b) | 0x80420000u);
+        var i = CWnd_FromHandle(GetParent(*(int*)((nint)b + 32)));
+        var l = (uint)((ushort)CWnd_GetDlgCtrlID((CWnd*)b) | 0x80420000u);
         SendMessageW(*(int*)((nint)i + 32), 273u, l, 0);
     }
     internal static unsafe void ToolCommandEighth(CdrsTool* b)
     {
-        var i = dhz(GetParent(*(int*)((nint)b + 32)));
-        var l = (uint)((ushort)dhy((CWnd*)b) | 0x80430000u);
+        var i = CWnd_FromHandle(GetParent(*(int*)((nint)b + 32)));
+        var l = (uint)((ushort)CWnd_GetDlgCtrlID((CWnd*)b) | 0x80430000u);
         SendMessageW(*(int*)((nint)i + 32), 273u, l, 0);
     }
     internal static unsafe void ToolCommandNinth(CdrsTool* b)
     {
-        var i = dhz(GetParent(*(int*)((nint)b + 32)));
-        var l = (uint)((ushort)dhy((CWnd*)b) | 0x80440000u);
+        var i = CWnd_FromHandle(GetParent(*(int*)((nint)b + 32)));
+        var l = (uint)((ushort)CWnd_GetDlgCtrlID((CWnd*)b) | 0x80440000u);
         SendMessageW(*(int*)((nint)i + 32), 273u, l, 0);
     }
     internal static unsafe void ToolCommandTenth(CdrsTool* b)
     {
-        var i = dhz(GetParent(*(int*)((nint)b + 32)));
-        var l = (uint)((ushort)dhy((CWnd*)b) | 0x80460000u);
+        var i = CWnd_FromHandle(GetParent(*(int*)((nint)b + 32)));
+        var l = (uint)((ushort)CWnd_GetDlgCtrlID((CWnd*)b) | 0x80460000u);
         SendMessageW(*(int*)((nint)i + 32), 273u, l, 0);
     }
     internal static unsafe void ToolCommandEleventh(CdrsTool* b)
     {
-        var i = dhz(GetParent(*(int*)((nint)b + 32)));
-        var l = (uint)((ushort)dhy((CWnd*)b) | 0x23980000u);
+        var i = CWnd_FromHandle(GetParent(*(int*)((nint)b + 32)));
+        var l = (uint)((ushort)CWnd_GetDlgCtrlID((CWnd*)b) | 0x23980000u);
         SendMessageW(*(int*)((nint)i + 32), 273u, l, 0);
     }
     internal static unsafe void ToolCommandTwelfth(CdrsTool* b)
     {
-        var i = dhz(GetParent(*(int*)((nint)b + 32)));
-        var l = (uint)((ushort)dhy((CWnd*)b) | 0x23990000u);
+        var i = CWnd_FromHandle(GetParent(*(int*)((nint)b + 32)));
+        var l = (uint)((ushort)CWnd_GetDlgCtrlID((CWnd*)b) | 0x23990000u);
         SendMessageW(*(int*)((nint)i + 32), 273u, l, 0);
     }
     internal static unsafe void ToolCommandThirteenth(CdrsTool* b)
     {
-        var i = dhz(GetParent(*(int*)((nint)b + 32)));
-        var l = (uint)((ushort)dhy((CWnd*)b) | 0x239A0000u);
+        var i = CWnd_FromHandle(GetParent(*(int*)((nint)b + 32)));
+        var l = (uint)((ushort)CWnd_GetDlgCtrlID((CWnd*)b) | 0x239A0000u);
         SendMessageW(*(int*)((nint)i + 32), 273u, l, 0);
     }
     internal static unsafe void ToolCommandFourteenth(CdrsTool* b)
     {
-        var i = dhz(GetParent(*(int*)((nint)b + 32)));
-        var l = (uint)((ushort)dhy((CWnd*)b) | 0x239B0000u);
+        var i = CWnd_FromHandle(GetParent(*(int*)((nint)b + 32)));
+        var l = (uint)((ushort)CWnd_GetDlgCtrlID((CWnd*)b) | 0x239B0000u);
         SendMessageW(*(int*)((nint)i + 32), 273u, l, 0);
     }
     internal static unsafe void ToolCommandFifteenth(CdrsTool* b)
     {
-        var i = dhz(GetParent(*(int*)((nint)b + 32)));
-        var l = (uint)((ushort)dhy((CWnd*)b) | 0x239C0000u);
+        var i = CWnd_FromHandle(GetParent(*(int*)((nint)b + 32)));
+        var l = (uint)((ushort)CWnd_GetDlgCtrlID((CWnd*)b) | 0x239C0000u);
         SendMessageW(*(int*)((nint)i + 32), 273u, l, 0);
     }
     internal static unsafe void ToolCommandSixteenth(CdrsTool* b)
     {
-        var i = dhz(GetParent(*(int*)((nint)b + 32)));
-        var l = (uint)((ushort)dhy((CWnd*)b) | 0x239D0000u);
+        var i = CWnd_FromHandle(GetParent(*(int*)((nint)b + 32)));
+        var l = (uint)((ushort)CWnd_GetDlgCtrlID((CWnd*)b) | 0x239D0000u);
         SendMessageW(*(int*)((nint)i + 32), 273u, l, 0);
     }
     internal static unsafe void ToolCommandSeventeenth(CdrsTool* b)
     {
-        var i = dhz(GetParent(*(int*)((nint)b + 32)));
-        var l = (uint)((ushort)dhy((CWnd*)b) | 0x239E0000u);
+        var i = CWnd_FromHandle(GetParent(*(int*)((nint)b + 32)));
+        var l = (uint)((ushort)CWnd_GetDlgCtrlID((CWnd*)b) | 0x239E0000u);
         SendMessageW(*(int*)((nint)i + 32), 273u, l, 0);
     }
     internal static unsafe void ToolCommandEighteenth(CdrsTool* b)
     {
-        var i = dhz(GetParent(*(int*)((nint)b + 32)));
-        var l = (uint)((ushort)dhy((CWnd*)b) | 0x239F0000u);
+        var i = CWnd_FromHandle(GetParent(*(int*)((nint)b + 32)));
+        var l = (uint)((ushort)CWnd_GetDlgCtrlID((CWnd*)b) | 0x239F0000u);
         SendMessageW(*(int*)((nint)i + 32), 273u, l, 0);
     }
     internal static unsafe void ToolCommandNineteenth(CdrsTool* b)
     {
-        var i = dhz(GetParent(*(int*)((nint)b + 32)));
-        var l = (uint)((ushort)dhy((CWnd*)b) | 0x23A00000u);
+        var i = CWnd_FromHandle(GetParent(*(int*)((nint)b + 32)));
+        var l = (uint)((ushort)CWnd_GetDlgCtrlID((CWnd*)b) | 0x23A00000u);
         SendMessageW(*(int*)((nint)i + 32), 273u, l, 0);
     }
 
-    internal static unsafe void OnToolSize(CdrsTool* b, uint nType, int cx, int cy) { djf((CWnd*)b); cik(b); }
-    internal static unsafe CRuntimeClass* GetRuntimeClassFive() { return den(); }
+    internal static unsafe void OnToolSize(CdrsTool* b, uint nType, int cx, int cy) { CWnd_Default((CWnd*)b); cik(b); }
+    internal static unsafe CRuntimeClass* GetRuntimeClassFive() { return CDialog_GetThisClass(); }
     internal static unsafe void DoDataExchange(CdrsVideoDlg* b, CDataExchange* pDX) { }
     internal static unsafe AFX_MSGMAP* GetMessageMap(CdrsVideoDlg* b) { return cja(); }
 
     internal static unsafe int OnCreate(CdrsVideoDlg* b, tagCREATESTRUCTW* lpCreateStruct)
     {
-        if (cpx((CSkinDialog*)b, lpCreateStruct) == -1) { return -1; }
+        if (CSkinDialog_OnCreate((CSkinDialog*)b, lpCreateStruct) == -1) { return -1; }
         // Starts the window at 320 by 240 at the origin.
-        bop((CWnd*)b, 0, 0, 320, 240, 1);
+        CWnd_MoveWindow((CWnd*)b, 0, 0, 320, 240, 1);
         dmw((CWnd*)b, 0);
         return 0;
     }
@@ -838,9 +838,9 @@ internal partial class Module1
     /// </summary>
     internal static unsafe void OnDestroy(CdrsVideoDlg* b)
     {
-        ddn((CWnd*)b);
-        dee((CGdiObject*)((nint)b + 124));
-        dee((CGdiObject*)((nint)b + 116));
+        CWnd_OnDestroy((CWnd*)b);
+        CGdiObject_DeleteObject((CGdiObject*)((nint)b + 124));
+        CGdiObject_DeleteObject((CGdiObject*)((nint)b + 116));
         cje(b);
     }
 
@@ -850,7 +850,7 @@ internal partial class Module1
     /// </summary>
     internal static unsafe void OnSize(CdrsVideoDlg* b, uint nType, int cx, int cy)
     {
-        cpn((CSkinDialog*)b, nType, cx, cy);
+        CSkinDialog_OnSize((CSkinDialog*)b, nType, cx, cy);
         var i = (uint)*(int*)((nint)b + 324);
         if (i != 0)
         {
@@ -876,7 +876,7 @@ internal partial class Module1
         return dhb((CWnd*)b, message, wParam, lParam);
     }
 
-    internal static unsafe void CloseVideoDialog(CdrsVideoDlg* b) { cje(b); djf((CWnd*)b); }
+    internal static unsafe void CloseVideoDialog(CdrsVideoDlg* b) { cje(b); CWnd_Default((CWnd*)b); }
     internal static unsafe int OnInitDialog(CdrsVideoDlg* b) { ddt((CDialog*)b); return 1; }
     /// <summary>
     /// Returns 1, 0 or -1 from the sign of the combined products. For a=(0,0), b=(1,0), c=(0,1) the

@@ -89,7 +89,7 @@ internal partial class Module1
     }
     internal static unsafe CRuntimeClass* EmoticonWndGetBaseClass()
     {
-        return dkc();
+        return CWnd_GetThisClass();
     }
     internal static unsafe AFX_MSGMAP* EmoticonWndGetMessageMap(CEmoticonWnd* b)
     {
@@ -97,7 +97,7 @@ internal partial class Module1
     }
     internal static unsafe int EmoticonWndOnCreate(CEmoticonWnd* b, tagCREATESTRUCTW* lpCreateStruct)
     {
-        if (djf((CWnd*)b) == -1)
+        if (CWnd_Default((CWnd*)b) == -1)
         {
             return -1;
         }
@@ -189,7 +189,7 @@ internal partial class Module1
                 EmoticonWndSelectColor(b, id - 200);
             }
         }
-        return dgw((CWnd*)b, wParam, lParam);
+        return CDialog_OnCommand((CWnd*)b, wParam, lParam);
     }
     /// <summary>
     /// index must be 0 to 15. It writes into a table of 16 buttons spaced 96 bytes apart starting
@@ -378,7 +378,7 @@ internal partial class Module1
     }
     internal static unsafe void EmtColorBtnOnLButtonDown(CEmtColorBtn* b, uint nFlags, CPoint point)
     {
-        djf((CWnd*)b);
+        CWnd_Default((CWnd*)b);
     }
     /// <summary>
     /// Destroys the 4x3 table of icon handles at offset 968 and zeroes each slot, so calling this a
@@ -543,7 +543,7 @@ internal partial class Module1
     }
     internal static unsafe CRuntimeClass* CustomWndGetBaseClass()
     {
-        return dkc();
+        return CWnd_GetThisClass();
     }
     internal static unsafe CRuntimeClass* MenuBtnGetBaseClass()
     {
@@ -561,17 +561,17 @@ internal partial class Module1
     {
         *(int*)((nint)b + 88) = 1;
         InvalidateRect(*(int*)((nint)b + 32), 0, 0);
-        djf((CWnd*)b);
+        CWnd_Default((CWnd*)b);
     }
     internal static unsafe void MenuBtnOnMouseLeave(CMenuBtn* b)
     {
         *(int*)((nint)b + 88) = 0;
         InvalidateRect(*(int*)((nint)b + 32), 0, 0);
-        djf((CWnd*)b);
+        CWnd_Default((CWnd*)b);
     }
     internal static unsafe CRuntimeClass* MotorTorqueDlgGetBaseClass()
     {
-        return den();
+        return CDialog_GetThisClass();
     }
     internal static unsafe void MotorTorqueDlgDoDataExchange(CMotorTorqueDlg* b, CDataExchange* pDX)
     {
@@ -582,7 +582,7 @@ internal partial class Module1
     }
     internal static unsafe int MotorTorqueDlgOnCreate(CMotorTorqueDlg* b, tagCREATESTRUCTW* lpCreateStruct)
     {
-        if (cpx((CSkinDialog*)b, lpCreateStruct) == -1)
+        if (CSkinDialog_OnCreate((CSkinDialog*)b, lpCreateStruct) == -1)
         {
             return -1;
         }
@@ -603,11 +603,11 @@ internal partial class Module1
         {
             cnh(b, id - 200);
         }
-        return dgw((CWnd*)b, wParam, lParam);
+        return CDialog_OnCommand((CWnd*)b, wParam, lParam);
     }
     internal static unsafe CRuntimeClass* RgbWndGetBaseClass()
     {
-        return dkc();
+        return CWnd_GetThisClass();
     }
     internal static unsafe AFX_MSGMAP* RgbWndGetMessageMap(CRgbWnd* b)
     {
@@ -632,15 +632,15 @@ internal partial class Module1
         ushort id = (ushort)wParam;
         if ((ushort)(id - 9100) <= 2u)
         {
-            CWnd* parent = dhz(GetParent(*(int*)((nint)b + 32)));
-            ownId = (ushort)dhy((CWnd*)b);
+            CWnd* parent = CWnd_FromHandle(GetParent(*(int*)((nint)b + 32)));
+            ownId = (ushort)CWnd_GetDlgCtrlID((CWnd*)b);
             SendMessageW(*(int*)((nint)parent + 32), 273u, ownId, 0);
         }
-        return dgw((CWnd*)b, wParam, lParam);
+        return CDialog_OnCommand((CWnd*)b, wParam, lParam);
     }
     internal static unsafe CRuntimeClass* ServoLedWndGetBaseClass()
     {
-        return dkc();
+        return CWnd_GetThisClass();
     }
     internal static unsafe AFX_MSGMAP* ServoLedWndGetMessageMap(CServoLedWnd* b)
     {
@@ -665,7 +665,7 @@ internal partial class Module1
         {
             ServoLedWndForwardThird(b);
         }
-        return dgw((CWnd*)b, wParam, lParam);
+        return CDialog_OnCommand((CWnd*)b, wParam, lParam);
     }
     /// <summary>
     /// When the first flag at offset 192 is set, the three flags that follow are cleared and their
@@ -679,33 +679,33 @@ internal partial class Module1
             *(int*)((nint)b + 316) = 0;
             *(int*)((nint)b + 440) = 0;
             *(int*)((nint)b + 564) = 0;
-            dds((CWnd*)((nint)b + 208), 5);
-            dds((CWnd*)((nint)b + 332), 5);
-            dds((CWnd*)((nint)b + 456), 5);
+            CWnd_ShowWindow((CWnd*)((nint)b + 208), 5);
+            CWnd_ShowWindow((CWnd*)((nint)b + 332), 5);
+            CWnd_ShowWindow((CWnd*)((nint)b + 456), 5);
         }
         else
         {
-            dds((CWnd*)((nint)b + 208), 0);
-            dds((CWnd*)((nint)b + 332), 0);
-            dds((CWnd*)((nint)b + 456), 0);
+            CWnd_ShowWindow((CWnd*)((nint)b + 208), 0);
+            CWnd_ShowWindow((CWnd*)((nint)b + 332), 0);
+            CWnd_ShowWindow((CWnd*)((nint)b + 456), 0);
         }
     }
     internal static unsafe void ServoLedWndForwardFirst(CServoLedWnd* b)
     {
-        CWnd* parent = dhz(GetParent(*(int*)((nint)b + 32)));
-        uint ownId = (ushort)dhy((CWnd*)b);
+        CWnd* parent = CWnd_FromHandle(GetParent(*(int*)((nint)b + 32)));
+        uint ownId = (ushort)CWnd_GetDlgCtrlID((CWnd*)b);
         SendMessageW(*(int*)((nint)parent + 32), 273u, ownId, 0);
     }
     internal static unsafe void ServoLedWndForwardSecond(CServoLedWnd* b)
     {
-        CWnd* parent = dhz(GetParent(*(int*)((nint)b + 32)));
-        uint ownId = (ushort)dhy((CWnd*)b);
+        CWnd* parent = CWnd_FromHandle(GetParent(*(int*)((nint)b + 32)));
+        uint ownId = (ushort)CWnd_GetDlgCtrlID((CWnd*)b);
         SendMessageW(*(int*)((nint)parent + 32), 273u, ownId, 0);
     }
     internal static unsafe void ServoLedWndForwardThird(CServoLedWnd* b)
     {
-        CWnd* parent = dhz(GetParent(*(int*)((nint)b + 32)));
-        uint ownId = (ushort)dhy((CWnd*)b);
+        CWnd* parent = CWnd_FromHandle(GetParent(*(int*)((nint)b + 32)));
+        uint ownId = (ushort)CWnd_GetDlgCtrlID((CWnd*)b);
         SendMessageW(*(int*)((nint)parent + 32), 273u, ownId, 0);
     }
     internal static unsafe void ServoLedWndReset(CServoLedWnd* b)
@@ -714,14 +714,14 @@ internal partial class Module1
         *(int*)((nint)b + 316) = 0;
         *(int*)((nint)b + 440) = 0;
         *(int*)((nint)b + 564) = 0;
-        dds((CWnd*)((nint)b + 208), 0);
-        dds((CWnd*)((nint)b + 332), 0);
-        dds((CWnd*)((nint)b + 456), 0);
+        CWnd_ShowWindow((CWnd*)((nint)b + 208), 0);
+        CWnd_ShowWindow((CWnd*)((nint)b + 332), 0);
+        CWnd_ShowWindow((CWnd*)((nint)b + 456), 0);
         InvalidateRect(*(int*)((nint)b + 116), 0, 0);
     }
     internal static unsafe CRuntimeClass* ServoMotorWndGetBaseClass()
     {
-        return dkc();
+        return CWnd_GetThisClass();
     }
     internal static unsafe AFX_MSGMAP* ServoMotorWndGetMessageMap(CServoMotorWnd* b)
     {
@@ -733,11 +733,11 @@ internal partial class Module1
         ushort id = (ushort)wParam;
         if ((ushort)(id - 9100) <= 1u)
         {
-            CWnd* parent = dhz(GetParent(*(int*)((nint)b + 32)));
-            ownId = (ushort)dhy((CWnd*)b);
+            CWnd* parent = CWnd_FromHandle(GetParent(*(int*)((nint)b + 32)));
+            ownId = (ushort)CWnd_GetDlgCtrlID((CWnd*)b);
             SendMessageW(*(int*)((nint)parent + 32), 273u, ownId, 0);
         }
-        return dgw((CWnd*)b, wParam, lParam);
+        return CDialog_OnCommand((CWnd*)b, wParam, lParam);
     }
     /// <summary>
     /// The RGB block sits 96 bytes into this window. It uses the same field offsets as the RGB
@@ -797,9 +797,9 @@ internal partial class Module1
     }
     internal static unsafe void SkinDialogOnDestroy(CSkinDialog* b)
     {
-        ddn((CWnd*)b);
-        dee((CGdiObject*)((nint)b + 124));
-        dee((CGdiObject*)((nint)b + 116));
+        CWnd_OnDestroy((CWnd*)b);
+        CGdiObject_DeleteObject((CGdiObject*)((nint)b + 124));
+        CGdiObject_DeleteObject((CGdiObject*)((nint)b + 116));
     }
     /// <summary>
     /// 12582912 is WS_CAPTION. The custom frame is drawn only for windows that have a caption.
@@ -838,7 +838,7 @@ internal partial class Module1
             cpq(b);
             return 1;
         }
-        return djf((CWnd*)b);
+        return CWnd_Default((CWnd*)b);
     }
     internal static unsafe int SkinDialogOnSetCursor(CSkinDialog* b, CWnd* pWnd, uint nHitTest, uint message)
     {
@@ -864,7 +864,7 @@ internal partial class Module1
         {
             return 1;
         }
-        return djf((CWnd*)b);
+        return CWnd_Default((CWnd*)b);
     }
     /// <summary>
     /// While the cursor is over a sizing border, the hover flag is left set.
@@ -888,7 +888,7 @@ internal partial class Module1
         // Message 49 is WM_GETFONT. It returns a null font when the control uses the system font.
         return (CFont*)dok(SendMessageW(*(int*)((nint)b + 32), 49u, 0u, 0));
     }
-    internal static unsafe void RegisterExitHandler()
+    internal static unsafe void RegisterFileScopeDestructor()
     {
         _atexit_m((delegate*<void>)(&cqd));
     }
@@ -908,13 +908,13 @@ internal partial class Module1
     {
         *(int*)((nint)b + 104) = 1;
         InvalidateRect(*(int*)((nint)b + 32), 0, 0);
-        djf((CWnd*)b);
+        CWnd_Default((CWnd*)b);
     }
     internal static unsafe void ToolBtnOnMouseLeave(CToolBtn* b)
     {
         *(int*)((nint)b + 104) = 0;
         InvalidateRect(*(int*)((nint)b + 32), 0, 0);
-        djf((CWnd*)b);
+        CWnd_Default((CWnd*)b);
     }
     internal static unsafe D3DXMATRIX* D3DXMatrixConstruct(D3DXMATRIX* b)
     {

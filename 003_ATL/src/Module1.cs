@@ -574,7 +574,7 @@ internal partial class Module1
 
     internal unsafe static void AttachNumericEdit(CNumericEdit* @this) => der((CEdit*) @this);
 
-    internal unsafe static CRuntimeClass* GetRuntimeClassInfo() => den();
+    internal unsafe static CRuntimeClass* GetRuntimeClassInfo() => CDialog_GetThisClass();
 
     internal unsafe static void DoCalibrationDataExchange(CCalibrationDlg* @this, CDataExchange* pDX)
     {
@@ -657,13 +657,13 @@ internal partial class Module1
             {
                 uint uPasscode = (uint) (*(int*)((nint) @this + 0xE38));
                 if (0 != uPasscode)
-                    ddo(uPasscode, 1);
+                    EventModify(uPasscode, 1);
             }
             else
             {
                 uint uPasscode = (uint) (*(int*)((nint) @this + 0xE38));
                 if (0 != uPasscode)
-                    ddo(uPasscode, 2);
+                    EventModify(uPasscode, 2);
             }
         }
         return 0;
@@ -675,7 +675,7 @@ internal partial class Module1
     /// </summary>
     internal unsafe static void OnCalibrationDestroy(CCalibrationDlg* @this)
     {
-        ddn((CWnd*) @this);
+        CWnd_OnDestroy((CWnd*) @this);
         uint uThreadID = (uint) (*(int*)((nint) @this + 0xE34));
         if (0 != uThreadID)
         {
@@ -742,7 +742,7 @@ internal partial class Module1
 
     internal unsafe static void EnableWindowInput(CWnd* obj) => EnableWindow(*(int*)((nint) obj + 0x20), 1);
 
-    internal unsafe static CRuntimeClass* GetWindowRuntimeClass() => den();
+    internal unsafe static CRuntimeClass* GetWindowRuntimeClass() => CDialog_GetThisClass();
 
     internal unsafe static void ExchangeConfigData(CConfigDlg* @this, CDataExchange* pDX)
     {
@@ -767,10 +767,10 @@ internal partial class Module1
 
     internal unsafe static void NotifyParentConfigChanged(CConfigDlg* @this)
     {
-        CWnd* pParent = dhz(GetParent(*(int*)((nint) @this + 0x20)));
+        CWnd* pParent = CWnd_FromHandle(GetParent(*(int*)((nint) @this + 0x20)));
         // The command id packs the dialog id in the low word and notification code 0x66 in the
         // high word, sent as message 273 to the parent.
-        uint nIDCtrl = (ushort) dhy((CWnd*) @this) | 0x660000u;
+        uint nIDCtrl = (ushort) CWnd_GetDlgCtrlID((CWnd*) @this) | 0x660000u;
         SendMessageW(*(int*)((nint) pParent + 0x20), 273, nIDCtrl, 0);
     }
 
@@ -782,8 +782,8 @@ internal partial class Module1
     {
         ddr((CWnd*) @this, 1);
         g_mpsuId = *(int*)((nint) @this + 0x6E0);
-        CWnd* pParent = dhz(GetParent(*(int*)((nint) @this + 0x20)));
-        uint nIDCtrl = (ushort) dhy((CWnd*) @this) | 0x660000u;
+        CWnd* pParent = CWnd_FromHandle(GetParent(*(int*)((nint) @this + 0x20)));
+        uint nIDCtrl = (ushort) CWnd_GetDlgCtrlID((CWnd*) @this) | 0x660000u;
         SendMessageW(*(int*)((nint) pParent + 0x20), 273, nIDCtrl, 0);
     }
 
@@ -793,7 +793,7 @@ internal partial class Module1
     /// </summary>
     internal unsafe static void OnConfigDestroy(CConfigDlg* @this)
     {
-        ddn((CWnd*) @this);
+        CWnd_OnDestroy((CWnd*) @this);
         uint uThreadID = (uint) (*(int*)((nint) @this + 0x2E0));
         if (0 != uThreadID)
         {

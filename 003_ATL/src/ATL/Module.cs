@@ -223,7 +223,7 @@ internal unsafe partial class Module1
 
     internal static unsafe CRuntimeClass* GetRenderRuntimeClass()
     {
-        return dkc();
+        return CWnd_GetThisClass();
     }
 
     internal static unsafe AFX_MSGMAP* GetRenderMessageMap(CRenderWnd* window)
@@ -233,7 +233,7 @@ internal unsafe partial class Module1
 
     internal static unsafe void DestroyRenderWindow(CRenderWnd* window)
     {
-        ddn((CWnd*)window);
+        CWnd_OnDestroy((CWnd*)window);
         cuv(window);
     }
 
@@ -260,13 +260,13 @@ internal unsafe partial class Module1
             ZoomInCamera(window);
         else
             ZoomOutCamera(window);
-        return djf((CWnd*)window);
+        return CWnd_Default((CWnd*)window);
     }
 
     internal static unsafe void RequestRedraw(CRenderWnd* window)
     {
         InvalidateRect(*(HWND__**)((byte*)window + 32), null, 1);
-        djf((CWnd*)window);
+        CWnd_Default((CWnd*)window);
     }
 
     internal static unsafe void UpdateScrollState(CRenderWnd* window)
@@ -307,7 +307,7 @@ internal unsafe partial class Module1
             *(int*)((byte*)window + 10232) = 0;
             ReleaseCapture();
         }
-        djf((CWnd*)window);
+        CWnd_Default((CWnd*)window);
     }
 
     internal static unsafe int GetSelectedMotorId(CRenderWnd* window)
@@ -353,7 +353,7 @@ internal unsafe partial class Module1
     {
         // The 4-byte proxy holds a pointer back to `buffer`. If the allocation yields null, the
         // proxy stays null and the buffer stores null.
-        void* memory = @new(4u);
+        void* memory = OperatorNew(4u);
         std._Aux_cont* proxy = null;
         bool constructed = false;
         try
@@ -455,7 +455,7 @@ internal unsafe partial class Module1
 
     internal static unsafe CRuntimeClass* GetTimeLineRuntimeClass()
     {
-        return dkc();
+        return CWnd_GetThisClass();
     }
 
     internal static unsafe AFX_MSGMAP* GetTimeLineMessageMap(CTimeLineWnd* window)
@@ -465,7 +465,7 @@ internal unsafe partial class Module1
 
     internal static unsafe void DestroyTimeLineWindow(CTimeLineWnd* window)
     {
-        ddn((CWnd*)window);
+        CWnd_OnDestroy((CWnd*)window);
     }
 
     internal static unsafe int FrameToScreenX(CTimeLineWnd* window, int frame)
@@ -550,7 +550,7 @@ internal unsafe partial class Module1
 
     internal static unsafe void OnSizeTimeLine(CTimeLineWnd* window, uint nType, int cx, int cy)
     {
-        djf((CWnd*)window);
+        CWnd_Default((CWnd*)window);
         // The client rectangle at 84 is refreshed before the layout is recomputed, because the
         // coordinate functions above read its width.
         SetRect((tagRECT*)((byte*)window + 84), 0, 0, cx, cy);
@@ -559,13 +559,13 @@ internal unsafe partial class Module1
 
     internal static unsafe int OnMouseWheelTimeLine(CTimeLineWnd* window, uint nFlags, short zDelta, CPoint pt)
     {
-        return djf((CWnd*)window);
+        return CWnd_Default((CWnd*)window);
     }
 
     internal static unsafe void OnLeftButtonUpTimeLine(CTimeLineWnd* window, uint nFlags, CPoint point)
     {
         cyy(window, nFlags, point);
-        djf((CWnd*)window);
+        CWnd_Default((CWnd*)window);
     }
 
     internal static unsafe int GetPixelsPerFrame(CTimeLineWnd* window, int zoomStep)
@@ -588,12 +588,12 @@ internal unsafe partial class Module1
 
     internal static unsafe void OnIdleUpdateTimeLine(CTimeLineWnd* window)
     {
-        djf((CWnd*)window);
+        CWnd_Default((CWnd*)window);
     }
 
     internal static unsafe void OnLeftButtonDownTimeLine(CTimeLineWnd* window, uint nFlags, CPoint point)
     {
-        djf((CWnd*)window);
+        CWnd_Default((CWnd*)window);
     }
 
     internal static unsafe AFX_MSGMAP* GetTimeLine2MessageMap(CTimeLine2Wnd* window)
@@ -618,7 +618,7 @@ internal unsafe partial class Module1
             }
         }
         InvalidateRect(*(HWND__**)(w + 32), null, 1);
-        djf((CWnd*)window);
+        CWnd_Default((CWnd*)window);
     }
 
     internal static unsafe void OnLeftButtonUpTimeLine2(CTimeLine2Wnd* window, uint nFlags, CPoint point)
@@ -703,14 +703,14 @@ internal unsafe partial class Module1
         *(int*)((byte*)button + 120) = 1;
         // Passing 0 for erase redraws without clearing the background first.
         InvalidateRect(*(HWND__**)((byte*)button + 32), null, 0);
-        djf((CWnd*)button);
+        CWnd_Default((CWnd*)button);
     }
 
     internal static unsafe void OnLeftButtonUpButton(CHButton* button)
     {
         *(int*)((byte*)button + 120) = 0;
         InvalidateRect(*(HWND__**)((byte*)button + 32), null, 0);
-        djf((CWnd*)button);
+        CWnd_Default((CWnd*)button);
     }
 
     internal static unsafe int OnEraseBackgroundButton(CHButton* button, CDC* pDC)
@@ -726,12 +726,12 @@ internal unsafe partial class Module1
         if (*(int*)((byte*)button + 104) == 1)
         {
             *(int*)((byte*)button + 108) = *(int*)((byte*)button + 108) == 0 ? 1 : 0;
-            CWnd* parent = dhz(GetParent(*(HWND__**)((byte*)button + 32)));
+            CWnd* parent = CWnd_FromHandle(GetParent(*(HWND__**)((byte*)button + 32)));
             // The control id is reduced to 16 bits, because WM_COMMAND carries it in the low word.
-            uint controlId = (ushort)dhy((CWnd*)button);
+            uint controlId = (ushort)CWnd_GetDlgCtrlID((CWnd*)button);
             SendMessageW(*(HWND__**)((byte*)parent + 32), WM_COMMAND, controlId, 0);
         }
-        djf((CWnd*)button);
+        CWnd_Default((CWnd*)button);
     }
 }
 
