@@ -3,9 +3,7 @@ using System.Windows.Forms;
 using System.Drawing.Imaging;
 
 using CsGL.OpenGL;
-using CDaldarexMathFunction;
 using CDaldarexInverseKinematicsFunction;
-using CDaldarexConvertFunction;
 
 namespace CDaldarexDesignerFunction
 {
