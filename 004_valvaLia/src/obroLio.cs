@@ -643,9 +643,9 @@ namespace valvaLia
                                                 string strFolder;
 
                                                 if (pData[0] == 0)
-                                                    strFolder = "\\master\\";
+                                                    strFolder = "/master/";
                                                 else
-                                                    strFolder = "\\user\\";
+                                                    strFolder = "/user/";
 
                                                 DirectoryInfo di = new DirectoryInfo(m_strOrgPath + strFolder);
 
@@ -715,13 +715,14 @@ namespace valvaLia
                                             if (nLen > _ADDRESS_TORQUE_CONTROL)
                                             {
                                                 int nDataLen;
-                                                nDataLen = nLen - _ADDRESS_TORQUE_CONTROL;
+                                                nDataLen = nLen - _ADDRESS_PRESENT_CONTROL_MODE;
 
                                                 int i;
                                                 i = 0;
 
                                                 int nOption;
                                                 nOption = pData[i++];
+                                                i += 4;  // current file, file count
 
                                                 if (nOption == 0 || nOption == 1)
                                                 {
@@ -736,9 +737,9 @@ namespace valvaLia
                                                     string pdir;
 
                                                     if (nOption == 0)
-                                                        pdir = "master\\";
+                                                        pdir = "master/";
                                                     else
-                                                        pdir = "user\\";
+                                                        pdir = "user/";
 
                                                     DirectoryInfo di = new DirectoryInfo(pdir);
 
@@ -790,12 +791,12 @@ namespace valvaLia
                                                 string strFolder;
 
                                                 if (pData[0] != 0)
-                                                    strFolder = "\\user\\";
+                                                    strFolder = "/user/";
                                                 else
-                                                    strFolder = "\\master\\";
+                                                    strFolder = "/master/";
 
 
-                                                filePath = m_strOrgPath + strFolder;
+                                                filePath = m_strOrgPath + strFolder + System.Text.Encoding.Default.GetString(pData, 1, _SIZE_FILENAME).Trim('\0');
 
                                                 FileInfo fileInfo = new FileInfo(filePath);
 
@@ -2284,14 +2285,14 @@ namespace valvaLia
                                                     string sDirectory;
 
                                                     if (m_nCurrentPort == 7000) // Task
-                                                        sDirectory = "task\\";
+                                                        sDirectory = "task/";
                                                     else                        // Motion
-                                                        sDirectory = "motion\\";
+                                                        sDirectory = "motion/";
 
                                                     if (nOption == 0)
-                                                        sDirectory += "master\\";
+                                                        sDirectory += "master/";
                                                     else
-                                                        sDirectory += "user\\";
+                                                        sDirectory += "user/";
 
                                                     DirectoryInfo di = new DirectoryInfo(sDirectory);
 
