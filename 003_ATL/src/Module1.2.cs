@@ -259,9 +259,17 @@ internal partial class Module1 {
     internal static unsafe AFX_MSGMAP* GetDownloadDlgMessageMap(CDownloadDlg* dialog) {
         return CDownloadDlg_GetMessageMap();
     }
+    private static nint downloadDlgMessageMap;
+    internal static unsafe AFX_MSGMAP* CDownloadDlg_GetMessageMap() {
+        return GetClassMessageMap(ref downloadDlgMessageMap);
+    }
     internal static unsafe void OnDownloadDlgSize(CDownloadDlg* dialog, uint nType, int cx, int cy) {
         CWnd_Default((CWnd*)dialog);
         CDownloadDlg_DragCenter(dialog);
+    }
+    internal static unsafe void CDownloadDlg_DragCenter(CDownloadDlg* dialog) {
+        // The dialog is repainted with erase at its new size.
+        InvalidateWindow((CWnd*)dialog, 1);
     }
     internal static unsafe int OnDownloadDlgCommand(CDownloadDlg* dialog, uint wParam, int lParam) {
         // Only a wParam of 0 is handled. It marks the worker as finished by clearing the thread
@@ -366,6 +374,10 @@ internal partial class Module1 {
     internal static unsafe AFX_MSGMAP* GetCdrs3dDlgMessageMap(Cdrs3dDlg* dialog) {
         return Cdrs3dDlg_GetMessageMap();
     }
+    private static nint cdrs3dDlgMessageMap;
+    internal static unsafe AFX_MSGMAP* Cdrs3dDlg_GetMessageMap() {
+        return GetClassMessageMap(ref cdrs3dDlgMessageMap);
+    }
     internal static unsafe void OnCdrs3dDlgSize(Cdrs3dDlg* dialog, uint nType, int cx, int cy) {
         CSkinDialog_OnSize((CSkinDialog*)dialog, nType, cx, cy);
         CWnd* renderWindow = (CWnd*)((nint)dialog + 324);
@@ -404,6 +416,10 @@ internal partial class Module1 {
     internal static unsafe AFX_MSGMAP* GetCdrs3DWndMessageMap(Cdrs3DWnd* window) {
         return Cdrs3DWnd_GetMessageMap();
     }
+    private static nint cdrs3DWndMessageMap;
+    internal static unsafe AFX_MSGMAP* Cdrs3DWnd_GetMessageMap() {
+        return GetClassMessageMap(ref cdrs3DWndMessageMap);
+    }
     internal static unsafe int OnCdrs3DWndCreate(Cdrs3DWnd* window, tagCREATESTRUCTW* lpCreateStruct) {
         if (CWnd_Default((CWnd*)window) == -1)
         {
@@ -415,6 +431,11 @@ internal partial class Module1 {
     internal static unsafe void OnCdrs3DWndSize(Cdrs3DWnd* window, uint nType, int cx, int cy) {
         CWnd_Default((CWnd*)window);
         Cdrs3DWnd_drawBackGround(window);
+    }
+    internal static unsafe void Cdrs3DWnd_drawBackGround(Cdrs3DWnd* window) {
+        // OnEraseBkgnd leaves the background to the paint, so the window is repainted with erase
+        // at its new size.
+        InvalidateWindow((CWnd*)window, 1);
     }
     internal static unsafe int OnCdrs3DWndEraseBkgnd(Cdrs3DWnd* window, CDC* pDC) {
         // Returning 1 reports the background as erased, so the default erase is skipped and the
@@ -448,6 +469,12 @@ internal partial class Module1 {
         }
         return CDialog_OnCommand((CWnd*)dialog, wParam, lParam);
     }
+    internal static unsafe void CdrsConfigDlg_OnMsg(CdrsConfigDlg* dialog) {
+        // The config change is passed up with the same code 102, under this dialog's own id.
+        CWnd* parent = CWnd_FromHandle(GetParent(*(int*)((nint)dialog + 32)));
+        uint command = (ushort)CWnd_GetDlgCtrlID((CWnd*)dialog) | 0x660000u;
+        SendMessageW(*(int*)((nint)parent + 32), 273u, command, 0);
+    }
     internal static unsafe CRuntimeClass* GetControlDlgClass() {
         return CDialog_GetThisClass();
     }
@@ -457,11 +484,18 @@ internal partial class Module1 {
         CSkinDialog_OnSize((CSkinDialog*)dialog, nType, cx, cy);
         CdrsControlDlg_DragCenter(dialog);
     }
+    internal static unsafe void CdrsControlDlg_DragCenter(CdrsControlDlg* dialog) {
+        InvalidateWindow((CWnd*)dialog, 1);
+    }
     internal static unsafe CRuntimeClass* GetCdrsControlDlgClass() {
         return CWnd_GetThisClass();
     }
     internal static unsafe AFX_MSGMAP* GetCdrsControlMenuMessageMap(CdrsControlMenu* menu) {
         return CdrsControlMenu_GetMessageMap();
+    }
+    private static nint cdrsControlMenuMessageMap;
+    internal static unsafe AFX_MSGMAP* CdrsControlMenu_GetMessageMap() {
+        return GetClassMessageMap(ref cdrsControlMenuMessageMap);
     }
     internal static unsafe int OnCdrsControlMenuCommand(CdrsControlMenu* menu, uint wParam, int lParam) {
         ushort commandId = (ushort)wParam;
@@ -504,6 +538,10 @@ internal partial class Module1 {
     internal static unsafe AFX_MSGMAP* GetCdrsEditMessageMap(CdrsEdit* edit) {
         return CdrsEdit_GetMessageMap();
     }
+    private static nint cdrsEditMessageMap;
+    internal static unsafe AFX_MSGMAP* CdrsEdit_GetMessageMap() {
+        return GetClassMessageMap(ref cdrsEditMessageMap);
+    }
     internal static unsafe void OnCdrsEditChar(CdrsEdit* edit, uint nChar, uint nRepCnt, uint nFlags) {
         // Enter (13) sends message 1124 to the parent with the value at offset 84, and then hides
         // the edit. Escape (27) only hides it. In both cases the key still goes to default
@@ -534,6 +572,10 @@ internal partial class Module1 {
     internal static unsafe AFX_MSGMAP* GetEmoticonDlgMessageMap(CdrsEmoticonDlg* dialog) {
         return CdrsEmoticonDlg_GetMessageMap();
     }
+    private static nint cdrsEmoticonDlgMessageMap;
+    internal static unsafe AFX_MSGMAP* CdrsEmoticonDlg_GetMessageMap() {
+        return GetClassMessageMap(ref cdrsEmoticonDlgMessageMap);
+    }
     internal static unsafe int OnEmoticonDlgCommand(CdrsEmoticonDlg* dialog, uint wParam, int lParam) {
         ushort commandId = (ushort)wParam;
         if (200 == commandId)
@@ -549,6 +591,23 @@ internal partial class Module1 {
             bug(dialog);
         }
         return CDialog_OnCommand((CWnd*)dialog, wParam, lParam);
+    }
+    internal static unsafe void buc(CdrsEmoticonDlg* dialog) {
+        // Commands 200 to 202 go up to the parent with the command id as the code, under this
+        // dialog's own id.
+        CWnd* parent = CWnd_FromHandle(GetParent(*(int*)((nint)dialog + 32)));
+        uint command = (ushort)CWnd_GetDlgCtrlID((CWnd*)dialog) | 200u << 16;
+        SendMessageW(*(int*)((nint)parent + 32), 273u, command, 0);
+    }
+    internal static unsafe void bud(CdrsEmoticonDlg* dialog) {
+        CWnd* parent = CWnd_FromHandle(GetParent(*(int*)((nint)dialog + 32)));
+        uint command = (ushort)CWnd_GetDlgCtrlID((CWnd*)dialog) | 201u << 16;
+        SendMessageW(*(int*)((nint)parent + 32), 273u, command, 0);
+    }
+    internal static unsafe void bug(CdrsEmoticonDlg* dialog) {
+        CWnd* parent = CWnd_FromHandle(GetParent(*(int*)((nint)dialog + 32)));
+        uint command = (ushort)CWnd_GetDlgCtrlID((CWnd*)dialog) | 202u << 16;
+        SendMessageW(*(int*)((nint)parent + 32), 273u, command, 0);
     }
     internal static unsafe int OnEmoticonDlgNotify(CdrsEmoticonDlg* dialog, uint wParam, int lParam) {
         if (0u == wParam)
@@ -594,11 +653,19 @@ internal partial class Module1 {
     internal static unsafe AFX_MSGMAP* GetLedSoundWndMessageMap(CdrsLedSoundWnd* window) {
         return CdrsLedSoundWnd_GetMessageMap();
     }
+    private static nint cdrsLedSoundWndMessageMap;
+    internal static unsafe AFX_MSGMAP* CdrsLedSoundWnd_GetMessageMap() {
+        return GetClassMessageMap(ref cdrsLedSoundWndMessageMap);
+    }
     internal static unsafe CRuntimeClass* GetCdrsMenuClass() {
         return CWnd_GetThisClass();
     }
     internal static unsafe AFX_MSGMAP* GetCdrsMenuMessageMap(CdrsMenu* menu) {
         return CdrsMenu_GetMessageMap();
+    }
+    private static nint cdrsMenuMessageMap;
+    internal static unsafe AFX_MSGMAP* CdrsMenu_GetMessageMap() {
+        return GetClassMessageMap(ref cdrsMenuMessageMap);
     }
     internal static unsafe int OnCdrsMenuCommand(CdrsMenu* menu, uint wParam, int lParam) {
         ushort commandId = (ushort)wParam;
@@ -649,6 +716,43 @@ internal partial class Module1 {
         // The base OnCommand still runs after any match. An ID not listed here goes only to the
         // base handler.
         return CDialog_OnCommand((CWnd*)menu, wParam, lParam);
+    }
+    internal static unsafe void bvq(CdrsMenu* menu) {
+        // Buttons 100 to 106 send their place in the row as the code, 0 to 6, as the control menu
+        // sends 0 and 1 for its buttons 100 and 101.
+        CWnd* parent = CWnd_FromHandle(GetParent(*(int*)((nint)menu + 32)));
+        uint command = (ushort)CWnd_GetDlgCtrlID((CWnd*)menu);
+        SendMessageW(*(int*)((nint)parent + 32), 273u, command, 0);
+    }
+    internal static unsafe void bvr(CdrsMenu* menu) {
+        CWnd* parent = CWnd_FromHandle(GetParent(*(int*)((nint)menu + 32)));
+        uint command = (ushort)CWnd_GetDlgCtrlID((CWnd*)menu) | 65536u;
+        SendMessageW(*(int*)((nint)parent + 32), 273u, command, 0);
+    }
+    internal static unsafe void bvs(CdrsMenu* menu) {
+        CWnd* parent = CWnd_FromHandle(GetParent(*(int*)((nint)menu + 32)));
+        uint command = (ushort)CWnd_GetDlgCtrlID((CWnd*)menu) | 131072u;
+        SendMessageW(*(int*)((nint)parent + 32), 273u, command, 0);
+    }
+    internal static unsafe void bvt(CdrsMenu* menu) {
+        CWnd* parent = CWnd_FromHandle(GetParent(*(int*)((nint)menu + 32)));
+        uint command = (ushort)CWnd_GetDlgCtrlID((CWnd*)menu) | 196608u;
+        SendMessageW(*(int*)((nint)parent + 32), 273u, command, 0);
+    }
+    internal static unsafe void bvu(CdrsMenu* menu) {
+        CWnd* parent = CWnd_FromHandle(GetParent(*(int*)((nint)menu + 32)));
+        uint command = (ushort)CWnd_GetDlgCtrlID((CWnd*)menu) | 262144u;
+        SendMessageW(*(int*)((nint)parent + 32), 273u, command, 0);
+    }
+    internal static unsafe void bvv(CdrsMenu* menu) {
+        CWnd* parent = CWnd_FromHandle(GetParent(*(int*)((nint)menu + 32)));
+        uint command = (ushort)CWnd_GetDlgCtrlID((CWnd*)menu) | 327680u;
+        SendMessageW(*(int*)((nint)parent + 32), 273u, command, 0);
+    }
+    internal static unsafe void bvw(CdrsMenu* menu) {
+        CWnd* parent = CWnd_FromHandle(GetParent(*(int*)((nint)menu + 32)));
+        uint command = (ushort)CWnd_GetDlgCtrlID((CWnd*)menu) | 393216u;
+        SendMessageW(*(int*)((nint)parent + 32), 273u, command, 0);
     }
     internal static unsafe int OnCdrsMenuEraseBkgnd(CdrsMenu* menu, CDC* pDC) {
         return 1;

@@ -14,6 +14,16 @@ internal partial class Module1
         SendMessageW(*(int*)((nint)i + 32), 273u, l, 0);
     }
 
+    /// <summary>
+    /// Command 203 takes the code after those of 200 to 202 (0x8080 to 0x8083).
+    /// </summary>
+    internal static unsafe void bxr(CdrsMenu* b)
+    {
+        var i = CWnd_FromHandle(GetParent(*(int*)((nint)b + 32)));
+        var l = (uint)((ushort)CWnd_GetDlgCtrlID((CWnd*)b) | 0x80840000u);
+        SendMessageW(*(int*)((nint)i + 32), 273u, l, 0);
+    }
+
     internal static unsafe CPoint* InitPoint(CPoint* b, int initX, int initY)
     {
         *(int*)b = initX;
@@ -35,6 +45,24 @@ internal partial class Module1
         return b;
     }
     internal static unsafe void DestroyEmoticonData(EmoticonData* b) { dcy((ComHandle*)b); }
+
+    /// <summary>
+    /// COM and GDI+ are started first, and the GDI+ token is kept at +232 for ExitInstance. The main
+    /// dialog is then created through its own OnCreate and OnSize. It returns 0 once the dialog is
+    /// done, so no message loop runs and ExitInstance follows.
+    /// </summary>
+    internal static unsafe int InitInstance(CdrsMotionEditorApp* b)
+    {
+        CoInitialize(null);
+        var input = stackalloc uint[4] { 1u, 0u, 0u, 0u };
+        GdiplusStartup((uint*)((nint)b + 232), input, null);
+        var dlg = (CdrsMotionEditorDlg*)OperatorNew(270288u);
+        *(int*)((nint)dlg + 32) = CreateHostWindow(0, 0);
+        tagCREATESTRUCTW cs;
+        if (OnCreate(dlg, &cs) != -1)
+            OnSize(dlg, 0u, 1024, 768);
+        return 0;
+    }
 
     /// <summary>
     /// Shut GDI+ down with its startup token before COM is released, then let the base class
@@ -277,8 +305,19 @@ internal partial class Module1
     internal static unsafe void OnTimeLineReset(CTimeLine2Wnd* b) { }
     internal static unsafe void DoDataExchange(CdrsMotionEditorDlg* b, CDataExchange* pDX) { }
     internal static unsafe AFX_MSGMAP* GetMessageMap(CdrsMotionEditorDlg* b) { return cae(); }
+    private static nint motionEditorDlgMessageMap;
+    internal static unsafe AFX_MSGMAP* cae() { return GetClassMessageMap(ref motionEditorDlgMessageMap); }
     internal static unsafe HICON__* GetDialogIcon(CdrsMotionEditorDlg* b) { return (HICON__*)*(int*)((nint)b + 324); }
     internal static unsafe void OnSize(CdrsMotionEditorDlg* b, uint nType, int cx, int cy) { CSkinDialog_OnSize((CSkinDialog*)b, nType, cx, cy); caj(b); }
+    /// <summary>
+    /// The timelines recompute their layout, and the dialog is repainted with its children.
+    /// </summary>
+    internal static unsafe void caj(CdrsMotionEditorDlg* b)
+    {
+        czf((CTimeLineWnd*)((nint)b + 6184));
+        czf((CTimeLineWnd*)((nint)b + 7856));
+        InvalidateWindow((CWnd*)b, 1);
+    }
     /// <summary>
     /// Returning nonzero without painting skips the background erase, which the child views cover.
     /// </summary>
@@ -394,6 +433,7 @@ internal partial class Module1
     internal static unsafe void ClearRenderWindow(CdrsMotionEditorDlg* b) { cvu((CRenderWnd*)((nint)b + 9628)); }
     internal static unsafe void ResetMainRenderWindow(CdrsMotionEditorDlg* b) { cvt((CRenderWnd*)((nint)b + 9628)); }
     internal static unsafe void UpdateLayout(CdrsMotionEditorDlg* b) { ccl(b); }
+    internal static unsafe void ccl(CdrsMotionEditorDlg* b) { caj(b); }
     internal static unsafe void OnPreCreateHook(CdrsMotionEditorDlg* b) { }
 
     /// <summary>
@@ -420,6 +460,14 @@ internal partial class Module1
         ccf(b);
         return 0;
     }
+    /// <summary>
+    /// The id in wParam is handled as the command that it names.
+    /// </summary>
+    internal static unsafe void ccv(CdrsMotionEditorDlg* b, int nID) { SendMessageW(*(int*)((nint)b + 32), 273u, (uint)nID, 0); }
+    /// <summary>
+    /// The undo and redo states of the main render window are brought up to date.
+    /// </summary>
+    internal static unsafe void ccf(CdrsMotionEditorDlg* b) { UpdateScrollState((CRenderWnd*)((nint)b + 9628)); }
     internal static unsafe int OnHelpInfo(CdrsMotionEditorDlg* b, tagHELPINFO* pHelpInfo) { return 0; }
     internal static unsafe void OnMenuSelect(CdrsMotionEditorDlg* b, uint dwData, uint nCmd) { }
 
@@ -605,8 +653,12 @@ internal partial class Module1
     internal static unsafe void DoDataExchange(CdrsProgressDlg* b, CDataExchange* pDX) { DDX_Text(pDX, 1060, (ComHandle*)((nint)b + 116)); }
     internal static unsafe CRuntimeClass* GetRuntimeClassThree() { return CWnd_GetThisClass(); }
     internal static unsafe AFX_MSGMAP* GetMessageMap(CdrsServoWnd* b) { return cgt(); }
+    private static nint servoWndMessageMap;
+    internal static unsafe AFX_MSGMAP* cgt() { return GetClassMessageMap(ref servoWndMessageMap); }
     internal static unsafe CRuntimeClass* GetRuntimeClassFour() { return CWnd_GetThisClass(); }
     internal static unsafe AFX_MSGMAP* GetMessageMap(CdrsTool* b) { return chm(); }
+    private static nint toolMessageMap;
+    internal static unsafe AFX_MSGMAP* chm() { return GetClassMessageMap(ref toolMessageMap); }
 
     /// <summary>
     /// Only the low word of wParam, the command ID, is compared. Whether or not an ID matched, the
@@ -820,9 +872,12 @@ internal partial class Module1
     }
 
     internal static unsafe void OnToolSize(CdrsTool* b, uint nType, int cx, int cy) { CWnd_Default((CWnd*)b); cik(b); }
+    internal static unsafe void cik(CdrsTool* b) { InvalidateRect(*(int*)((nint)b + 32), 0, 1); }
     internal static unsafe CRuntimeClass* GetRuntimeClassFive() { return CDialog_GetThisClass(); }
     internal static unsafe void DoDataExchange(CdrsVideoDlg* b, CDataExchange* pDX) { }
     internal static unsafe AFX_MSGMAP* GetMessageMap(CdrsVideoDlg* b) { return cja(); }
+    private static nint videoDlgMessageMap;
+    internal static unsafe AFX_MSGMAP* cja() { return GetClassMessageMap(ref videoDlgMessageMap); }
 
     internal static unsafe int OnCreate(CdrsVideoDlg* b, tagCREATESTRUCTW* lpCreateStruct)
     {
@@ -877,6 +932,23 @@ internal partial class Module1
     }
 
     internal static unsafe void CloseVideoDialog(CdrsVideoDlg* b) { cje(b); CWnd_Default((CWnd*)b); }
+    /// <summary>
+    /// The video child at +324 is hidden and let go, so no frame message or size reaches it again.
+    /// </summary>
+    internal static unsafe void cje(CdrsVideoDlg* b)
+    {
+        var i = (uint)*(int*)((nint)b + 324);
+        if (i != 0)
+        {
+            CWnd_ShowWindow((CWnd*)i, 0);
+            *(int*)((nint)b + 324) = 0;
+        }
+    }
+    /// <summary>
+    /// The frame message goes on to the child's window.
+    /// </summary>
+    internal static unsafe void cma(uint child, uint wParam, int lParam) { SendMessageW(*(int*)((nint)child + 32), 32769u, wParam, lParam); }
+    internal static unsafe void cmb(uint child, int x, int y, int cx, int cy) { CWnd_MoveWindow((CWnd*)child, x, y, cx, cy, 1); }
     internal static unsafe int OnInitDialog(CdrsVideoDlg* b) { ddt((CDialog*)b); return 1; }
     /// <summary>
     /// Returns 1, 0 or -1 from the sign of the combined products. For a=(0,0), b=(1,0), c=(0,1) the

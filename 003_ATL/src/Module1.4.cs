@@ -95,6 +95,11 @@ internal partial class Module1
     {
         return cjy();
     }
+    private static nint emoticonWndMessageMap;
+    internal static unsafe AFX_MSGMAP* cjy()
+    {
+        return GetClassMessageMap(ref emoticonWndMessageMap);
+    }
     internal static unsafe int EmoticonWndOnCreate(CEmoticonWnd* b, tagCREATESTRUCTW* lpCreateStruct)
     {
         if (CWnd_Default((CWnd*)b) == -1)
@@ -105,6 +110,32 @@ internal partial class Module1
         ckd(b);
         cki(b);
         return 0;
+    }
+    /// <summary>
+    /// Creates the 16 colour buttons, whose handles sit 96 bytes apart from offset 2128, with the
+    /// ids 200 to 215 that EmoticonWndOnCommand turns into colours 0 to 15.
+    /// </summary>
+    internal static unsafe void ckc(CEmoticonWnd* b)
+    {
+        for (int index = 0; index < 16; index++)
+        {
+            *(int*)((nint)b + 2128 + index * 96) = CreateHostWindow(*(int*)((nint)b + 32), 200 + index);
+        }
+    }
+    /// <summary>
+    /// The grid starts empty.
+    /// </summary>
+    internal static unsafe void ckd(CEmoticonWnd* b)
+    {
+        EmoticonWndClearFirstHalf(b);
+        EmoticonWndClearSecondHalf(b);
+    }
+    /// <summary>
+    /// Colour 0 starts selected.
+    /// </summary>
+    internal static unsafe void cki(CEmoticonWnd* b)
+    {
+        EmoticonWndSelectColor(b, 0);
     }
     /// <summary>
     /// Zeroes cells 8 to 15 of the 16-cell grid that starts at offset 84, then repaints the whole
@@ -156,6 +187,17 @@ internal partial class Module1
             remaining = remaining - 1u;
         }
         while (remaining > 0u);
+        InvalidateRect(*(int*)((nint)b + 32), 0, 0);
+    }
+    /// <summary>
+    /// Command 104 clears all 16 cells, as 100 and 101 clear a half each, then repaints.
+    /// </summary>
+    internal static unsafe void ckh(CEmoticonWnd* b)
+    {
+        for (int index = 0; index < 16; index++)
+        {
+            *(int*)((nint)b + 84 + index * 4) = 0;
+        }
         InvalidateRect(*(int*)((nint)b + 32), 0, 0);
     }
     /// <summary>
@@ -412,6 +454,22 @@ internal partial class Module1
         while (row > 0u);
     }
     /// <summary>
+    /// Deletes the bitmaps whose handles sit 28 bytes apart from offset 16 to 940, each before its
+    /// BITMAP header, and zeroes each slot, as SkinGlobalDestroyIcons does for the icons.
+    /// </summary>
+    internal static unsafe void clp(CSkinGlobal* b)
+    {
+        for (nint offset = 16; offset <= 940; offset += 28)
+        {
+            uint handle = (uint)(*(int*)((nint)b + offset));
+            if (handle != 0u)
+            {
+                DeleteObject((void*)handle);
+                *(int*)((nint)b + offset) = 0;
+            }
+        }
+    }
+    /// <summary>
     /// Loads each bitmap resource with the module instance and stores the handle. It then fills the
     /// 24-byte BITMAP header that follows the handle, which holds the size used for drawing. A load
     /// that fails leaves a null handle, and GetObjectW then leaves the header unfilled.
@@ -419,7 +477,7 @@ internal partial class Module1
     internal static unsafe void SkinGlobalLoadBitmaps(CSkinGlobal* b)
     {
         clp(b);
-        void* bitmap;
+        int bitmap;
         bitmap = LoadImageW(*(int*)((nint)AfxGetModuleState() + 8), 142, 0u, 0, 0, 8256u);
         *(int*)((nint)b + 16) = bitmap;
         GetObjectW(bitmap, 24, (void*)((nint)b + 20));
@@ -523,7 +581,7 @@ internal partial class Module1
     internal static unsafe void SkinGlobalLoadIcons(CSkinGlobal* b)
     {
         SkinGlobalDestroyIcons(b);
-        HINSTANCE__* instance;
+        int instance;
         instance = *(int*)((nint)AfxGetModuleState() + 8);
         *(int*)((nint)b + 968) = LoadImageW(instance, 269, 1u, 16, 16, 8256u);
         instance = *(int*)((nint)AfxGetModuleState() + 8);
@@ -553,6 +611,11 @@ internal partial class Module1
     {
         return cmp();
     }
+    private static nint menuBtnMessageMap;
+    internal static unsafe AFX_MSGMAP* cmp()
+    {
+        return GetClassMessageMap(ref menuBtnMessageMap);
+    }
     internal static unsafe int MenuBtnOnEraseBkgnd(CMenuBtn* b, CDC* pDC)
     {
         return 1;
@@ -580,6 +643,11 @@ internal partial class Module1
     {
         return cnd();
     }
+    private static nint motorTorqueDlgMessageMap;
+    internal static unsafe AFX_MSGMAP* cnd()
+    {
+        return GetClassMessageMap(ref motorTorqueDlgMessageMap);
+    }
     internal static unsafe int MotorTorqueDlgOnCreate(CMotorTorqueDlg* b, tagCREATESTRUCTW* lpCreateStruct)
     {
         if (CSkinDialog_OnCreate((CSkinDialog*)b, lpCreateStruct) == -1)
@@ -605,6 +673,22 @@ internal partial class Module1
         }
         return CDialog_OnCommand((CWnd*)b, wParam, lParam);
     }
+    /// <summary>
+    /// The motor's command goes up to the parent as the code, under this dialog's own id: 100 plus
+    /// the index for the first range, 200 plus the index for the second.
+    /// </summary>
+    internal static unsafe void cng(CMotorTorqueDlg* b, int index)
+    {
+        CWnd* parent = CWnd_FromHandle(GetParent(*(int*)((nint)b + 32)));
+        uint command = (ushort)CWnd_GetDlgCtrlID((CWnd*)b) | (uint)(100 + index) << 16;
+        SendMessageW(*(int*)((nint)parent + 32), 273u, command, 0);
+    }
+    internal static unsafe void cnh(CMotorTorqueDlg* b, int index)
+    {
+        CWnd* parent = CWnd_FromHandle(GetParent(*(int*)((nint)b + 32)));
+        uint command = (ushort)CWnd_GetDlgCtrlID((CWnd*)b) | (uint)(200 + index) << 16;
+        SendMessageW(*(int*)((nint)parent + 32), 273u, command, 0);
+    }
     internal static unsafe CRuntimeClass* RgbWndGetBaseClass()
     {
         return CWnd_GetThisClass();
@@ -612,6 +696,11 @@ internal partial class Module1
     internal static unsafe AFX_MSGMAP* RgbWndGetMessageMap(CRgbWnd* b)
     {
         return cnw();
+    }
+    private static nint rgbWndMessageMap;
+    internal static unsafe AFX_MSGMAP* cnw()
+    {
+        return GetClassMessageMap(ref rgbWndMessageMap);
     }
     internal static unsafe void RgbWndSetColor(CRgbWnd* b, int red, int green, int blue)
     {
@@ -645,6 +734,11 @@ internal partial class Module1
     internal static unsafe AFX_MSGMAP* ServoLedWndGetMessageMap(CServoLedWnd* b)
     {
         return coh();
+    }
+    private static nint servoLedWndMessageMap;
+    internal static unsafe AFX_MSGMAP* coh()
+    {
+        return GetClassMessageMap(ref servoLedWndMessageMap);
     }
     internal static unsafe int ServoLedWndOnCommand(CServoLedWnd* b, uint wParam, int lParam)
     {
@@ -727,6 +821,11 @@ internal partial class Module1
     {
         return cow();
     }
+    private static nint servoMotorWndMessageMap;
+    internal static unsafe AFX_MSGMAP* cow()
+    {
+        return GetClassMessageMap(ref servoMotorWndMessageMap);
+    }
     internal static unsafe int ServoMotorWndOnCommand(CServoMotorWnd* b, uint wParam, int lParam)
     {
         uint ownId;
@@ -771,6 +870,31 @@ internal partial class Module1
     {
         return cpj();
     }
+    private static nint skinDialogMessageMap;
+    internal static unsafe AFX_MSGMAP* cpj()
+    {
+        return GetClassMessageMap(ref skinDialogMessageMap);
+    }
+    /// <summary>
+    /// The base OnCreate of the skinned dialogs: -1 when the default creation fails, else 0.
+    /// </summary>
+    internal static unsafe int CSkinDialog_OnCreate(CSkinDialog* b, tagCREATESTRUCTW* lpCreateStruct)
+    {
+        if (CWnd_Default((CWnd*)b) == -1)
+        {
+            return -1;
+        }
+        return 0;
+    }
+    /// <summary>
+    /// The base OnSize: the default sizing runs, then the skinned frame and client are repainted
+    /// at the new size.
+    /// </summary>
+    internal static unsafe void CSkinDialog_OnSize(CSkinDialog* b, uint nType, int cx, int cy)
+    {
+        CWnd_Default((CWnd*)b);
+        InvalidateWindow((CWnd*)b, 1);
+    }
     /// <summary>
     /// Controls whose runtime class derives from the one that dnz returns get the dialog's own
     /// brush, kept at offset 124. All other controls get the default brush.
@@ -791,7 +915,7 @@ internal partial class Module1
             {
                 handle = *(int*)((nint)brush + 4);
             }
-            return handle;
+            return (HBRUSH__*)handle;
         }
         return defaultBrush;
     }
@@ -800,6 +924,12 @@ internal partial class Module1
         CWnd_OnDestroy((CWnd*)b);
         CGdiObject_DeleteObject((CGdiObject*)((nint)b + 124));
         CGdiObject_DeleteObject((CGdiObject*)((nint)b + 116));
+    }
+    /// <summary>
+    /// The skinned frame, drawn in place of the default one.
+    /// </summary>
+    internal static unsafe void cpq(CSkinDialog* b)
+    {
     }
     /// <summary>
     /// 12582912 is WS_CAPTION. The custom frame is drawn only for windows that have a caption.
@@ -892,6 +1022,22 @@ internal partial class Module1
     {
         _atexit_m((delegate*<void>)(&cqd));
     }
+    /// <summary>
+    /// The skin that the skinned dialogs share, a CSkinGlobal block once one is made.
+    /// </summary>
+    internal static nint skinGlobal;
+    /// <summary>
+    /// The skin's destructor, run at exit: its bitmaps and icons are freed.
+    /// </summary>
+    internal static unsafe void cqd()
+    {
+        CSkinGlobal* skin = (CSkinGlobal*)skinGlobal;
+        if (skin != null)
+        {
+            clp(skin);
+            SkinGlobalDestroyIcons(skin);
+        }
+    }
     internal static unsafe CRuntimeClass* ToolBtnGetBaseClass()
     {
         return dnz();
@@ -899,6 +1045,11 @@ internal partial class Module1
     internal static unsafe AFX_MSGMAP* ToolBtnGetMessageMap(CToolBtn* b)
     {
         return cqq();
+    }
+    private static nint toolBtnMessageMap;
+    internal static unsafe AFX_MSGMAP* cqq()
+    {
+        return GetClassMessageMap(ref toolBtnMessageMap);
     }
     internal static unsafe int ToolBtnOnEraseBkgnd(CToolBtn* b, CDC* pDC)
     {

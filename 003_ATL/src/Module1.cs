@@ -644,6 +644,42 @@ internal partial class Module1
 
     internal unsafe static AFX_MSGMAP* GetCalibrationMessageMap(CCalibrationDlg* @this) => bkq();
 
+    private static nint calibrationDlgMessageMap;
+
+    internal unsafe static AFX_MSGMAP* bkq() => GetClassMessageMap(ref calibrationDlgMessageMap);
+
+    /// <summary>
+    /// The event call of Windows CE: code 1 (EVENT_PULSE) pulses the event, releasing the waiting
+    /// worker, and code 2 (EVENT_RESET) resets it. The int is a GCHandle of the managed event, as
+    /// the program keeps its managed objects (see GetSocketFromHandle).
+    /// </summary>
+    internal static void EventModify(uint hEvent, int func)
+    {
+        EventWaitHandle waitHandle = (EventWaitHandle) GCHandle.FromIntPtr(new IntPtr(hEvent)).Target;
+        if (1 == func)
+        {
+            waitHandle.Set();
+            waitHandle.Reset();
+        }
+        else if (2 == func)
+            waitHandle.Reset();
+    }
+
+    /// <summary>
+    /// Waits up to ms milliseconds for the worker thread to end by itself, and ends it if it has
+    /// not. The int is a GCHandle of the managed thread, freed here, since the callers drop it.
+    /// </summary>
+    internal static void KillThread(uint threadId, int ms)
+    {
+        GCHandle handle = GCHandle.FromIntPtr(new IntPtr(threadId));
+        Thread thread = (Thread) handle.Target;
+        if (!thread.Join(ms))
+            thread.Abort();
+        handle.Free();
+    }
+
+    internal static void KillThread(int threadId, int ms) => KillThread((uint) threadId, ms);
+
     /// <summary>
     /// A wParam of 0 signals that the worker finished, so its stored thread id is cleared. lParam 1
     /// sends code 1, anything else sends code 2, and only when a nonzero passcode is stored.
@@ -764,6 +800,15 @@ internal partial class Module1
     }
 
     internal unsafe static AFX_MSGMAP* GetConfigMessageMap(CConfigDlg* @this) => bnd();
+
+    private static nint configDlgMessageMap;
+
+    internal unsafe static AFX_MSGMAP* bnd() => GetClassMessageMap(ref configDlgMessageMap);
+
+    /// <summary>
+    /// The MPSU id that the config dialog last took from its field (id 1067).
+    /// </summary>
+    internal static int g_mpsuId;
 
     internal unsafe static void NotifyParentConfigChanged(CConfigDlg* @this)
     {

@@ -166,6 +166,15 @@ internal unsafe partial class Module1
         return 1;
     }
 
+    /// <summary>
+    /// The line that draws the links goes next to the three meshes, as CreateMarkerMeshes puts its
+    /// line after its meshes.
+    /// </summary>
+    internal static unsafe void ctb(CModelRenderer* renderer, IDirect3DDevice9* d3dDevice)
+    {
+        D3DXCreateLine(d3dDevice, (ID3DXLine**)((byte*)renderer + 2412));
+    }
+
     internal static unsafe uint GetNodeCount(std.NodeVector* nodes)
     {
         byte* first = *(byte**)((byte*)nodes + 12);
@@ -221,6 +230,22 @@ internal unsafe partial class Module1
         cul(camera);
     }
 
+    /// <summary>
+    /// Puts the eye (floats at 0) on the sphere around the look-at point (floats at 12), at the
+    /// distance at 44, turned by the pan at 36 about the vertical axis and raised by the tilt at 40,
+    /// both in degrees. Pan 0 and tilt 0 put the eye straight out along +z from the look-at point.
+    /// </summary>
+    internal static unsafe void cul(CCamera* camera)
+    {
+        float* c = (float*)camera;
+        double pan = c[9] * Math.PI / 180.0;
+        double tilt = c[10] * Math.PI / 180.0;
+        double distance = c[11];
+        c[0] = (float)(c[3] + distance * Math.Cos(tilt) * Math.Sin(pan));
+        c[1] = (float)(c[4] + distance * Math.Sin(tilt));
+        c[2] = (float)(c[5] + distance * Math.Cos(tilt) * Math.Cos(pan));
+    }
+
     internal static unsafe CRuntimeClass* GetRenderRuntimeClass()
     {
         return CWnd_GetThisClass();
@@ -231,10 +256,60 @@ internal unsafe partial class Module1
         return cuz();
     }
 
+    /// <summary>
+    /// Each class has one message map, a block made on first use and kept in the class's slot, so
+    /// every call for a class returns the same map.
+    /// </summary>
+    internal static unsafe AFX_MSGMAP* GetClassMessageMap(ref nint slot)
+    {
+        if (slot == 0)
+            slot = (nint)OperatorNew(8u);
+        return (AFX_MSGMAP*)slot;
+    }
+
+    private static nint renderWndMessageMap;
+
+    internal static unsafe AFX_MSGMAP* cuz()
+    {
+        return GetClassMessageMap(ref renderWndMessageMap);
+    }
+
+    /// <summary>
+    /// Creates the render child at x, y with size cx by cy under the parent, with the control id,
+    /// and keeps its handle at 32. A style with WS_VISIBLE shows it at once. Its view starts from
+    /// the camera as it is, which is also the first entry of the undo ring.
+    /// </summary>
+    internal static unsafe int CRenderWnd_Create(CRenderWnd* window, int x, int y, int cx, int cy, int style, CWnd* parent, uint id, uint viewWidth, uint viewHeight)
+    {
+        const int WS_VISIBLE = 0x10000000;
+        *(int*)((byte*)window + 32) = CreateHostWindow(*(int*)((byte*)parent + 32), (int)id);
+        CWnd_MoveWindow((CWnd*)window, x, y, cx, cy, 1);
+        if ((style & WS_VISIBLE) != 0)
+            CWnd_ShowWindow((CWnd*)window, 5);
+        cvt(window);
+        return 1;
+    }
+
     internal static unsafe void DestroyRenderWindow(CRenderWnd* window)
     {
         CWnd_OnDestroy((CWnd*)window);
         cuv(window);
+    }
+
+    /// <summary>
+    /// After the window is gone, its undo ring is emptied and its selection and drag are dropped,
+    /// so nothing refers to the design data any more.
+    /// </summary>
+    internal static unsafe void cuv(CRenderWnd* window)
+    {
+        byte* w = (byte*)window;
+        *(int*)(w + 10280) = 0;
+        *(int*)(w + 10284) = 0;
+        *(int*)(w + 10288) = 0;
+        *(int*)(w + 10220) = -1;
+        *(int*)(w + 10228) = -1;
+        *(int*)(w + 10232) = 0;
+        *(CDhfData**)(w + 236) = null;
     }
 
     internal static unsafe void ZoomOutCamera(CRenderWnd* window)
@@ -296,6 +371,79 @@ internal unsafe partial class Module1
         UpdateScrollState(window);
         cwd(window);
         InvalidateRect(*(HWND__**)((byte*)window + 32), null, 1);
+    }
+
+    /// <summary>
+    /// Backs the view state, the 48-byte camera at 188, up into the ring: 50 slots of 48 bytes
+    /// from 10292, the oldest at the tail index 10288, the head index 10284 one past the newest,
+    /// and the current entry's place from the tail at 10280. Entries past the current one are
+    /// dropped first, as a new state ends the way forward, and a full ring drops its oldest entry.
+    /// </summary>
+    internal static unsafe void cwb(CRenderWnd* window)
+    {
+        byte* w = (byte*)window;
+        int head = *(int*)(w + 10284);
+        int tail = *(int*)(w + 10288);
+        int count = head >= tail ? head - tail : head - tail + 50;
+        int position = *(int*)(w + 10280);
+        if (count > position + 1)
+        {
+            count = position + 1;
+            head = (tail + count) % 50;
+        }
+        // One slot stays free, so that a full ring is not read as an empty one.
+        if (count == 49)
+        {
+            tail = (tail + 1) % 50;
+            count--;
+        }
+        Buffer.MemoryCopy(w + 188, w + 10292 + head * 48, 48, 48);
+        *(int*)(w + 10284) = (head + 1) % 50;
+        *(int*)(w + 10288) = tail;
+        *(int*)(w + 10280) = count;
+    }
+
+    /// <summary>
+    /// Steps one entry forward in the ring and puts that state back into the camera, then refreshes
+    /// without a new backup.
+    /// </summary>
+    internal static unsafe void cvz(CRenderWnd* window)
+    {
+        byte* w = (byte*)window;
+        int position = *(int*)(w + 10280) + 1;
+        *(int*)(w + 10280) = position;
+        Buffer.MemoryCopy(w + 10292 + (*(int*)(w + 10288) + position) % 50 * 48, w + 188, 48, 48);
+        RefreshView(window, 0);
+    }
+
+    /// <summary>
+    /// The refresh recomputes the view from the camera.
+    /// </summary>
+    internal static unsafe void cwd(CRenderWnd* window)
+    {
+        cul((CCamera*)((byte*)window + 188));
+    }
+
+    /// <summary>
+    /// Starts the ring again from the view as it is now, its only entry.
+    /// </summary>
+    internal static unsafe void cvt(CRenderWnd* window)
+    {
+        byte* w = (byte*)window;
+        *(int*)(w + 10280) = 0;
+        *(int*)(w + 10284) = 0;
+        *(int*)(w + 10288) = 0;
+        RefreshView(window, 1);
+    }
+
+    /// <summary>
+    /// Clears the selection (the model index at 10220 and the motor at 10228) and refreshes.
+    /// </summary>
+    internal static unsafe void cvu(CRenderWnd* window)
+    {
+        *(int*)((byte*)window + 10220) = -1;
+        *(int*)((byte*)window + 10228) = -1;
+        RefreshView(window, 0);
     }
 
     internal static unsafe void OnCaptureRelease(CRenderWnd* window, uint nFlags, CPoint point)
@@ -463,6 +611,13 @@ internal unsafe partial class Module1
         return cxz();
     }
 
+    private static nint timeLineWndMessageMap;
+
+    internal static unsafe AFX_MSGMAP* cxz()
+    {
+        return GetClassMessageMap(ref timeLineWndMessageMap);
+    }
+
     internal static unsafe void DestroyTimeLineWindow(CTimeLineWnd* window)
     {
         CWnd_OnDestroy((CWnd*)window);
@@ -557,6 +712,61 @@ internal unsafe partial class Module1
         cyd(window);
     }
 
+    /// <summary>
+    /// Keeps the offset at 108 within the scroll range. The scroll position is the offset less half
+    /// the width (see SB_THUMBTRACK), and it starts at 0, where frame 0 sits at the left edge.
+    /// </summary>
+    internal static unsafe void cyd(CTimeLineWnd* window)
+    {
+        byte* w = (byte*)window;
+        int half = (*(int*)(w + 92) - *(int*)(w + 84)) / 2;
+        if (*(int*)(w + 108) < half)
+            *(int*)(w + 108) = half;
+    }
+
+    /// <summary>
+    /// Updates the layout without repainting.
+    /// </summary>
+    internal static unsafe void czf(CTimeLineWnd* window)
+    {
+        cyd(window);
+    }
+
+    /// <summary>
+    /// Scrolls back to the start and repaints.
+    /// </summary>
+    internal static unsafe void czg(CTimeLineWnd* window)
+    {
+        *(int*)((byte*)window + 108) = 0;
+        cyd(window);
+        czh(window);
+    }
+
+    internal static unsafe void czh(CTimeLineWnd* window)
+    {
+        InvalidateRect(*(HWND__**)((byte*)window + 32), null, 1);
+    }
+
+    /// <summary>
+    /// Steps one frame back, as SB_LINELEFT does, and repaints.
+    /// </summary>
+    internal static unsafe void czi(CTimeLineWnd* window)
+    {
+        *(int*)((byte*)window + 108) -= *(int*)((byte*)window + 104);
+        cyd(window);
+        czh(window);
+    }
+
+    /// <summary>
+    /// Steps one frame forward, as SB_LINERIGHT does, and repaints.
+    /// </summary>
+    internal static unsafe void czj(CTimeLineWnd* window)
+    {
+        *(int*)((byte*)window + 108) += *(int*)((byte*)window + 104);
+        cyd(window);
+        czh(window);
+    }
+
     internal static unsafe int OnMouseWheelTimeLine(CTimeLineWnd* window, uint nFlags, short zDelta, CPoint pt)
     {
         return CWnd_Default((CWnd*)window);
@@ -566,6 +776,20 @@ internal unsafe partial class Module1
     {
         cyy(window, nFlags, point);
         CWnd_Default((CWnd*)window);
+    }
+
+    /// <summary>
+    /// The release ends a drag: while the drag flag at 112 is set, it is cleared and the capture
+    /// released, as OnCancelDrag does.
+    /// </summary>
+    internal static unsafe void cyy(CTimeLineWnd* window, uint nFlags, CPoint point)
+    {
+        if (*(int*)((byte*)window + 112) != 0)
+        {
+            *(int*)((byte*)window + 112) = 0;
+            ReleaseCapture();
+        }
+        czh(window);
     }
 
     internal static unsafe int GetPixelsPerFrame(CTimeLineWnd* window, int zoomStep)
@@ -586,6 +810,36 @@ internal unsafe partial class Module1
         return 2;
     }
 
+    /// <summary>
+    /// Turns the zoom step at 100 into the pixels per frame at 104, through the frame width of the
+    /// timeline's class: the first word of an MFC object is its vtable, which this program stands
+    /// for with the class's message map, so a CTimeLine2Wnd takes GetZoomFactor and any other
+    /// timeline GetPixelsPerFrame. The offset is scaled with it, so the frame at the center stays
+    /// there, and the layout and the picture follow.
+    /// </summary>
+    internal static unsafe void czm(CTimeLineWnd* window)
+    {
+        byte* w = (byte*)window;
+        int zoomStep = *(int*)(w + 100);
+        int pixelsPerFrame = *(AFX_MSGMAP**)w == daa() ? GetZoomFactor((CTimeLine2Wnd*)window, zoomStep) : GetPixelsPerFrame(window, zoomStep);
+        int old = *(int*)(w + 104);
+        if (old != 0)
+            *(int*)(w + 108) = *(int*)(w + 108) * pixelsPerFrame / old;
+        *(int*)(w + 104) = pixelsPerFrame;
+        cyd(window);
+        czh(window);
+    }
+
+    /// <summary>
+    /// Back to the first zoom step, scrolled to the start.
+    /// </summary>
+    internal static unsafe void cxx(CTimeLineWnd* window)
+    {
+        *(int*)((byte*)window + 100) = 0;
+        *(int*)((byte*)window + 108) = 0;
+        czm(window);
+    }
+
     internal static unsafe void OnIdleUpdateTimeLine(CTimeLineWnd* window)
     {
         CWnd_Default((CWnd*)window);
@@ -599,6 +853,13 @@ internal unsafe partial class Module1
     internal static unsafe AFX_MSGMAP* GetTimeLine2MessageMap(CTimeLine2Wnd* window)
     {
         return daa();
+    }
+
+    private static nint timeLine2WndMessageMap;
+
+    internal static unsafe AFX_MSGMAP* daa()
+    {
+        return GetClassMessageMap(ref timeLine2WndMessageMap);
     }
 
     internal static unsafe void OnCancelDrag(CTimeLine2Wnd* window, uint nFlags, CPoint point)
@@ -624,6 +885,14 @@ internal unsafe partial class Module1
     internal static unsafe void OnLeftButtonUpTimeLine2(CTimeLine2Wnd* window, uint nFlags, CPoint point)
     {
         dag((CTimeLineWnd*)window, nFlags, point);
+    }
+
+    /// <summary>
+    /// The base class's button-up handler.
+    /// </summary>
+    internal static unsafe void dag(CTimeLineWnd* window, uint nFlags, CPoint point)
+    {
+        OnLeftButtonUpTimeLine(window, nFlags, point);
     }
 
     internal static unsafe bool IsEqualIteratorB(std.NodeList.NodeIteratorB* iterator, std.NodeList.NodeIteratorB* right)
@@ -696,6 +965,13 @@ internal unsafe partial class Module1
     internal static unsafe AFX_MSGMAP* GetButtonMessageMap(CHButton* button)
     {
         return dbo();
+    }
+
+    private static nint hButtonMessageMap;
+
+    internal static unsafe AFX_MSGMAP* dbo()
+    {
+        return GetClassMessageMap(ref hButtonMessageMap);
     }
 
     internal static unsafe void OnLeftButtonDownButton(CHButton* button, uint nFlags, CPoint point)
@@ -786,7 +1062,7 @@ namespace std
 [System.Runtime.CompilerServices.NativeCppClass]
 [Microsoft.VisualC.DebugInfoInPDB]
 [Microsoft.VisualC.MiscellaneousBits(64)]
-internal struct _bstr_t
+internal partial struct _bstr_t
 {
     [System.Runtime.CompilerServices.SpecialName]
     public static unsafe void AssignBstr(_bstr_t* target, _bstr_t* source)
