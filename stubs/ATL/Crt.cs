@@ -1,0 +1,261 @@
+// Stands in for the C runtime of the mixed-mode build: its heap (kept below 4 GiB, since the
+// program keeps pointers in ints), the module start-up and atexit machinery, and the few
+// string, COM-support and STL helpers the code calls.
+using System;
+using System.Collections.Generic;
+using System.Runtime.InteropServices;
+using System.Threading;
+using c;
+
+internal partial class Module1
+{
+    [DllImport("libc", EntryPoint = "mmap")]
+    static extern unsafe void* mmap(void* addr, nuint length, int prot, int flags, int fd, nint offset);
+
+    [DllImport("libc", EntryPoint = "munmap")]
+    static extern unsafe int munmap(void* addr, nuint length);
+
+    static readonly Dictionary<nint, nuint> HeapBlocks = new();
+
+    // Each block is its own zero-filled anonymous mapping, taken with MAP_32BIT so its address
+    // fits the program's 32-bit pointer slots.
+    internal static unsafe void* OperatorNew(uint size)
+    {
+        nuint length = (nuint)(size == 0 ? 1 : size);
+        void* p = mmap(null, length, 3, 0x02 | 0x20 | 0x40, -1, 0);
+        if (p == (void*)-1)
+            return null;
+        lock (HeapBlocks)
+            HeapBlocks[(nint)p] = length;
+        return p;
+    }
+
+    internal static unsafe void OperatorDelete(void* p)
+    {
+        nuint length;
+        lock (HeapBlocks)
+        {
+            if (p == null || !HeapBlocks.TryGetValue((nint)p, out length))
+                return;
+            HeapBlocks.Remove((nint)p);
+        }
+        munmap(p, length);
+    }
+
+    internal static unsafe void OperatorDeleteArray(sbyte* p) => OperatorDelete(p);
+
+    internal static unsafe void delete(void* p) => OperatorDelete(p);
+
+    internal static unsafe void delete(int p) => OperatorDelete((void*)(uint)p);
+
+    internal static unsafe void* dcz(uint size) => OperatorNew(size);
+
+    internal static unsafe void dcn(uint p) => OperatorDelete((void*)p);
+
+    // The start-up state of the module (the CRT's fields under their short names).
+    internal static uint __native_dllmain_reason = 0xFFFFFFFF, __native_vcclrit_reason = 0xFFFFFFFF;
+    internal static __enative_startup_state __native_startup_state;
+    internal static int ks, lc, ln, ly;
+    internal static bool kx, lk, lm, lq;
+    internal static Progress.State kv, la, lf, li;
+    internal static unsafe void* lx;
+    internal static unsafe delegate*<void>* lv, lw, __onexitbegin_app_domain, __onexitend_app_domain;
+    internal static uint lu, __exit_list_size_app_domain;
+
+    // The per-process initializers, as the linker would list them: the file-scope registrars.
+    internal static readonly unsafe delegate*<void>[] PerProcessInitializers = { &RegisterExitHandler, &RegisterFileScopeDestructor };
+
+    internal static bool bhv() => PerProcessInitializers.Length != 0;
+
+    // The native part of the module is its process atexit list.
+    internal static bool bhw() => true;
+
+    internal static unsafe void bhy()
+    {
+        if (bhw() && !lm)
+        {
+            __native_startup_state = __enative_startup_state.__initializing;
+            _initatexit_m();
+            __native_startup_state = __enative_startup_state.__initialized;
+            lm = true;
+            lq = true;
+        }
+        if (bhv() && !lk)
+        {
+            foreach (var initializer in PerProcessInitializers)
+                initializer();
+            lk = true;
+        }
+    }
+
+    internal static unsafe void bim(LanguageSupport* a)
+    {
+        kx = AppDomain.CurrentDomain.IsDefaultAppDomain();
+        if (kx)
+            ReportAppDomainInitFailure(a);
+        _initatexit_app_domain();
+        ReportUnloadRegistrationFailure(a);
+        lc = 1;
+    }
+
+    internal static unsafe void bip() => RunExitCleanup(null);
+
+    internal static void dci(EventHandler handler)
+    {
+        AppDomain.CurrentDomain.DomainUnload += handler;
+        AppDomain.CurrentDomain.ProcessExit += handler;
+    }
+
+    internal static void dcf(string message, Exception inner) => throw new ModuleLoadException(message, inner);
+
+    internal static void dch(Exception inner, Exception nested) =>
+        throw new ModuleLoadException("A nested exception occurred after the primary exception that caused the C++ module to fail to load.\n", inner) { Nested = nested };
+
+    internal static unsafe void bjb(object value)
+    {
+        lx = (void*)GCHandle.ToIntPtr(GCHandle.Alloc(value));
+    }
+
+    internal static unsafe object bjc() => lx == null ? null : GCHandle.FromIntPtr((nint)lx).Target;
+
+    internal static unsafe void bjd()
+    {
+        if (lx != null)
+            GCHandle.FromIntPtr((nint)lx).Free();
+        lx = null;
+    }
+
+    internal static unsafe void* _encode_pointer(void* p) => p;
+
+    // The lists were sized as 32 entries of 4 bytes; an entry here takes sizeof(void*), so a list
+    // grows when its bytes are used up.
+    static unsafe int AddExitEntry(ref delegate*<void>* begin, ref delegate*<void>* end, ref uint size, delegate*<void> function)
+    {
+        if (begin == null)
+            return -1;
+        long count = end - begin;
+        if ((count + 1) * sizeof(void*) > size * 4L)
+        {
+            begin = (delegate*<void>*)Marshal.ReAllocHGlobal((nint)begin, (nint)(size * 8L));
+            end = begin + count;
+            size *= 2;
+        }
+        *end++ = function;
+        return 0;
+    }
+
+    static unsafe void RunExitEntries(ref delegate*<void>* begin, ref delegate*<void>* end)
+    {
+        if (begin == null)
+            return;
+        while (end > begin)
+            (*--end)();
+        Marshal.FreeHGlobal((nint)begin);
+        begin = end = null;
+    }
+
+    internal static unsafe int _atexit_m(delegate*<void> function)
+    {
+        TryEnterLock();
+        try { return AddExitEntry(ref lv, ref lw, ref lu, function); }
+        finally { TryExitLock(); }
+    }
+
+    internal static unsafe void _exit_callback() => RunExitEntries(ref lv, ref lw);
+
+    internal static unsafe void _app_exit_callback() => RunExitEntries(ref __onexitbegin_app_domain, ref __onexitend_app_domain);
+
+    internal static void _cexit()
+    {
+        Console.Out.Flush();
+        Console.Error.Flush();
+    }
+
+    internal static void _invalid_parameter_noinfo() => throw new ArgumentException("Invalid parameter passed to a C runtime function.");
+
+    internal static void _com_issue_error(int hr) => throw new COMException(null, hr);
+
+    internal static unsafe int wcscpy_s(char* destination, uint size, char* source)
+    {
+        uint n = 0;
+        while (source[n] != 0)
+            if (++n >= size)
+            {
+                destination[0] = '\0';
+                return 34;
+            }
+        for (uint i = 0; i <= n; i++)
+            destination[i] = source[i];
+        return 0;
+    }
+
+    // The arguments follow the 32-bit layout: 4-byte ints and wide-string pointers, 8-byte doubles.
+    internal static unsafe int _vswprintf(char* buffer, char* format, sbyte* args)
+    {
+        var text = new System.Text.StringBuilder();
+        for (char* f = format; *f != 0; f++)
+        {
+            if (*f != '%') { text.Append(*f); continue; }
+            f++;
+            string flags = "";
+            while (*f == '0' || *f == '-' || (*f >= '1' && *f <= '9') || *f == '.' || *f == 'l' || *f == 'h')
+                flags += *f++;
+            string width = flags.Replace("l", "").Replace("h", "");
+            switch (*f)
+            {
+                case 'd': case 'i': text.Append(Pad((*(int*)args).ToString(), width)); args += 4; break;
+                case 'u': text.Append(Pad((*(uint*)args).ToString(), width)); args += 4; break;
+                case 'x': case 'X': text.Append(Pad((*(uint*)args).ToString(*f == 'x' ? "x" : "X"), width)); args += 4; break;
+                case 'c': text.Append((char)*(int*)args); args += 4; break;
+                case 's': text.Append(new string((char*)(uint)*(int*)args)); args += 4; break;
+                case 'f': text.Append((*(double*)args).ToString("F" + (width.Contains(".") ? width.Substring(width.IndexOf('.') + 1) : "6"), System.Globalization.CultureInfo.InvariantCulture)); args += 8; break;
+                default: text.Append(*f); break;
+            }
+        }
+        for (int i = 0; i < text.Length; i++)
+            buffer[i] = text[i];
+        buffer[text.Length] = '\0';
+        return text.Length;
+    }
+
+    static string Pad(string value, string width)
+    {
+        int dot = width.IndexOf('.');
+        string w = dot < 0 ? width : width.Substring(0, dot);
+        if (w.Length == 0)
+            return value;
+        return w.StartsWith("-") ? value.PadRight(int.Parse(w.Substring(1))) : value.PadLeft(int.Parse(w), w.StartsWith("0") ? '0' : ' ');
+    }
+
+    // std::string::c_str of the 32-bit layout: the text is inline at +0 while the capacity at
+    // +20 is below 16, else +0 holds its pointer.
+    internal static unsafe sbyte* dcm(std.z* s) => *(uint*)((nint)s + 20) < 16 ? (sbyte*)s : (sbyte*)*(uint*)s;
+
+    // std::list::insert(where, first, last): a copy of each node's value (4 bytes at +8) goes in
+    // before where; the list keeps its head at +4 and its size at +8, a node its next at +0 and
+    // its previous at +4.
+    internal static unsafe void daz(std.NodeList* list, std.NodeList.NodeIteratorB position, std.NodeList.NodeIteratorB first, std.NodeList.NodeIteratorB last, std.forward_iterator_tag tag)
+    {
+        uint where = *(uint*)((nint)(&position) + 4);
+        for (uint node = *(uint*)((nint)(&first) + 4); node != *(uint*)((nint)(&last) + 4); node = *(uint*)node)
+        {
+            uint added = (uint)OperatorNew(12u);
+            uint prev = *(uint*)(where + 4);
+            *(uint*)added = where;
+            *(uint*)(added + 4) = prev;
+            *(int*)(added + 8) = *(int*)(node + 8);
+            *(uint*)prev = added;
+            *(uint*)(where + 4) = added;
+            (*(uint*)((nint)list + 8))++;
+        }
+    }
+}
+
+namespace c
+{
+    internal sealed class ModuleLoadException : Exception
+    {
+        internal Exception Nested;
+        internal ModuleLoadException(string message, Exception inner) : base(message, inner) { }
+    }
+}
