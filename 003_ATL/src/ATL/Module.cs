@@ -821,7 +821,7 @@ internal unsafe partial class Module1
     {
         byte* w = (byte*)window;
         int zoomStep = *(int*)(w + 100);
-        int pixelsPerFrame = *(AFX_MSGMAP**)w == daa() ? GetZoomFactor((CTimeLine2Wnd*)window, zoomStep) : GetPixelsPerFrame(window, zoomStep);
+        int pixelsPerFrame = *(int*)w == (int)daa() ? GetZoomFactor((CTimeLine2Wnd*)window, zoomStep) : GetPixelsPerFrame(window, zoomStep);
         int old = *(int*)(w + 104);
         if (old != 0)
             *(int*)(w + 108) = *(int*)(w + 108) * pixelsPerFrame / old;
