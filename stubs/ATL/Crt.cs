@@ -59,13 +59,13 @@ internal partial class Module1
     internal static bool kx, lk, lm, lq;
     internal static Progress.State kv, la, lf, li;
     internal static unsafe void* lx;
-    internal static unsafe delegate*<void>* lv, lw, __onexitbegin_app_domain, __onexitend_app_domain;
+    // The atexit lists (begin, end) of function pointers. Mono cannot load a pointer-to-function-
+    // pointer type, so they are kept as void*.
+    internal static unsafe void* lv, lw, __onexitbegin_app_domain, __onexitend_app_domain;
     internal static uint lu, __exit_list_size_app_domain;
 
-    // The per-process initializers, as the linker would list them: the file-scope registrars.
-    internal static readonly unsafe delegate*<void>[] PerProcessInitializers = { &RegisterExitHandler, &RegisterFileScopeDestructor };
-
-    internal static bool bhv() => PerProcessInitializers.Length != 0;
+    // The module has per-process initializers: its two file-scope registrars.
+    internal static bool bhv() => true;
 
     // The native part of the module is its process atexit list.
     internal static bool bhw() => true;
@@ -82,8 +82,8 @@ internal partial class Module1
         }
         if (bhv() && !lk)
         {
-            foreach (var initializer in PerProcessInitializers)
-                initializer();
+            RegisterExitHandler();
+            RegisterFileScopeDestructor();
             lk = true;
         }
     }
@@ -129,27 +129,32 @@ internal partial class Module1
 
     // The lists were sized as 32 entries of 4 bytes; an entry here takes sizeof(void*), so a list
     // grows when its bytes are used up.
-    static unsafe int AddExitEntry(ref delegate*<void>* begin, ref delegate*<void>* end, ref uint size, delegate*<void> function)
+    static unsafe int AddExitEntry(ref void* begin, ref void* end, ref uint size, delegate*<void> function)
     {
         if (begin == null)
             return -1;
-        long count = end - begin;
+        long count = (void**)end - (void**)begin;
         if ((count + 1) * sizeof(void*) > size * 4L)
         {
-            begin = (delegate*<void>*)Marshal.ReAllocHGlobal((nint)begin, (nint)(size * 8L));
-            end = begin + count;
+            begin = (void*)Marshal.ReAllocHGlobal((nint)begin, (nint)(size * 8L));
+            end = (void**)begin + count;
             size *= 2;
         }
-        *end++ = function;
+        *(void**)end = function;
+        end = (void**)end + 1;
         return 0;
     }
 
-    static unsafe void RunExitEntries(ref delegate*<void>* begin, ref delegate*<void>* end)
+    // The entries run last registered first, then the list is freed.
+    static unsafe void RunExitEntries(ref void* begin, ref void* end)
     {
         if (begin == null)
             return;
         while (end > begin)
-            (*--end)();
+        {
+            end = (void**)end - 1;
+            ((delegate*<void>)*(void**)end)();
+        }
         Marshal.FreeHGlobal((nint)begin);
         begin = end = null;
     }
