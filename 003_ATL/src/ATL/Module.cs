@@ -279,7 +279,7 @@ internal unsafe partial class Module1
     /// and keeps its handle at 32. A style with WS_VISIBLE shows it at once. Its view starts from
     /// the camera as it is, which is also the first entry of the undo ring.
     /// </summary>
-    internal static unsafe int CRenderWnd_Create(CRenderWnd* window, int x, int y, int cx, int cy, int style, CWnd* parent, uint id, uint viewWidth, uint viewHeight)
+    internal static unsafe int CRenderWnd_Create(CRenderWnd* window, int x, int y, int cx, int cy, int style, CWnd* parent, uint id, uint unused1, uint unused2)
     {
         const int WS_VISIBLE = 0x10000000;
         *(int*)((byte*)window + 32) = CreateHostWindow(*(int*)((byte*)parent + 32), (int)id);
@@ -309,7 +309,7 @@ internal unsafe partial class Module1
         *(int*)(w + 10220) = -1;
         *(int*)(w + 10228) = -1;
         *(int*)(w + 10232) = 0;
-        *(CDhfData**)(w + 236) = null;
+        *(int*)(w + 236) = 0;
     }
 
     internal static unsafe void ZoomOutCamera(CRenderWnd* window)
