@@ -194,42 +194,30 @@ internal partial class Module1
         return 0;
     }
 
-    // The arguments follow the 32-bit layout: 4-byte ints and wide-string pointers, 8-byte doubles.
+    // The arguments follow the 32-bit layout (4 bytes each); %d %i %u %x %X %c %s and %% are
+    // formatted, widths and flags are not.
     internal static unsafe int _vswprintf(char* buffer, char* format, sbyte* args)
     {
         var text = new System.Text.StringBuilder();
         for (char* f = format; *f != 0; f++)
         {
-            if (*f != '%') { text.Append(*f); continue; }
-            f++;
-            string flags = "";
-            while (*f == '0' || *f == '-' || (*f >= '1' && *f <= '9') || *f == '.' || *f == 'l' || *f == 'h')
-                flags += *f++;
-            string width = flags.Replace("l", "").Replace("h", "");
-            switch (*f)
+            if (*f != '%' || *++f == '%') { text.Append(*f); continue; }
+            int value = *(int*)args;
+            args += 4;
+            text.Append(*f switch
             {
-                case 'd': case 'i': text.Append(Pad((*(int*)args).ToString(), width)); args += 4; break;
-                case 'u': text.Append(Pad((*(uint*)args).ToString(), width)); args += 4; break;
-                case 'x': case 'X': text.Append(Pad((*(uint*)args).ToString(*f == 'x' ? "x" : "X"), width)); args += 4; break;
-                case 'c': text.Append((char)*(int*)args); args += 4; break;
-                case 's': text.Append(new string((char*)(uint)*(int*)args)); args += 4; break;
-                case 'f': text.Append((*(double*)args).ToString("F" + (width.Contains(".") ? width.Substring(width.IndexOf('.') + 1) : "6"), System.Globalization.CultureInfo.InvariantCulture)); args += 8; break;
-                default: text.Append(*f); break;
-            }
+                'u' => ((uint)value).ToString(),
+                'x' => value.ToString("x"),
+                'X' => value.ToString("X"),
+                'c' => ((char)value).ToString(),
+                's' => new string((char*)(uint)value),
+                _ => value.ToString(),
+            });
         }
         for (int i = 0; i < text.Length; i++)
             buffer[i] = text[i];
         buffer[text.Length] = '\0';
         return text.Length;
-    }
-
-    static string Pad(string value, string width)
-    {
-        int dot = width.IndexOf('.');
-        string w = dot < 0 ? width : width.Substring(0, dot);
-        if (w.Length == 0)
-            return value;
-        return w.StartsWith("-") ? value.PadRight(int.Parse(w.Substring(1))) : value.PadLeft(int.Parse(w), w.StartsWith("0") ? '0' : ' ');
     }
 
     // std::string::c_str of the 32-bit layout: the text is inline at +0 while the capacity at
