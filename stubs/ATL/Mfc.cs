@@ -231,43 +231,26 @@ internal partial class Module1
         return (HBRUSH__*)DefaultControlBrush;
     }
 
-    // Runtime classes: name at +0, base class at +16; ObjectClasses gives an object's class.
+    // Runtime classes: one kept block a class. No object records its class on this host, so
+    // IsKindOf finds none.
     static readonly Dictionary<string, nint> RuntimeClasses = new();
-    internal static readonly Dictionary<nint, nint> ObjectClasses = new();
 
-    static unsafe CRuntimeClass* RuntimeClass(string name, CRuntimeClass* baseClass)
+    static unsafe CRuntimeClass* RuntimeClass(string name)
     {
         if (!RuntimeClasses.TryGetValue(name, out nint rc))
-        {
-            rc = (nint)OperatorNew(28u);
-            sbyte* chars = (sbyte*)OperatorNew((uint)name.Length + 1);
-            for (int i = 0; i < name.Length; i++)
-                chars[i] = (sbyte)name[i];
-            *(uint*)rc = (uint)chars;
-            *(uint*)(rc + 8) = 0xFFFF;
-            *(uint*)(rc + 16) = (uint)baseClass;
-            RuntimeClasses[name] = rc;
-        }
+            RuntimeClasses[name] = rc = (nint)OperatorNew(28u);
         return (CRuntimeClass*)rc;
     }
 
-    internal static unsafe CRuntimeClass* CWnd_GetThisClass() => RuntimeClass("CWnd", RuntimeClass("CCmdTarget", RuntimeClass("CObject", null)));
+    internal static unsafe CRuntimeClass* CWnd_GetThisClass() => RuntimeClass("CWnd");
 
-    internal static unsafe CRuntimeClass* CDialog_GetThisClass() => RuntimeClass("CDialog", CWnd_GetThisClass());
+    internal static unsafe CRuntimeClass* CDialog_GetThisClass() => RuntimeClass("CDialog");
 
-    internal static unsafe CRuntimeClass* CEdit_GetThisClass() => RuntimeClass("CEdit", CWnd_GetThisClass());
+    internal static unsafe CRuntimeClass* CEdit_GetThisClass() => RuntimeClass("CEdit");
 
-    internal static unsafe CRuntimeClass* dnz() => RuntimeClass("CButton", CWnd_GetThisClass());
+    internal static unsafe CRuntimeClass* dnz() => RuntimeClass("CButton");
 
-    internal static unsafe int doq(CObject* o, CRuntimeClass* rc)
-    {
-        if (o == null || !ObjectClasses.TryGetValue((nint)o, out nint c))
-            return 0;
-        for (; c != 0; c = (nint)(*(uint*)(c + 16)))
-            if (c == (nint)rc)
-                return 1;
-        return 0;
-    }
+    internal static unsafe int doq(CObject* o, CRuntimeClass* rc) => 0;
 
     // The module state: +4 the application object, +8 the instance handle. The program reads the
     // application as a pointer at +4, so on this 64-bit host +8 (this module's instance) stays 0.
