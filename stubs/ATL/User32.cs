@@ -10,7 +10,6 @@ internal partial class Module1
         internal int Parent, Id;
         internal bool Visible, Enabled = true;
         internal int X, Y, Width, Height;
-        internal int Style;
         internal string Text = "";
         internal readonly List<(uint Msg, uint WParam, int LParam)> Sent = new(), Posted = new();
     }
@@ -88,7 +87,8 @@ internal partial class Module1
         return 1;
     }
 
-    internal static int GetWindowLongW(int hWnd, int index) => index == -16 ? Window(hWnd)?.Style ?? 0 : 0;
+    // No window here is made with a style, so every style word reads 0.
+    internal static int GetWindowLongW(int hWnd, int index) => 0;
 
     // The window will be painted: one WM_PAINT waits in its queue until it is.
     internal static unsafe int InvalidateRect(int hWnd, tagRECT* rect, int erase)
@@ -105,17 +105,10 @@ internal partial class Module1
 
     internal static unsafe int InvalidateRect(HWND__* hWnd, tagRECT* rect, int erase) => InvalidateRect((int)hWnd, rect, erase);
 
-    internal static readonly HashSet<(int Window, uint Id)> Timers = new();
+    // No timer is set and no window captures the mouse on this host.
+    internal static unsafe int KillTimer(HWND__* hWnd, uint id) => 0;
 
-    internal static unsafe int KillTimer(HWND__* hWnd, uint id) => Timers.Remove(((int)hWnd, id)) ? 1 : 0;
-
-    internal static int CaptureWindow;
-
-    internal static int ReleaseCapture()
-    {
-        CaptureWindow = 0;
-        return 1;
-    }
+    internal static int ReleaseCapture() => 1;
 
     internal static unsafe int SetRect(tagRECT* rect, int left, int top, int right, int bottom)
     {
