@@ -12,11 +12,10 @@ public unsafe class AtlEditorJobsTests
     [Fact]
     public void TimeLine_MapsFramesToPixels_Scrolls_AndKeepsTheCenterFrameOnAModeChange()
     {
-        byte* dlg = Block(9628u);
+        byte* dlg = Block(270288u);
         byte* line = dlg + 6184, line2 = dlg + 7856;
-        Window(line, 0, 1);
-        Window(line2, 0, 2);
-        *(int*)line2 = (int)Module1.daa();
+        Window(dlg, 0, 0);
+        Module1.InitMotionEditorDlg((CdrsMotionEditorDlg*)dlg);
         Module1.OnSizeTimeLine((CTimeLineWnd*)line, 0u, 400, 100);
         Module1.SetTimeLinesStateOne((CdrsMotionEditorDlg*)dlg);
         Assert.Equal(10, *(int*)(line + 104));

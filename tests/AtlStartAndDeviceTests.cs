@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Runtime.InteropServices;
 using System.Text;
 using CDaldarexDesignerFunction;
@@ -15,6 +17,25 @@ public unsafe class AtlStartAndDeviceTests
         Assert.True(Module1.GdiplusTokensGiven > given);
         Assert.Empty(Module1.GdiplusTokens);
         Assert.Equal(0, Module1.ComInitializations);
+    }
+
+    [Fact]
+    public void ModuleStartUpLoadsTheSkinAndTheShutDownFreesIt()
+    {
+        Module1.bhy(); // the module's native start-up, as the default domain runs it
+        byte* skin = (byte*)Module1.skinGlobal;
+        var bitmaps = new List<int>();
+        for (int offset = 16; offset <= 940; offset += 28)
+            if (*(int*)(skin + offset) != 0)
+                bitmaps.Add(*(int*)(skin + offset));
+        var icons = new List<int>();
+        for (int offset = 968; offset <= 988; offset += 4)
+            icons.Add(*(int*)(skin + offset));
+        Assert.Equal(32, bitmaps.Count);
+        Assert.All(bitmaps.Concat(icons), h => Assert.True(Module1.GdiObjects.ContainsKey(h)));
+
+        Module1.RunExitCleanup(null); // the native shut-down
+        Assert.All(bitmaps.Concat(icons), h => Assert.False(Module1.GdiObjects.ContainsKey(h)));
     }
 
     [Fact]

@@ -48,7 +48,7 @@ internal partial class Module1
 
     /// <summary>
     /// COM and GDI+ are started first, and the GDI+ token is kept at +232 for ExitInstance. The main
-    /// dialog is then created through its own OnCreate and OnSize. It returns 0 once the dialog is
+    /// dialog is then created: its own parts, then its OnCreate and OnSize. It returns 0 once the dialog is
     /// done, so no message loop runs and ExitInstance follows.
     /// </summary>
     internal static unsafe int InitInstance(CdrsMotionEditorApp* b)
@@ -58,10 +58,25 @@ internal partial class Module1
         GdiplusStartup((uint*)((nint)b + 232), input, null);
         var dlg = (CdrsMotionEditorDlg*)OperatorNew(270288u);
         *(int*)((nint)dlg + 32) = CreateHostWindow(0, 0);
+        InitMotionEditorDlg(dlg);
         tagCREATESTRUCTW cs;
         if (OnCreate(dlg, &cs) != -1)
             OnSize(dlg, 0u, 1024, 768);
         return 0;
+    }
+
+    /// <summary>
+    /// What the dialog's constructor and creation make of its own parts: the second timeline's
+    /// first word (its class's message map, standing for the vtable), the two timelines as child
+    /// windows (ids 1 and 2), and the main render window, made as OnCdrs3dDlgCreate makes its own.
+    /// </summary>
+    internal static unsafe CdrsMotionEditorDlg* InitMotionEditorDlg(CdrsMotionEditorDlg* b)
+    {
+        *(int*)((nint)b + 7856) = (int)daa();
+        *(int*)((nint)b + 6184 + 32) = CreateHostWindow(*(int*)((nint)b + 32), 1);
+        *(int*)((nint)b + 7856 + 32) = CreateHostWindow(*(int*)((nint)b + 32), 2);
+        CRenderWnd_Create((CRenderWnd*)((nint)b + 9628), 0, 0, 400, 400, 1342177280, (CWnd*)b, 100u, 426u, 227u);
+        return b;
     }
 
     /// <summary>

@@ -926,10 +926,29 @@ internal partial class Module1
         CGdiObject_DeleteObject((CGdiObject*)((nint)b + 116));
     }
     /// <summary>
-    /// The skinned frame, drawn in place of the default one.
+    /// The skinned frame, drawn in place of the default one: the title bitmaps of the skin along
+    /// the top of the window, the left end (16), the middle stretched across (44) and the right end
+    /// (72), each with its size from the BITMAP header that follows its handle.
     /// </summary>
     internal static unsafe void cpq(CSkinDialog* b)
     {
+        int hwnd = *(int*)((nint)b + 32);
+        byte* skin = (byte*)skinGlobal;
+        HDC__* windowDC = GetWindowDC(hwnd);
+        var rect = stackalloc int[4];
+        GetWindowRect(hwnd, (tagRECT*)rect);
+        int width = rect[2] - rect[0];
+        int leftWidth = *(int*)(skin + 24), middleWidth = *(int*)(skin + 52), rightWidth = *(int*)(skin + 80);
+        HDC__* memoryDC = CreateCompatibleDC(windowDC);
+        void* old = SelectObject(memoryDC, (void*)*(int*)(skin + 16));
+        BitBlt(windowDC, 0, 0, leftWidth, *(int*)(skin + 28), memoryDC, 0, 0, 13369376u);
+        SelectObject(memoryDC, (void*)*(int*)(skin + 44));
+        StretchBlt(windowDC, leftWidth, 0, width - leftWidth - rightWidth, *(int*)(skin + 56), memoryDC, 0, 0, middleWidth, *(int*)(skin + 56), 13369376u);
+        SelectObject(memoryDC, (void*)*(int*)(skin + 72));
+        BitBlt(windowDC, width - rightWidth, 0, rightWidth, *(int*)(skin + 84), memoryDC, 0, 0, 13369376u);
+        SelectObject(memoryDC, old);
+        DeleteDC(memoryDC);
+        ReleaseDC(hwnd, windowDC);
     }
     /// <summary>
     /// 12582912 is WS_CAPTION. The custom frame is drawn only for windows that have a caption.
@@ -1018,12 +1037,20 @@ internal partial class Module1
         // Message 49 is WM_GETFONT. It returns a null font when the control uses the system font.
         return (CFont*)dok(SendMessageW(*(int*)((nint)b + 32), 49u, 0u, 0));
     }
+    /// <summary>
+    /// The file-scope skin: made as its constructor would (a 1016-byte block, the bitmaps at
+    /// 16..968, the 4x3 icon table at 968), then its destructor is registered for exit.
+    /// </summary>
     internal static unsafe void RegisterFileScopeDestructor()
     {
+        var skin = (CSkinGlobal*)OperatorNew(1016u);
+        SkinGlobalLoadBitmaps(skin);
+        SkinGlobalLoadIcons(skin);
+        skinGlobal = (nint)skin;
         _atexit_m((delegate*<void>)(&cqd));
     }
     /// <summary>
-    /// The skin that the skinned dialogs share, a CSkinGlobal block once one is made.
+    /// The skin that the skinned dialogs share.
     /// </summary>
     internal static nint skinGlobal;
     /// <summary>

@@ -87,6 +87,20 @@ internal partial class Module1
         return 1;
     }
 
+    internal static unsafe int GetWindowRect(int hWnd, tagRECT* rect)
+    {
+        var w = Window(hWnd);
+        if (w == null)
+            return 0;
+        SetRect(rect, w.X, w.Y, w.X + w.Width, w.Y + w.Height);
+        return 1;
+    }
+
+    // A window's device context is a GDI handle until it is released.
+    internal static unsafe HDC__* GetWindowDC(int hWnd) => Window(hWnd) == null ? null : (HDC__*)NewGdiObject();
+
+    internal static unsafe int ReleaseDC(int hWnd, HDC__* dc) => GdiRemove((int)dc);
+
     // No window here is made with a style, so every style word reads 0.
     internal static int GetWindowLongW(int hWnd, int index) => 0;
 
