@@ -12,18 +12,19 @@ internal partial class Module1
 
     static unsafe int HandleOf(CWnd* w) => w == null ? 0 : *(int*)((nint)w + 32);
 
-    internal static unsafe CWnd* CWnd_FromHandle(int h)
+    // The object that wraps a handle: made on first use, with the handle at its offset, and kept.
+    static unsafe nint WrapperOf(Dictionary<int, nint> objects, int h, uint size, int offset)
     {
-        if (h == 0)
-            return null;
-        if (!WindowObjects.TryGetValue(h, out nint w))
+        if (!objects.TryGetValue(h, out nint o))
         {
-            w = (nint)OperatorNew(128u);
-            *(int*)(w + 32) = h;
-            WindowObjects[h] = w;
+            o = (nint)OperatorNew(size);
+            *(int*)(o + offset) = h;
+            objects[h] = o;
         }
-        return (CWnd*)w;
+        return o;
     }
+
+    internal static unsafe CWnd* CWnd_FromHandle(int h) => h == 0 ? null : (CWnd*)WrapperOf(WindowObjects, h, 128u, 32);
 
     static unsafe void Attach(CWnd* w, int h)
     {
@@ -208,18 +209,7 @@ internal partial class Module1
         return DeleteObject((void*)h);
     }
 
-    internal static unsafe void* dok(int hFont)
-    {
-        if (hFont == 0)
-            return null;
-        if (!FontObjects.TryGetValue(hFont, out nint font))
-        {
-            font = (nint)OperatorNew(8u);
-            *(int*)(font + 4) = hFont;
-            FontObjects[hFont] = font;
-        }
-        return (void*)font;
-    }
+    internal static unsafe void* dok(int hFont) => hFont == 0 ? null : (void*)WrapperOf(FontObjects, hFont, 8u, 4);
 
     static int DefaultControlBrush;
 
