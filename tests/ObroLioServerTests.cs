@@ -43,6 +43,25 @@ public class ObroLioServerTests : IDisposable
     }
 
     [Fact]
+    public void AuthTakesTheAccountSetOnTheServer()
+    {
+        m_server.drsock_server_set_account("operator", "5678");
+        Assert.False(Auth("1234"));
+        m_client.drsock_client_request_auth("operator", "5678");
+        Assert.True(m_client.drsock_client_wait(5000) && m_client.drsock_client_is_auth());
+    }
+
+    [Fact]
+    public void DisconnectWhileAPacketBodyIsReadEndsTheClientThread()
+    {
+        Assert.True(Auth("1234"));
+        Assert.True(m_server.drsock_server_send(new byte[] { 0xFF, 0xC0, 0xF0, 0, 0, 0, 100 }));   // a header whose body never comes
+        Thread.Sleep(200);
+        Assert.True(m_client.drsock_client_disconnect());
+        Assert.True(SpinWait.SpinUntil(() => !m_client.drsock_client_thread_started(), 5000));
+    }
+
+    [Fact]
     public void FileBytesGoThroughDownloadListAndUpload()
     {
         Assert.True(Auth("1234"));

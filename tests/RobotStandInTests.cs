@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Robot;
 using valvaLia;
 using Xunit;
@@ -61,5 +62,21 @@ public class RobotStandInTests : IDisposable
         Assert.True(m_client.drsock_client_serial_motor_request_move(1120) && m_client.drsock_client_wait(5000));
         Assert.Equal(obroLio._RET_RECEIVE_OK, m_client.drsock_client_packet_status());
         Assert.Equal(new byte[] { 0xFF, 0xFF, 12, 0xFE, 0x06, 0xA0, 0x5E, 100, 0x33, 0x03, 0x00, 0x01 }, m_robot.LastSerialPacket);
+    }
+
+    [Fact]
+    public void MotorStopAndResetPacketsReachTheMotors()
+    {
+        m_client.drsock_client_serial_motor_set_param(0, 1, 0, 90, -90, 512, 1024, 300);
+        m_client.drsock_client_serial_motor_set_cmd_angle(0, 0);
+        m_client.drsock_client_set_busy();
+        Assert.True(m_client.drsock_client_serial_motor_request_stop() && m_client.drsock_client_wait(5000));
+        Assert.Equal(new byte[] { 0, 2, 1, 1 }, m_robot.LastSerialPacket.Skip(8));            // position 512, flag stop, id 1
+        Assert.False(m_client.drsock_client_serial_motor_request_move(1000));
+
+        m_client.drsock_client_set_busy();
+        m_client.drsock_client_serial_motor_reset();
+        Assert.True(m_client.drsock_client_wait(5000));
+        Assert.Equal(new byte[] { 0xFF, 0xFF, 7, 0xFE, 0x09, 0xF0, 0x0E }, m_robot.LastSerialPacket);
     }
 }

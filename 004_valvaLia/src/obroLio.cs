@@ -69,6 +69,9 @@ namespace valvaLia
         int m_nCntAuth;
         bool m_bAuth;
 
+        string m_strAuthID = "test";
+        string m_strAuthPassWord = "1234";
+
         int m_nFileList_master;
         byte[] m_pbyteFileList_master = null;
 
@@ -205,6 +208,12 @@ namespace valvaLia
             return m_bAuth;
         }
 
+        public void drsock_server_set_account(string strID, string strPassWord)
+        {
+            m_strAuthID = strID;
+            m_strAuthPassWord = strPassWord;
+        }
+
         public void drsock_server_send_ack(int nCurrentCmd, int nStatus)
         {
             drsock_server_send_2_data(240, (byte)(nCurrentCmd & 0xFF), (byte)(nStatus & 0xFF));
@@ -299,7 +308,7 @@ namespace valvaLia
                 else
                     return 0;
             }
-            catch { return 0; }
+            catch { m_tcpServer_Client.Close(); return 0; }     // the peer closed or the connection broke
         }
 
         public int drsock_server_get_int16()
@@ -551,31 +560,31 @@ namespace valvaLia
                 {
                     byte data = drsock_server_get_byte();
                     if (drsock_server_connected() == _RESULT_FAIL)
-                        return;
+                        break;
 
                     if (data == (byte)(0xFF))
                     {
                         data = drsock_server_get_byte();
                         if (drsock_server_connected() == _RESULT_FAIL)
-                            return;
+                            break;
 
                         if (data == (byte)(0xC0))
                         {
                             int nCmd = drsock_server_get_byte();
                             if (drsock_server_connected() == _RESULT_FAIL)
-                                return;
+                                break;
 
                             int nLen = drsock_server_get_int32();
                             if (drsock_server_connected() == _RESULT_FAIL)
-                                return;
+                                break;
 
                             byte[] pData = drsock_server_get_bytes(nLen);
                             if (drsock_server_connected() == _RESULT_FAIL)
-                                return;
+                                break;
 
                             drsock_server_get_byte();
                             if (drsock_server_connected() == _RESULT_FAIL)
-                                return;
+                                break;
 
                             m_nReceived_ServerCmd = nCmd;
 
@@ -583,7 +592,7 @@ namespace valvaLia
                             {
                                 // #define _ACK_AUTH							0x71
                                 // 	- 로봇은 GUI 컴퓨터로부터 'Recv_ID', 'Recv_CMD', 'Recv_Length', Recv_PassWrd, 'Check_Sum' 순서로 배치된 사용자 인증 정보를 받는다. 
-                                // 	- 로봇은 GUI 컴퓨터의 ID와 Password(TEST/1234)를 확인하고 인증 결과를 전송한다. 
+                                // 	- 로봇은 GUI 컴퓨터의 ID와 Password(기본 TEST/1234, drsock_server_set_account로 바꿈)를 확인하고 인증 결과를 전송한다. 
 
                                 if (nLen == 42)
                                 {
@@ -593,9 +602,9 @@ namespace valvaLia
 
                                     int nCmp = 0;
 
-                                    if (sID.Trim('\0') == "test")
+                                    if (sID.Trim('\0') == m_strAuthID)
                                         nCmp++;
-                                    if (sPass.Trim('\0') == "1234")
+                                    if (sPass.Trim('\0') == m_strAuthPassWord)
                                         nCmp++;
 
                                     if (nCmp == 2)
@@ -796,11 +805,12 @@ namespace valvaLia
                                                     strFolder = "/master/";
 
 
-                                                filePath = m_strOrgPath + strFolder + System.Text.Encoding.Default.GetString(pData, 1, _SIZE_FILENAME).Trim('\0');
+                                                string sFile = System.Text.Encoding.Default.GetString(pData, 1, _SIZE_FILENAME).Trim('\0');
+                                                filePath = m_strOrgPath + strFolder + sFile;
 
                                                 FileInfo fileInfo = new FileInfo(filePath);
 
-                                                if (fileInfo.Exists)
+                                                if (fileInfo.Exists && IsPathInsideDirectory(m_strOrgPath + strFolder, sFile))
                                                 {
                                                     stream = fileInfo.OpenRead();
                                                     byteArrayData = new byte[stream.Length];
@@ -839,6 +849,7 @@ namespace valvaLia
             }
             catch
             {
+                m_bThread_Server = false;
             }
             return;
         }
@@ -921,6 +932,8 @@ namespace valvaLia
         {
             try
             {
+                drsock_client_disconnect();
+
                 m_tcpClient = new TcpClient();
                 try
                 {
@@ -930,6 +943,8 @@ namespace valvaLia
                 }
                 catch
                 {
+                    m_tcpClient.Close();
+                    m_tcpClient = null;
                     return _RESULT_FAIL;
                 }
 
@@ -955,6 +970,8 @@ namespace valvaLia
             {
                 m_nClientId = nId;
 
+                drsock_client_disconnect();
+
                 m_tcpClient = new TcpClient();
                 try
                 {
@@ -964,6 +981,8 @@ namespace valvaLia
                 }
                 catch
                 {
+                    m_tcpClient.Close();
+                    m_tcpClient = null;
                     return _RESULT_FAIL;
                 }
 
@@ -1036,7 +1055,7 @@ namespace valvaLia
                 else
                     return 0;
             }
-            catch { return 0; }
+            catch { m_tcpClient?.Close(); return 0; }           // the peer closed or the connection broke
         }
 
         public int drsock_client_get_int16()
@@ -1071,7 +1090,11 @@ namespace valvaLia
 
         public byte[] drsock_client_get_bytes(int nSize)
         {
-            return m_bwClient_inData.ReadBytes(nSize);
+            try
+            {
+                return m_bwClient_inData.ReadBytes(nSize);
+            }
+            catch { return new byte[nSize]; }
         }
 
         public void drsock_client_send_command(int nCommand)
@@ -2093,31 +2116,31 @@ namespace valvaLia
             {
                 byte data = drsock_client_get_byte();
                 if (drsock_client_connected() == _RESULT_FAIL)
-                    return;
+                    break;
 
                 if (data == (byte)(0xFF))
                 {
                     data = drsock_client_get_byte();
                     if (drsock_client_connected() == _RESULT_FAIL)
-                        return;
+                        break;
 
                     if (data == (byte)(m_nClientId & 0xFF))
                     {
                         int nCmd = drsock_client_get_byte();
                         if (drsock_client_connected() == _RESULT_FAIL)
-                            return;
+                            break;
 
                         int nLen = drsock_client_get_int32();
                         if (drsock_client_connected() == _RESULT_FAIL)
-                            return;
+                            break;
 
                         byte[] pData = drsock_client_get_bytes(nLen);
                         if (drsock_client_connected() == _RESULT_FAIL)
-                            return;
+                            break;
 
                         drsock_client_get_byte();
                         if (drsock_client_connected() == _RESULT_FAIL)
-                            return;
+                            break;
 
                         if (nCmd == 0xF0)
                         {
@@ -3078,13 +3101,13 @@ namespace valvaLia
 
         public bool drsock_client_serial_motor_request_stop()
         {
-            m_bStop = _RESULT_OK;
-
             int i;
             for (i = 0; i < m_nMotor_Max; i++)
                 drsock_client_serial_motor_set_cmd_flag_stop(i, true);
 
-            return drsock_client_serial_motor_request_move(1000);
+            bool bResult = drsock_client_serial_motor_request_move(1000);
+            m_bStop = _RESULT_OK;
+            return bResult;
         }
 
         public bool drsock_client_serial_motor_request_stop(int nAxis)
@@ -3142,7 +3165,8 @@ namespace valvaLia
                 pbytePacket[4] = (byte)(0x09);					// Cmd
                 pbytePacket[2] = (byte)((nHeader + nLength) & 0xFF);	// Length
 
-                Make_And_Send_Packet(0xFE, 0x06, nLength, pbytePacket);
+                drsock_client_serial_make_checksum(nHeader + nLength, pbytePacket);
+                drsock_client_send_data(0x81, nHeader + nLength, pbytePacket);
 
                 pbytePacket = null;
 
