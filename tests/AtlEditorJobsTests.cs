@@ -40,6 +40,15 @@ public unsafe class AtlEditorJobsTests
     }
 
     [Fact]
+    public void ListBoxCountAsksTheListBoxForItsItemCount()
+    {
+        byte* list = Block(64u);
+        Window(list, 0, 1000);
+        Module1.GetListBoxCount((CListBox*)list);
+        Assert.Equal(0x18Bu, Host(list).Sent[0].Msg);   // LB_GETCOUNT
+    }
+
+    [Fact]
     public void RenderWindow_MouseWheelMovesTheEyeAlongTheViewAndRepaints()
     {
         byte* w = Block(64000u);

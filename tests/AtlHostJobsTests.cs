@@ -51,6 +51,14 @@ public unsafe class AtlHostJobsTests
         Assert.Equal(0u, *(uint*)first);
     }
 
+    [Fact]
+    public void IteratorsAreEqualOnlyOnTheSameNode()
+    {
+        int* iterators = stackalloc int[6] { 1, 5, 1, 5, 1, 6 };   // container, node
+        Assert.True(Module1.IsEqualNodeRef((std.IteratorBase.NodeRef*)iterators, (std.IteratorBase.NodeRef*)(iterators + 2)));
+        Assert.False(Module1.IsEqualNodeRef((std.IteratorBase.NodeRef*)iterators, (std.IteratorBase.NodeRef*)(iterators + 4)));
+    }
+
     [Theory]
     [InlineData(30f, 40f, 50f)]
     [InlineData(-20f, 60f, -100f)]
@@ -77,6 +85,7 @@ public unsafe class AtlHostJobsTests
     [InlineData(0, 0, 1, 0, 3, 1, 4, 2, -1)]   // apart
     [InlineData(0, 0, 4, 0, 5, 0, 6, 0, -1)]   // collinear, apart
     [InlineData(0, 0, 4, 0, 2, 1, 2, 3, -1)]   // CD above AB
+    [InlineData(0, 0, 0, 4, 0, 6, 3, 9, -1)]   // C on the line of vertical AB, above it
     public void SegmentsIntersectTellsCrossingTouchingAndApart(int ax, int ay, int bx, int by, int cx, int cy, int dx, int dy, int expected)
     {
         Assert.Equal(expected, Module1.SegmentsIntersect(ax, ay, bx, by, cx, cy, dx, dy));

@@ -88,6 +88,9 @@ public unsafe class AtlStartAndDeviceTests
         Assert.Equal(6, Module1.FindPairedAxisIndex(data, 3));
         Assert.Equal(3, Module1.FindPairedAxisIndex(data, 6));
         Assert.Equal(-1, Module1.FindPairedAxisIndex(data, 1));
+        *(short*)((byte*)data + 90 + 88) = 3;               // row 1 in group 3, whose partner group 4 has no rows
+        *(int*)((byte*)data + 79380) = 9;                   // one row counted past the axes
+        Assert.Equal(-1, Module1.FindPairedAxisIndex(data, 1));
         Assert.Equal(10f, Module1.ClampAxisAngle(data, 2, 370));
         Assert.Equal(90f, Module1.ClampAxisAngle(data, 2, 120));
         Assert.Equal(-45f, Module1.ClampAxisAngle(data, 2, 300));

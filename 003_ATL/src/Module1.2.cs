@@ -363,8 +363,8 @@ internal partial class Module1 {
         return CWnd_MessageBoxW(window, lpszText, lpszCaption, nType);
     }
     internal static unsafe int GetListBoxCount(CListBox* listBox) {
-        // Message 392 is LB_GETCOUNT. It returns the item count, or LB_ERR on failure.
-        return SendMessageW(*(int*)((nint)listBox + 32), 392u, 0u, 0);
+        // Message 395 is LB_GETCOUNT. It returns the item count, or LB_ERR on failure.
+        return SendMessageW(*(int*)((nint)listBox + 32), 395u, 0u, 0);
     }
     internal static unsafe CRuntimeClass* GetCdrs3dDlgClass() {
         return CDialog_GetThisClass();

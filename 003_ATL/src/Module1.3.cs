@@ -154,7 +154,8 @@ internal partial class Module1
 
     /// <summary>
     /// Same mask sequence as DrawTransparentBitmap, but every step uses StretchBlt. The
-    /// intermediate bitmaps are sized to the destination width and height.
+    /// intermediate bitmaps are sized to the destination width and height, but the copy that
+    /// restores the source is sized to the source.
     /// </summary>
     internal static unsafe void DrawTransparentStretchBit(HDC__* hdc, HDC__* hdcBitmap, int xDest, int yDest, int wDest, int hDest, int xScr, int ySrc, int wSrc, int hSrc, uint cTransparentColor)
     {
@@ -164,7 +165,7 @@ internal partial class Module1
         var hdcMem = CreateCompatibleDC(hdc);
 
         HBITMAP__* maskBitmap = CreateBitmap(wDest, hDest, 1u, 1u, 0), transBitmap = CreateBitmap(wDest, hDest, 1u, 1u, 0);
-        HBITMAP__* hbmOldTrans = CreateCompatibleBitmap(hdc, wDest, hDest), hbmOldImage = CreateCompatibleBitmap(hdc, wDest, hDest);
+        HBITMAP__* hbmOldTrans = CreateCompatibleBitmap(hdc, wDest, hDest), hbmOldImage = CreateCompatibleBitmap(hdc, wSrc, hSrc);
 
         var hbmImageOld = (HBITMAP__*)SelectObject(hdcImage, maskBitmap);
         var hbmTransOld = (HBITMAP__*)SelectObject(hdcTrans, transBitmap);
@@ -173,19 +174,19 @@ internal partial class Module1
 
         // Keep this step before any change to hdcBitmap. Line 108 restores the source from this
         // copy.
-        StretchBlt(hdcMem, 0, 0, wDest, hDest, hdcBitmap, xScr, ySrc, wSrc, hSrc, 13369376u);
+        StretchBlt(hdcMem, 0, 0, wSrc, hSrc, hdcBitmap, xScr, ySrc, wSrc, hSrc, 13369376u);
         // The key colour must be the background colour during the colour-to-monochrome copy, or
         // the mask does not mark the transparent pixels.
         var oldBkColor = SetBkColor(hdcBitmap, cTransparentColor);
         StretchBlt(hdcTrans, 0, 0, wDest, hDest, hdcBitmap, xScr, ySrc, wSrc, hSrc, 13369376u);
         SetBkColor(hdcBitmap, oldBkColor);
-        StretchBlt(hdcImage, 0, 0, wDest, hDest, hdcTrans, 0, 0, wSrc, hSrc, 3342344u);
-        StretchBlt(hdcOld, 0, 0, wDest, hDest, hdc, xDest, yDest, wSrc, hSrc, 13369376u);
-        StretchBlt(hdcOld, 0, 0, wDest, hDest, hdcTrans, 0, 0, wSrc, hSrc, 8913094u);
-        StretchBlt(hdcBitmap, xScr, ySrc, wDest, hDest, hdcImage, 0, 0, wSrc, hSrc, 8913094u);
+        StretchBlt(hdcImage, 0, 0, wDest, hDest, hdcTrans, 0, 0, wDest, hDest, 3342344u);
+        StretchBlt(hdcOld, 0, 0, wDest, hDest, hdc, xDest, yDest, wDest, hDest, 13369376u);
+        StretchBlt(hdcOld, 0, 0, wDest, hDest, hdcTrans, 0, 0, wDest, hDest, 8913094u);
+        StretchBlt(hdcBitmap, xScr, ySrc, wSrc, hSrc, hdcImage, 0, 0, wDest, hDest, 8913094u);
         StretchBlt(hdcOld, 0, 0, wDest, hDest, hdcBitmap, xScr, ySrc, wSrc, hSrc, 15597702u);
-        StretchBlt(hdc, xDest, yDest, wDest, hDest, hdcOld, 0, 0, wSrc, hSrc, 13369376u);
-        StretchBlt(hdcBitmap, xScr, ySrc, wDest, hDest, hdcMem, 0, 0, wSrc, hSrc, 13369376u);
+        StretchBlt(hdc, xDest, yDest, wDest, hDest, hdcOld, 0, 0, wDest, hDest, 13369376u);
+        StretchBlt(hdcBitmap, xScr, ySrc, wSrc, hSrc, hdcMem, 0, 0, wSrc, hSrc, 13369376u);
 
         DeleteObject(SelectObject(hdcImage, hbmImageOld));
         DeleteObject(SelectObject(hdcTrans, hbmTransOld));

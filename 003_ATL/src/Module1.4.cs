@@ -59,31 +59,31 @@ internal partial class Module1
         {
             return 1;
         }
-        // From here on, a zero sign means a point lies on the other segment's line. Only the x
-        // range is checked, so a vertical segment (equal x) is judged by x alone.
+        // From here on, a zero sign means a point lies on the other segment's line. The y range is
+        // checked beside the x range, since a vertical segment (equal x) has no x range to test.
         if (sideC == 0)
         {
             // Both C and D lie on line AB, so the segments are collinear. They touch when their x
-            // ranges overlap, and that case is reported as 0, not as a crossing.
+            // and y ranges overlap, and that case is reported as 0, not as a crossing.
             if (sideD == 0)
             {
-                return (cx <= bx && ax <= dx) ? 0 : -1;
+                return (cx <= bx && ax <= dx && Math.Min(cy, dy) <= Math.Max(ay, by) && Math.Min(ay, by) <= Math.Max(cy, dy)) ? 0 : -1;
             }
-            // C lies on line AB, so it touches only if C's x is within [ax, bx].
-            return (ax <= cx && cx <= bx) ? 0 : -1;
+            // C lies on line AB, so it touches only if C is within [ax, bx] and AB's y range.
+            return (ax <= cx && cx <= bx && Math.Min(ay, by) <= cy && cy <= Math.Max(ay, by)) ? 0 : -1;
         }
         if (sideD == 0)
         {
-            return (ax <= dx && dx <= bx) ? 0 : -1;
+            return (ax <= dx && dx <= bx && Math.Min(ay, by) <= dy && dy <= Math.Max(ay, by)) ? 0 : -1;
         }
         if (sideA == 0)
         {
             // A lies on line CD. This test needs cx <= dx, which the swap at the top guarantees.
-            return (cx <= ax && ax <= dx) ? 0 : -1;
+            return (cx <= ax && ax <= dx && Math.Min(cy, dy) <= ay && ay <= Math.Max(cy, dy)) ? 0 : -1;
         }
         if (sideB == 0)
         {
-            return (cx <= bx && bx <= dx) ? 0 : -1;
+            return (cx <= bx && bx <= dx && Math.Min(cy, dy) <= by && by <= Math.Max(cy, dy)) ? 0 : -1;
         }
         return -1;
     }

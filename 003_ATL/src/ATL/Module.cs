@@ -25,9 +25,10 @@ internal unsafe partial class Module1
         int firstInGroup = -1;
         for (int i = 0; i < rowCount; i++)
         {
-            // Rows are bounded by the count at 23040, while the loop runs to the count at 79380.
+            // Rows are bounded by the count at 23040, while the loop runs to the count at 79380. A
+            // row past the axes matches no group.
             DhfAxisInfo* axis = i < *(int*)((byte*)data + 23040) ? (DhfAxisInfo*)((byte*)data + i * 90) : null;
-            if (*(short*)((byte*)axis + 88) == group)
+            if (axis != null && *(short*)((byte*)axis + 88) == group)
             {
                 firstInGroup = i;
                 break;
@@ -51,7 +52,7 @@ internal unsafe partial class Module1
         for (int i = 0; i < rowCount; i++)
         {
             DhfAxisInfo* axis = i < *(int*)((byte*)data + 23040) ? (DhfAxisInfo*)((byte*)data + i * 90) : null;
-            if (*(short*)((byte*)axis + 88) == partnerGroup)
+            if (axis != null && *(short*)((byte*)axis + 88) == partnerGroup)
             {
                 if (seen == offset)
                     return i;
@@ -586,7 +587,7 @@ internal unsafe partial class Module1
         int container = *(int*)node;
         if (container == 0 || container != *(int*)right)
             _invalid_parameter_noinfo();
-        return *(int*)((byte*)node + 4) != *(int*)((byte*)right + 4);
+        return *(int*)((byte*)node + 4) == *(int*)((byte*)right + 4);
     }
 
     internal static unsafe std.NodeList.NodeIteratorA* CopyNodePair(std.NodeList* list, std.NodeList.NodeIteratorA* result)
@@ -1068,8 +1069,10 @@ internal partial struct _bstr_t
     public static unsafe void AssignBstr(_bstr_t* target, _bstr_t* source)
     {
         // Both handles now share the same data, so the reference count at byte 8 is raised to
-        // match.
+        // match. The data the target held before is released first.
         Data_t* data = *(Data_t**)source;
+        if (target != source)
+            ReleaseBstr(target);
         *(Data_t**)target = data;
         if (data != null)
         {
