@@ -40,50 +40,50 @@ namespace CDaldarexDesignerFunction
         public static uint GL_FILL = 0x1B02;
         public static uint GL_LINE_SMOOTH = 0x0B20;
         public static uint GL_LINE_STIPPLE = 0x0B24;
-        public static uint GL_LINE_STRIP = (0x0003);
+        public static uint GL_LINE_STRIP = 0x0003;
         /// <summary>
         /// GLU constants live in a separate number range from the core GL ones and are only valid
         /// for the gluQuadric calls.
         /// </summary>
-        public static uint GLU_SMOOTH = (100000);
-        public static uint GLU_FILL = (100012);
-        public static uint GLU_LINE = (100011);
-        public static uint GL_QUADS = (0x0007);
-        public static uint GL_LINE_LOOP = (0x0002);
-        public static uint GL_RENDER = (0x1C00);
-        public static uint GL_SMOOTH = (0x1D01);
-        public static uint GL_FLAT = (0x1D00);
+        public static uint GLU_SMOOTH = 100000;
+        public static uint GLU_FILL = 100012;
+        public static uint GLU_LINE = 100011;
+        public static uint GL_QUADS = 0x0007;
+        public static uint GL_LINE_LOOP = 0x0002;
+        public static uint GL_RENDER = 0x1C00;
+        public static uint GL_SMOOTH = 0x1D01;
+        public static uint GL_FLAT = 0x1D00;
         /// <summary>
         /// The buffer bits are flags and can be combined with | in a single glClear call.
         /// </summary>
-        public static uint GL_COLOR_BUFFER_BIT = (0x00004000);
-        public static uint GL_COLOR_MATERIAL = (0x0B57);
-        public static uint GL_DEPTH_BUFFER_BIT = (0x00000100);
-        public static uint GL_DEPTH_TEST = (0x0B71);
-        public static uint GL_TEXTURE_2D = (0x0DE1);
-        public static uint GL_LIGHTING = (0x0B50);
-        public static uint GL_CULL_FACE = (0x0B44);
+        public static uint GL_COLOR_BUFFER_BIT = 0x00004000;
+        public static uint GL_COLOR_MATERIAL = 0x0B57;
+        public static uint GL_DEPTH_BUFFER_BIT = 0x00000100;
+        public static uint GL_DEPTH_TEST = 0x0B71;
+        public static uint GL_TEXTURE_2D = 0x0DE1;
+        public static uint GL_LIGHTING = 0x0B50;
+        public static uint GL_CULL_FACE = 0x0B44;
         /// <summary>
         /// Further lights are GL_LIGHT0 + n.
         /// </summary>
-        public static uint GL_LIGHT0 = (0x4000);
-        public static uint GL_PERSPECTIVE_CORRECTION_HINT = (0x0C50);
-        public static uint GL_NICEST = (0x1102);
-        public static uint GL_LEQUAL = (0x0203);
-        public static uint GL_PROJECTION = (0x1701);
-        public static uint GL_MODELVIEW = (0x1700);
-        public static uint GL_LIGHT_MODEL_AMBIENT = (0x0B53);
-        public static uint GL_POSITION = (0x1203);
-        public static uint GL_AMBIENT = (0x1200);
-        public static uint GL_AMBIENT_AND_DIFFUSE = (0x1602);
-        public static uint GL_DIFFUSE = (0x1201);
-        public static uint GL_SPECULAR = (0x1202);
-        public static uint GL_SPOT_CUTOFF = (0x1206);
-        public static uint GL_FRONT = (0x0404);
-        public static uint GL_FRONT_AND_BACK = (0x0408);
-        public static uint GL_SHININESS = (0x1601);
-        public static uint GL_VIEWPORT = (0x0BA2);
-        public static uint GL_SELECT = (0x1C02);
+        public static uint GL_LIGHT0 = 0x4000;
+        public static uint GL_PERSPECTIVE_CORRECTION_HINT = 0x0C50;
+        public static uint GL_NICEST = 0x1102;
+        public static uint GL_LEQUAL = 0x0203;
+        public static uint GL_PROJECTION = 0x1701;
+        public static uint GL_MODELVIEW = 0x1700;
+        public static uint GL_LIGHT_MODEL_AMBIENT = 0x0B53;
+        public static uint GL_POSITION = 0x1203;
+        public static uint GL_AMBIENT = 0x1200;
+        public static uint GL_AMBIENT_AND_DIFFUSE = 0x1602;
+        public static uint GL_DIFFUSE = 0x1201;
+        public static uint GL_SPECULAR = 0x1202;
+        public static uint GL_SPOT_CUTOFF = 0x1206;
+        public static uint GL_FRONT = 0x0404;
+        public static uint GL_FRONT_AND_BACK = 0x0408;
+        public static uint GL_SHININESS = 0x1601;
+        public static uint GL_VIEWPORT = 0x0BA2;
+        public static uint GL_SELECT = 0x1C02;
 
         public void glColor3f(float red, float green, float blue)
         {
