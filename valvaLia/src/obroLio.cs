@@ -60,7 +60,7 @@ namespace valvaLia
         Thread m_thServer;
 
         BinaryWriter m_bwServer_outData;
-        BinaryReader m_bwServer_inData;
+        BinaryReader m_brServer_inData;
 
         int m_nServer_Seq;
 
@@ -96,7 +96,7 @@ namespace valvaLia
 
         NetworkStream m_streamClient;
         BinaryWriter m_bwClient_outData;
-        BinaryReader m_bwClient_inData;
+        BinaryReader m_brClient_inData;
 
         int m_nTimeSec;
         int m_nTimeUSec;
@@ -304,7 +304,7 @@ namespace valvaLia
             try
             {
                 if (drsock_server_connected())
-                    return m_bwServer_inData.ReadByte();
+                    return m_brServer_inData.ReadByte();
                 else
                     return 0;
             }
@@ -343,7 +343,7 @@ namespace valvaLia
 
         public byte[] drsock_server_get_bytes(int nSize)
         {
-            return m_bwServer_inData.ReadBytes(nSize);
+            return m_brServer_inData.ReadBytes(nSize);
         }
 
         public void drsock_server_send_command(int nCommand)
@@ -547,7 +547,7 @@ namespace valvaLia
                 m_tcpServer_Client = m_tcpServer.AcceptTcpClient(); // 클라인언트가 접속할 때까지 대기 상태
 
                 m_bwServer_outData = new BinaryWriter(new BufferedStream(m_tcpServer_Client.GetStream()));
-                m_bwServer_inData = new BinaryReader(new BufferedStream(m_tcpServer_Client.GetStream()));
+                m_brServer_inData = new BinaryReader(new BufferedStream(m_tcpServer_Client.GetStream()));
 
                 m_nServer_Seq = 0;
 
@@ -952,7 +952,7 @@ namespace valvaLia
 
                 m_streamClient = m_tcpClient.GetStream();
                 m_bwClient_outData = new BinaryWriter(new BufferedStream(m_tcpClient.GetStream()));
-                m_bwClient_inData = new BinaryReader(new BufferedStream(m_tcpClient.GetStream()));
+                m_brClient_inData = new BinaryReader(new BufferedStream(m_tcpClient.GetStream()));
 
                 m_thClient.Start();
 
@@ -990,7 +990,7 @@ namespace valvaLia
 
                 m_streamClient = m_tcpClient.GetStream();
                 m_bwClient_outData = new BinaryWriter(new BufferedStream(m_tcpClient.GetStream()));
-                m_bwClient_inData = new BinaryReader(new BufferedStream(m_tcpClient.GetStream()));
+                m_brClient_inData = new BinaryReader(new BufferedStream(m_tcpClient.GetStream()));
 
                 m_thClient.Start();
 
@@ -1009,7 +1009,7 @@ namespace valvaLia
                 if (drsock_client_connected() == _RESULT_FAIL)
                     return _RESULT_FAIL;
 
-                m_bwClient_inData.Close();
+                m_brClient_inData.Close();
                 m_bwClient_outData.Close();
 
                 m_streamClient.Close();
@@ -1051,7 +1051,7 @@ namespace valvaLia
             try
             {
                 if (drsock_client_connected() == _RESULT_OK)
-                    return m_bwClient_inData.ReadByte();
+                    return m_brClient_inData.ReadByte();
                 else
                     return 0;
             }
@@ -1092,7 +1092,7 @@ namespace valvaLia
         {
             try
             {
-                return m_bwClient_inData.ReadBytes(nSize);
+                return m_brClient_inData.ReadBytes(nSize);
             }
             catch { return new byte[nSize]; }
         }
