@@ -1916,7 +1916,7 @@ namespace valvaLia
                     byteArrayData[i + 1] = (byte)(ascii[i]);
                 }
 
-                drsock_client_send_data(_ADDRESS_TORQUE_CONTROL, nSize, byteArrayData);
+                drsock_client_send_data(0x34, nSize, byteArrayData);
 
                 return _RESULT_OK;
             }
@@ -1934,7 +1934,7 @@ namespace valvaLia
             try
             {
                 drsock_client_set_busy();
-                drsock_client_send_1_data(_ADDRESS_LED_CONTROL, (byte)(nMaster_or_User & 0xFF));
+                drsock_client_send_1_data(0x35, (byte)(nMaster_or_User & 0xFF));
                 return _RESULT_OK;
             }
             catch
@@ -1972,7 +1972,7 @@ namespace valvaLia
                     byteArrayData[i + 1] = (byte)(ascii[i]);
                 }
 
-                drsock_client_send_data(_SIZE_FILENAME, nSize, byteArrayData);
+                drsock_client_send_data(0x33, nSize, byteArrayData);
 
                 return _RESULT_OK;
             }
