@@ -682,7 +682,7 @@ namespace valvaLia
                                                         int i;
                                                         for (i = 0; i < _SIZE_FILENAME; i++)
                                                         {
-                                                            if (i >= _TID_WAIT_TIMER)
+                                                            if (i >= _SIZE_FILENAME - 1)
                                                                 pRaw[k++] = (byte)(0);
                                                             else
                                                             {
@@ -721,10 +721,10 @@ namespace valvaLia
 
                                             //Sending option ::: 0x00 - Master, 0x01 - User
 
-                                            if (nLen > _ADDRESS_TORQUE_CONTROL)
+                                            if (nLen > 1 + _SIZE_FILENAME)
                                             {
                                                 int nDataLen;
-                                                nDataLen = nLen - _ADDRESS_PRESENT_CONTROL_MODE;
+                                                nDataLen = nLen - (5 + _SIZE_FILENAME);
 
                                                 int i;
                                                 i = 0;
@@ -787,7 +787,7 @@ namespace valvaLia
                                             // #define _ACK_FILE_UPLOAD						0x33						// 파일 보내기
                                             // 	- GUI 컴퓨터 -> 로봇 : 수신 => 'Recv_ID', 'Recv_CMD', 'Recv_Length', Recv_Task, 'Check_Sum'
                                             //                                                           n_mt_master_or_user
-                                            if (nLen == _ADDRESS_TORQUE_CONTROL)
+                                            if (nLen == 1 + _SIZE_FILENAME)
                                             {
                                                 FileStream stream = null;
                                                 string filePath = "";
@@ -818,13 +818,13 @@ namespace valvaLia
                                                     stream.Close();
 
                                                     byte[] buffer;
-                                                    buffer = new byte[_ADDRESS_TORQUE_CONTROL + byteArrayData.Length];
+                                                    buffer = new byte[1 + _SIZE_FILENAME + byteArrayData.Length];
 
-                                                    Array.Copy(pData, 0, buffer, 0, _ADDRESS_TORQUE_CONTROL);
+                                                    Array.Copy(pData, 0, buffer, 0, 1 + _SIZE_FILENAME);
                                                     buffer[_SIZE_FILENAME] = (byte)(0); // 옵션
 
-                                                    Array.Copy(byteArrayData, 0, buffer, _ADDRESS_TORQUE_CONTROL, byteArrayData.Length);
-                                                    drsock_server_send_data(nCmd, _ADDRESS_TORQUE_CONTROL + byteArrayData.Length, buffer);
+                                                    Array.Copy(byteArrayData, 0, buffer, 1 + _SIZE_FILENAME, byteArrayData.Length);
+                                                    drsock_server_send_data(nCmd, 1 + _SIZE_FILENAME + byteArrayData.Length, buffer);
 
                                                     buffer = null;
                                                     byteArrayData = null;
@@ -1510,7 +1510,7 @@ namespace valvaLia
                 drsock_client_set_busy();
 
                 int i;
-                int nSize = _ADDRESS_TORQUE_CONTROL;
+                int nSize = 1 + _SIZE_FILENAME;
                 byte[] byteArrayData = new byte[nSize];
 
                 for (i = 0; i < nSize; i++)
@@ -1597,7 +1597,7 @@ namespace valvaLia
 
                 for (i = 0; i < ascii.Length; i++)
                 {
-                    if (i >= _TID_WAIT_TIMER)
+                    if (i >= _SIZE_FILENAME - 1)
                         break;
                     byteArrayData[i + 1] = (byte)(ascii[i]);
                 }
@@ -1607,8 +1607,8 @@ namespace valvaLia
                 byte[] byteArrayHigh = new byte[] { 0x00, 0x00, 0x00, 0x00 };
                 byte[] byteArrayLow = new byte[] { 0x00, 0x00, 0x00, 0x00 };
 
-                Array.Copy(byteArrayHigh, 0, byteArrayData, _ADDRESS_TORQUE_CONTROL, 4);
-                Array.Copy(byteArrayLow, 0, byteArrayData, _ADDRESS_PRESENT_CONTROL_MODE, 4);
+                Array.Copy(byteArrayHigh, 0, byteArrayData, 1 + _SIZE_FILENAME, 4);
+                Array.Copy(byteArrayLow, 0, byteArrayData, 5 + _SIZE_FILENAME, 4);
 
                 drsock_client_send_data(0x40, nSize, byteArrayData);
                 
@@ -1644,7 +1644,7 @@ namespace valvaLia
 
                 for (i = 0; i < ascii.Length; i++)
                 {
-                    if (i >= _TID_WAIT_TIMER)
+                    if (i >= _SIZE_FILENAME - 1)
                         break;
                     byteArrayData[i + 1] = (byte)(ascii[i]);
                 }
@@ -1671,8 +1671,8 @@ namespace valvaLia
                 byteArrayLow[2] = (byte)((nLowTime >> 8) & 0xFF);
                 byteArrayLow[3] = (byte)((nLowTime) & 0xFF);
 
-                Array.Copy(byteArrayHigh, 0, byteArrayData, _ADDRESS_TORQUE_CONTROL, 4);
-                Array.Copy(byteArrayLow, 0, byteArrayData, _ADDRESS_PRESENT_CONTROL_MODE, 4);
+                Array.Copy(byteArrayHigh, 0, byteArrayData, 1 + _SIZE_FILENAME, 4);
+                Array.Copy(byteArrayLow, 0, byteArrayData, 5 + _SIZE_FILENAME, 4);
 
                 drsock_client_send_data(0x40, nSize, byteArrayData);
 
@@ -1772,7 +1772,7 @@ namespace valvaLia
                     stream.Read(byteArrayData, 0, byteArrayData.Length);
                     stream.Close();
 
-                    byteArrayData_Send = new byte[_ADDRESS_PRESENT_CONTROL_MODE + byteArrayData.Length];
+                    byteArrayData_Send = new byte[5 + _SIZE_FILENAME + byteArrayData.Length];
 
                     byte[] ascii = System.Text.Encoding.Default.GetBytes(strFileName_in_Robot);
 
@@ -1785,17 +1785,17 @@ namespace valvaLia
                     int nCopy_Length;
                     // Filename 준비
                     if (ascii.Length >= _SIZE_FILENAME)
-                        nCopy_Length = _TID_WAIT_TIMER;
+                        nCopy_Length = _SIZE_FILENAME - 1;
                     else
                         nCopy_Length = ascii.Length;
 
                     Array.Copy(ascii, 0, byteArrayData_Send, 5, nCopy_Length);
 
-                    byteArrayData_Send[_ADDRESS_TEMPERATURE] = (byte)(0);							// 옵션
+                    byteArrayData_Send[4 + _SIZE_FILENAME] = (byte)(0);							// 옵션
 
-                    Array.Copy(byteArrayData, 0, byteArrayData_Send, _ADDRESS_PRESENT_CONTROL_MODE, byteArrayData.Length);
+                    Array.Copy(byteArrayData, 0, byteArrayData_Send, 5 + _SIZE_FILENAME, byteArrayData.Length);
 
-                    drsock_client_send_data(0x32, _ADDRESS_PRESENT_CONTROL_MODE + byteArrayData.Length, byteArrayData_Send);
+                    drsock_client_send_data(0x32, 5 + _SIZE_FILENAME + byteArrayData.Length, byteArrayData_Send);
                     byteArrayData_Send = null;
                     byteArrayData = null;
                 }
@@ -1847,7 +1847,7 @@ namespace valvaLia
                     stream.Read(byteArrayData, 0, byteArrayData.Length);
                     stream.Close();
 
-                    byteArrayData_Send = new byte[_ADDRESS_PRESENT_CONTROL_MODE + byteArrayData.Length];
+                    byteArrayData_Send = new byte[5 + _SIZE_FILENAME + byteArrayData.Length];
 
                     byte[] ascii = System.Text.Encoding.Default.GetBytes(strFileName_in_Robot);
 
@@ -1860,17 +1860,17 @@ namespace valvaLia
                     int nCopy_Length;
                     // Filename 준비
                     if (ascii.Length >= _SIZE_FILENAME)
-                        nCopy_Length = _TID_WAIT_TIMER;
+                        nCopy_Length = _SIZE_FILENAME - 1;
                     else
                         nCopy_Length = ascii.Length;
 
                     Array.Copy(ascii, 0, byteArrayData_Send, 5, nCopy_Length);
 
-                    byteArrayData_Send[_ADDRESS_TEMPERATURE] = (byte)(0);							// 옵션
+                    byteArrayData_Send[4 + _SIZE_FILENAME] = (byte)(0);							// 옵션
 
-                    Array.Copy(byteArrayData, 0, byteArrayData_Send, _ADDRESS_PRESENT_CONTROL_MODE, byteArrayData.Length);
+                    Array.Copy(byteArrayData, 0, byteArrayData_Send, 5 + _SIZE_FILENAME, byteArrayData.Length);
 
-                    drsock_client_send_data(0x32, _ADDRESS_PRESENT_CONTROL_MODE + byteArrayData.Length, byteArrayData_Send);
+                    drsock_client_send_data(0x32, 5 + _SIZE_FILENAME + byteArrayData.Length, byteArrayData_Send);
                     byteArrayData_Send = null;
                     byteArrayData = null;
                 }
@@ -1897,7 +1897,7 @@ namespace valvaLia
                 drsock_client_set_busy();
 
                 int i;
-                int nSize = _ADDRESS_TORQUE_CONTROL;
+                int nSize = 1 + _SIZE_FILENAME;
                 byte[] byteArrayData = new byte[nSize];
 
                 for (i = 0; i < nSize; i++)
@@ -1953,7 +1953,7 @@ namespace valvaLia
                 drsock_client_set_busy();
 
                 int i;
-                int nSize = _ADDRESS_TORQUE_CONTROL;
+                int nSize = 1 + _SIZE_FILENAME;
                 byte[] byteArrayData = new byte[nSize];
 
                 for (i = 0; i < nSize; i++)
@@ -2283,10 +2283,10 @@ namespace valvaLia
 
                                             //Sending option ::: 0x00 - Master, 0x01 - User
                                             
-                                            if (nLen > _ADDRESS_TORQUE_CONTROL)
+                                            if (nLen > 1 + _SIZE_FILENAME)
                                             {
                                                 int nDataLen;
-                                                nDataLen = nLen - _ADDRESS_TORQUE_CONTROL;
+                                                nDataLen = nLen - (1 + _SIZE_FILENAME);
 
                                                 int i;
                                                 i = 0;
