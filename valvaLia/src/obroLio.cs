@@ -151,9 +151,9 @@ namespace valvaLia
         } ;
 
         #region 시리얼 분리
-        SMot_t[] m_pSMot = new SMot_t[(unchecked((int)0xFF) + 1)];
+        SMot_t[] m_pSMot = new SMot_t[0xFF + 1];
 
-        int[] m_pnAxis_By_ID = new int[(unchecked((int)0xFF) + 1)];
+        int[] m_pnAxis_By_ID = new int[0xFF + 1];
         #endregion
 
         public obroLio()
@@ -689,7 +689,7 @@ namespace valvaLia
                                                                 if (i >= ascii.Length)
                                                                     pRaw[k++] = (byte)(0);
                                                                 else
-                                                                    pRaw[k++] = (byte)(ascii[i]);
+                                                                    pRaw[k++] = ascii[i];
                                                             }
                                                         }
 
@@ -1460,7 +1460,7 @@ namespace valvaLia
                 {
                     if (i > nSizeID - 1)
                         break;
-                    byteArrayData[i] = (byte)(ascii[i]);
+                    byteArrayData[i] = ascii[i];
                 }
 
                 ascii = System.Text.Encoding.Default.GetBytes(strPassWord);
@@ -1469,7 +1469,7 @@ namespace valvaLia
                 {
                     if (i > nSizePW - 1)
                         break;
-                    byteArrayData[i + nSizeID] = (byte)(ascii[i]);
+                    byteArrayData[i + nSizeID] = ascii[i];
                 }
 
                 drsock_client_send_data(113, nSizeFull, byteArrayData);
@@ -1526,7 +1526,7 @@ namespace valvaLia
                 {
                     if (i >= nSize - 1)
                         break;
-                    byteArrayData[i + 1] = (byte)(ascii[i]);
+                    byteArrayData[i + 1] = ascii[i];
                 }
 
                 drsock_client_send_data(0x40, nSize, byteArrayData);
@@ -1599,7 +1599,7 @@ namespace valvaLia
                 {
                     if (i >= _SIZE_FILENAME - 1)
                         break;
-                    byteArrayData[i + 1] = (byte)(ascii[i]);
+                    byteArrayData[i + 1] = ascii[i];
                 }
 
                 byteArrayData[_SIZE_FILENAME] = (byte)(0);
@@ -1646,7 +1646,7 @@ namespace valvaLia
                 {
                     if (i >= _SIZE_FILENAME - 1)
                         break;
-                    byteArrayData[i + 1] = (byte)(ascii[i]);
+                    byteArrayData[i + 1] = ascii[i];
                 }
 
                 byteArrayData[_SIZE_FILENAME] = (byte)(0);
@@ -1655,8 +1655,8 @@ namespace valvaLia
 
                 Int64 nTime = dtTime.ToFileTime();
 
-                Int64 nHighTime = nTime / (Int64)10000000 - (Int64)11644473600;
-                Int64 nLowTime = (nTime / 10) % (Int64)1000000;
+                Int64 nHighTime = nTime / 10000000 - 11644473600;
+                Int64 nLowTime = (nTime / 10) % 1000000;
 
                 byte[] byteArrayHigh = new byte[4];
                 byte[] byteArrayLow = new byte[4];
@@ -1913,7 +1913,7 @@ namespace valvaLia
                 {
                     if (i >= nSize - 1)
                         break;
-                    byteArrayData[i + 1] = (byte)(ascii[i]);
+                    byteArrayData[i + 1] = ascii[i];
                 }
 
                 drsock_client_send_data(0x34, nSize, byteArrayData);
@@ -1969,7 +1969,7 @@ namespace valvaLia
                 {
                     if (i >= nSize - 1)
                         break;
-                    byteArrayData[i + 1] = (byte)(ascii[i]);
+                    byteArrayData[i + 1] = ascii[i];
                 }
 
                 drsock_client_send_data(0x33, nSize, byteArrayData);
@@ -2002,8 +2002,8 @@ namespace valvaLia
 
                 Int64 nTime = dtTime.ToFileTime();
 
-                Int64 nHighTime = nTime / (Int64)10000000 - (Int64)11644473600;
-                Int64 nLowTime = (nTime / 10) % (Int64)1000000;
+                Int64 nHighTime = nTime / 10000000 - 11644473600;
+                Int64 nLowTime = (nTime / 10) % 1000000;
 
                 byteArrayData[0] = (byte)((nHighTime >> 24) & 0xFF);
                 byteArrayData[1] = (byte)((nHighTime >> 16) & 0xFF);
@@ -2377,8 +2377,8 @@ namespace valvaLia
                                         {
                                             if (nLen == 2)
                                             {
-                                                m_nRobotBatt = (int)pData[0];
-                                                m_nMIDBatt = (int)pData[1];
+                                                m_nRobotBatt = pData[0];
+                                                m_nMIDBatt = pData[1];
                                                 m_nProcess_Client = _RET_RECEIVE_OK;
                                             }
                                             else
@@ -2392,8 +2392,8 @@ namespace valvaLia
                                         {
                                             if (nLen == 2)
                                             {
-                                                m_nRmcLength = (int)pData[0];
-                                                m_nRmcData = (int)pData[1];
+                                                m_nRmcLength = pData[0];
+                                                m_nRmcData = pData[1];
                                                 m_nProcess_Client = _RET_RECEIVE_OK;
                                             }
                                             else
@@ -2651,7 +2651,7 @@ namespace valvaLia
         {
             int nTMS;
             nTMS = (int)System.Math.Round(nTime / 11.2f);
-            return (int)nTMS;
+            return nTMS;
         }
 
         int CalcAngle2Evd(int nAxis, float fValue)
@@ -2911,8 +2911,8 @@ namespace valvaLia
         public int drsock_client_serial_motor_get_cmd_flag_mode(int nAxis)
         {
             if ((m_pSMot[nAxis].nFlag & (_FLAG_MODE_SPEED)) != 0)
-                return (int)(1);
-            return (int)(0);
+                return 1;
+            return 0;
         }
 
         public bool drsock_client_serial_motor_get_cmd_flag_led_green(int nAxis)
@@ -3015,7 +3015,7 @@ namespace valvaLia
                     if (m_pSMot[i].bEn == _RESULT_OK)
                     {
                         // Position
-                        n = (int)drsock_client_serial_motor_get_cmd(i);
+                        n = drsock_client_serial_motor_get_cmd(i);
                         pbytePacket[nLength++] = (byte)((n) & 0xFF);
                         pbytePacket[nLength++] = (byte)((n >> 8) & 0xFF);
 
@@ -3072,7 +3072,7 @@ namespace valvaLia
                 if (m_pSMot[nAxis].bEn == _RESULT_OK)
                 {
                     // Position
-                    n = (int)drsock_client_serial_motor_get_cmd(nAxis);
+                    n = drsock_client_serial_motor_get_cmd(nAxis);
                     pbytePacket[nLength++] = (byte)((n) & 0xFF);
                     pbytePacket[nLength++] = (byte)((n >> 8) & 0xFF);
 
@@ -3235,7 +3235,7 @@ namespace valvaLia
 
             int i;
             for (i = 0; i < nDataByteSize; i++)
-                pbyte[nHeader + nLength++] = (byte)pbytePacket[i];
+                pbyte[nHeader + nLength++] = pbytePacket[i];
 
             pbyte[2] = (byte)((nHeader + nLength) & 0xFF);
             drsock_client_serial_make_checksum(nHeader + nLength, pbyte);
