@@ -701,12 +701,12 @@ namespace valvaLia
                                                 }
                                                 else
                                                 {
-                                                    drsock_server_send_ack(nCmd, 2);
+                                                    drsock_server_send_ack(nCmd, _RET_PROCESS_FAILED);
                                                 }
                                             }
                                             else
                                             {
-                                                drsock_server_send_ack(nCmd, 2);
+                                                drsock_server_send_ack(nCmd, _RET_PROCESS_FAILED);
                                             }
                                         }
                                         break;
@@ -763,21 +763,21 @@ namespace valvaLia
                                                         stream.Write(pRaw, 0, nDataLen);
                                                         stream.Close();
 
-                                                        drsock_server_send_ack(nCmd, 1);
+                                                        drsock_server_send_ack(nCmd, _RET_PROCESS_END);
                                                     }
                                                     else
                                                     {
-                                                        drsock_server_send_ack(nCmd, 2);
+                                                        drsock_server_send_ack(nCmd, _RET_PROCESS_FAILED);
                                                     }
                                                 }
                                                 else
                                                 {
-                                                    drsock_server_send_ack(nCmd, 2);
+                                                    drsock_server_send_ack(nCmd, _RET_PROCESS_FAILED);
                                                 }
                                             }
                                             else
                                             {
-                                                drsock_server_send_ack(nCmd, 2);
+                                                drsock_server_send_ack(nCmd, _RET_PROCESS_FAILED);
                                             }
 
                                         }
@@ -831,7 +831,7 @@ namespace valvaLia
                                                 }
                                                 else
                                                 {
-                                                    drsock_server_send_ack(nCmd, 2);
+                                                    drsock_server_send_ack(nCmd, _RET_PROCESS_FAILED);
                                                 }
                                             }
                                         }
