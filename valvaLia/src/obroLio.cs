@@ -2449,15 +2449,15 @@ namespace valvaLia
 
                 byte[] pbytePacket = new byte[256];
 
-                pbytePacket[0] = (byte)0xFF;
-                pbytePacket[1] = (byte)0xFF;
-                pbytePacket[3] = (byte)((nMpsuID) & 0xFF);
-                pbytePacket[4] = (byte)0x18;
+                pbytePacket[_HEADER1] = (byte)0xFF;
+                pbytePacket[_HEADER2] = (byte)0xFF;
+                pbytePacket[_ID] = (byte)((nMpsuID) & 0xFF);
+                pbytePacket[_CMD] = (byte)0x18;
 
                 pbytePacket[nHeader + nLength++] = (byte)((nHeadLedNum_1_63) & 0xFF);
                 pbytePacket[nHeader + nLength++] = (byte)((nBuzzNum_1_63) & 0xFF);
 
-                pbytePacket[2] = (byte)((nHeader + nLength) & 0xFF);
+                pbytePacket[_SIZE] = (byte)((nHeader + nLength) & 0xFF);
 
                 drsock_client_serial_make_checksum(nHeader + nLength, pbytePacket);
 
@@ -2485,15 +2485,15 @@ namespace valvaLia
 
                 byte[] pbytePacket = new byte[256];
 
-                pbytePacket[0] = (byte)0xFF;
-                pbytePacket[1] = (byte)0xFF;
-                pbytePacket[3] = (byte)((nMpsuID) & 0xFF);
-                pbytePacket[4] = (byte)0x18;
+                pbytePacket[_HEADER1] = (byte)0xFF;
+                pbytePacket[_HEADER2] = (byte)0xFF;
+                pbytePacket[_ID] = (byte)((nMpsuID) & 0xFF);
+                pbytePacket[_CMD] = (byte)0x18;
 
                 pbytePacket[nHeader + nLength++] = (byte)((nHeadLedNum_1_63) & 0xFF);
                 pbytePacket[nHeader + nLength++] = (byte)(0x00);
 
-                pbytePacket[2] = (byte)((nHeader + nLength) & 0xFF);
+                pbytePacket[_SIZE] = (byte)((nHeader + nLength) & 0xFF);
 
                 drsock_client_serial_make_checksum(nHeader + nLength, pbytePacket);
 
@@ -2521,15 +2521,15 @@ namespace valvaLia
 
                 byte[] pbytePacket = new byte[256];
 
-                pbytePacket[0] = (byte)0xFF;
-                pbytePacket[1] = (byte)0xFF;
-                pbytePacket[3] = (byte)((nMpsuID) & 0xFF);
-                pbytePacket[4] = (byte)0x18;
+                pbytePacket[_HEADER1] = (byte)0xFF;
+                pbytePacket[_HEADER2] = (byte)0xFF;
+                pbytePacket[_ID] = (byte)((nMpsuID) & 0xFF);
+                pbytePacket[_CMD] = (byte)0x18;
 
                 pbytePacket[nHeader + nLength++] = (byte)(0x00);
                 pbytePacket[nHeader + nLength++] = (byte)((nBuzzNum_1_63) & 0xFF);
 
-                pbytePacket[2] = (byte)((nHeader + nLength) & 0xFF);
+                pbytePacket[_SIZE] = (byte)((nHeader + nLength) & 0xFF);
 
                 drsock_client_serial_make_checksum(nHeader + nLength, pbytePacket);
 
@@ -2556,13 +2556,13 @@ namespace valvaLia
 
                 byte[] pbytePacket = new byte[256];
 
-                pbytePacket[0] = (byte)0xFF;
-                pbytePacket[1] = (byte)0xFF;
-                pbytePacket[3] = (byte)((nMpsuID) & 0xFF);
-                pbytePacket[4] = (byte)0x17;
+                pbytePacket[_HEADER1] = (byte)0xFF;
+                pbytePacket[_HEADER2] = (byte)0xFF;
+                pbytePacket[_ID] = (byte)((nMpsuID) & 0xFF);
+                pbytePacket[_CMD] = (byte)0x17;
                 pbytePacket[nHeader + nLength++] = (byte)((nTaskNo) & 0xFF);
 
-                pbytePacket[2] = (byte)((nHeader + nLength) & 0xFF);
+                pbytePacket[_SIZE] = (byte)((nHeader + nLength) & 0xFF);
 
                 drsock_client_serial_make_checksum(nHeader + nLength, pbytePacket);
 
@@ -2589,14 +2589,14 @@ namespace valvaLia
 
                 byte[] pbytePacket = new byte[256];
 
-                pbytePacket[0] = (byte)0xFF;
-                pbytePacket[1] = (byte)0xFF;
-                pbytePacket[3] = (byte)((nMpsuID) & 0xFF);
-                pbytePacket[4] = (byte)0x16;
+                pbytePacket[_HEADER1] = (byte)0xFF;
+                pbytePacket[_HEADER2] = (byte)0xFF;
+                pbytePacket[_ID] = (byte)((nMpsuID) & 0xFF);
+                pbytePacket[_CMD] = (byte)0x16;
                 pbytePacket[nHeader + nLength++] = (byte)((nMotionAddress) & 0xFF);
                 pbytePacket[nHeader + nLength++] = (byte)((bReady ? 1 : 0));
 
-                pbytePacket[2] = (byte)((nHeader + nLength) & 0xFF);
+                pbytePacket[_SIZE] = (byte)((nHeader + nLength) & 0xFF);
 
                 drsock_client_serial_make_checksum(nHeader + nLength, pbytePacket);
 
@@ -3159,11 +3159,11 @@ namespace valvaLia
 
                 byte[] pbytePacket = new byte[nHeader + nLength];	// Header
 
-                pbytePacket[0] = (byte)(0xFF);
-                pbytePacket[1] = (byte)(0xFF);
-                pbytePacket[3] = (byte)(nAxis & 0xFF);				// ID
-                pbytePacket[4] = (byte)(0x09);					// Cmd
-                pbytePacket[2] = (byte)((nHeader + nLength) & 0xFF);	// Length
+                pbytePacket[_HEADER1] = (byte)(0xFF);
+                pbytePacket[_HEADER2] = (byte)(0xFF);
+                pbytePacket[_ID] = (byte)(nAxis & 0xFF);				// ID
+                pbytePacket[_CMD] = (byte)(0x09);					// Cmd
+                pbytePacket[_SIZE] = (byte)((nHeader + nLength) & 0xFF);	// Length
 
                 drsock_client_serial_make_checksum(nHeader + nLength, pbytePacket);
                 drsock_client_send_data(0x81, nHeader + nLength, pbytePacket);
@@ -3208,16 +3208,16 @@ namespace valvaLia
 
         public void drsock_client_serial_make_checksum(int nAllPacketLength, byte[] buffer)
         {
-            int nHeader = 7;
+            int nHeader = _SIZE_PACKET_HEADER;
             int i;
 
-            buffer[5] = (byte)(buffer[2] ^ buffer[3] ^ buffer[4]);
+            buffer[_CHECKSUM1] = (byte)(buffer[_SIZE] ^ buffer[_ID] ^ buffer[_CMD]);
 
             for (i = 0; i < nAllPacketLength - nHeader; i++)
-                buffer[5] ^= buffer[nHeader + i];
+                buffer[_CHECKSUM1] ^= buffer[nHeader + i];
 
-            buffer[5] &= 0xFE;
-            buffer[6] = (byte)(~buffer[5] & 0xFE);
+            buffer[_CHECKSUM1] &= 0xFE;
+            buffer[_CHECKSUM2] = (byte)(~buffer[_CHECKSUM1] & 0xFE);
         }
 
         public void Make_And_Send_Packet(int nID, int nCmd, int nDataByteSize, byte[] pbytePacket)
@@ -3228,16 +3228,16 @@ namespace valvaLia
 
             byte[] pbyte = new byte[nHeader + nDataByteSize];
 
-            pbyte[0] = (byte)0xFF;
-            pbyte[1] = (byte)0xFF;
-            pbyte[3] = (byte)(nID & 0xFF);
-            pbyte[4] = (byte)(nCmd & 0xFF);
+            pbyte[_HEADER1] = (byte)0xFF;
+            pbyte[_HEADER2] = (byte)0xFF;
+            pbyte[_ID] = (byte)(nID & 0xFF);
+            pbyte[_CMD] = (byte)(nCmd & 0xFF);
 
             int i;
             for (i = 0; i < nDataByteSize; i++)
                 pbyte[nHeader + nLength++] = pbytePacket[i];
 
-            pbyte[2] = (byte)((nHeader + nLength) & 0xFF);
+            pbyte[_SIZE] = (byte)((nHeader + nLength) & 0xFF);
             drsock_client_serial_make_checksum(nHeader + nLength, pbyte);
 
             drsock_client_send_data(0x81, nHeader + nLength, pbyte);
@@ -3262,16 +3262,16 @@ namespace valvaLia
 
                 byte[] pbytePacket = new byte[256];
 
-                pbytePacket[0] = (byte)0xFF;
-                pbytePacket[1] = (byte)0xFF;
-                pbytePacket[3] = (byte)((nMpsuID) & 0xFF);
-                pbytePacket[4] = (byte)0x11;
+                pbytePacket[_HEADER1] = (byte)0xFF;
+                pbytePacket[_HEADER2] = (byte)0xFF;
+                pbytePacket[_ID] = (byte)((nMpsuID) & 0xFF);
+                pbytePacket[_CMD] = (byte)0x11;
 
                 pbytePacket[nHeader + nLength++] = (byte)((nStartAddress) & 0xFF);
                 pbytePacket[nHeader + nLength++] = (byte)(1);
                 pbytePacket[nHeader + nLength++] = (byte)((byteData) & 0xFF);
 
-                pbytePacket[2] = (byte)((nHeader + nLength) & 0xFF);
+                pbytePacket[_SIZE] = (byte)((nHeader + nLength) & 0xFF);
 
                 drsock_client_serial_make_checksum(nHeader + nLength, pbytePacket);
 
@@ -3302,10 +3302,10 @@ namespace valvaLia
 
                 byte[] pbytePacket = new byte[256];
 
-                pbytePacket[0] = (byte)0xFF;
-                pbytePacket[1] = (byte)0xFF;
-                pbytePacket[3] = (byte)((nMpsuID) & 0xFF);
-                pbytePacket[4] = (byte)0x11;
+                pbytePacket[_HEADER1] = (byte)0xFF;
+                pbytePacket[_HEADER2] = (byte)0xFF;
+                pbytePacket[_ID] = (byte)((nMpsuID) & 0xFF);
+                pbytePacket[_CMD] = (byte)0x11;
 
                 pbytePacket[nHeader + nLength++] = (byte)((nStartAddress) & 0xFF);
                 pbytePacket[nHeader + nLength++] = (byte)((pbyteData.Length) & 0xFF);
@@ -3314,7 +3314,7 @@ namespace valvaLia
                 for (i = 0; i < nByteLength; i++)
                     pbytePacket[nHeader + nLength++] = (byte)((pbyteData[i]) & 0xFF);
 
-                pbytePacket[2] = (byte)((nHeader + nLength) & 0xFF);
+                pbytePacket[_SIZE] = (byte)((nHeader + nLength) & 0xFF);
 
                 drsock_client_serial_make_checksum(nHeader + nLength, pbytePacket);
 
@@ -3342,16 +3342,16 @@ namespace valvaLia
 
                 byte[] pbytePacket = new byte[256];
 
-                pbytePacket[0] = (byte)0xFF;
-                pbytePacket[1] = (byte)0xFF;
-                pbytePacket[3] = (byte)((nMpsuID) & 0xFF);
-                pbytePacket[4] = (byte)0x13;
+                pbytePacket[_HEADER1] = (byte)0xFF;
+                pbytePacket[_HEADER2] = (byte)0xFF;
+                pbytePacket[_ID] = (byte)((nMpsuID) & 0xFF);
+                pbytePacket[_CMD] = (byte)0x13;
 
                 pbytePacket[nHeader + nLength++] = (byte)((nStartAddress) & 0xFF);
                 pbytePacket[nHeader + nLength++] = (byte)(1);
                 pbytePacket[nHeader + nLength++] = (byte)((byteData) & 0xFF);
 
-                pbytePacket[2] = (byte)((nHeader + nLength) & 0xFF);
+                pbytePacket[_SIZE] = (byte)((nHeader + nLength) & 0xFF);
 
                 drsock_client_serial_make_checksum(nHeader + nLength, pbytePacket);
 
@@ -3382,10 +3382,10 @@ namespace valvaLia
 
                 byte[] pbytePacket = new byte[256];
 
-                pbytePacket[0] = (byte)0xFF;
-                pbytePacket[1] = (byte)0xFF;
-                pbytePacket[3] = (byte)((nMpsuID) & 0xFF);
-                pbytePacket[4] = (byte)0x13;
+                pbytePacket[_HEADER1] = (byte)0xFF;
+                pbytePacket[_HEADER2] = (byte)0xFF;
+                pbytePacket[_ID] = (byte)((nMpsuID) & 0xFF);
+                pbytePacket[_CMD] = (byte)0x13;
 
                 pbytePacket[nHeader + nLength++] = (byte)((nStartAddress) & 0xFF);
                 pbytePacket[nHeader + nLength++] = (byte)((pbyteData.Length) & 0xFF);
@@ -3394,7 +3394,7 @@ namespace valvaLia
                 for (i = 0; i < nByteLength; i++)
                     pbytePacket[nHeader + nLength++] = (byte)((pbyteData[i]) & 0xFF);
 
-                pbytePacket[2] = (byte)((nHeader + nLength) & 0xFF);
+                pbytePacket[_SIZE] = (byte)((nHeader + nLength) & 0xFF);
 
                 drsock_client_serial_make_checksum(nHeader + nLength, pbytePacket);
 
