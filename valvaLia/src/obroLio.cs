@@ -2242,7 +2242,7 @@ namespace valvaLia
                                             {
                                                 int nOption;
 
-                                                if ((pData[0] == 0) == _RESULT_OK)
+                                                if (pData[0] == 0)
                                                     nOption = 1;
                                                 else
                                                     nOption = 0;
