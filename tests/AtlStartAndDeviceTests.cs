@@ -22,7 +22,7 @@ public unsafe class AtlStartAndDeviceTests
     [Fact]
     public void ModuleStartUpLoadsTheSkinAndTheShutDownFreesIt()
     {
-        Module1.bhy(); // the module's native start-up, as the default domain runs it
+        Module1.InitializeDefaultDomain(); // the module's native start-up, as the default domain runs it
         byte* skin = (byte*)Module1.skinGlobal;
         var bitmaps = new List<int>();
         for (int offset = 16; offset <= 940; offset += 28)

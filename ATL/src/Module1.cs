@@ -27,69 +27,69 @@ internal partial class Module1
         return 0;
     }
 
-    internal static bool NeedsExitCleanup() => (bhv() && !lk) || (bhw() && !lm && ((int) __native_startup_state == 0));
+    internal static bool NeedsExitCleanup() => (HasPerProcess() && !InitializedPerProcess) || (HasNative() && !InitializedNative && ((int) __native_startup_state == 0));
 
-    internal static void ClearExitGuard() => lc = 0;
+    internal static void ClearExitGuard() => CurrentDomainInitialized = 0;
 
-    internal static void ResetExitHandled() => ks = 0;
+    internal static void ResetExitHandled() => CurrentDomainUninitialized = 0;
 
-    internal static void ClearPendingFlag() => kx = false;
+    internal static void ClearPendingFlag() => IsDefaultDomain = false;
 
-    internal static void ResetLoadProgress() => lf = Progress.State.None;
+    internal static void ResetLoadProgress() => LoadProgress = Progress.State.None;
 
-    internal static void ResetUnloadProgress() => la = Progress.State.None;
+    internal static void ResetUnloadProgress() => UnloadProgress = Progress.State.None;
 
-    internal static void ResetRegisterProgress() => li = Progress.State.None;
+    internal static void ResetRegisterProgress() => RegisterProgress = Progress.State.None;
 
-    internal static void ResetInitProgress() => kv = Progress.State.None;
+    internal static void ResetInitProgress() => InitProgress = Progress.State.None;
 
     internal unsafe static void ReportAppDomainInitFailure(LanguageSupport* a)
     {
         SetFailureMessage((g*) a, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
-        bhy();
+        InitializeDefaultDomain();
     }
 
     [DebuggerStepThrough]
     internal unsafe static void ReportUnloadRegistrationFailure(LanguageSupport* a)
     {
         SetFailureMessage((g*) a, "The C++ module failed to load during registration for the unload events.\n");
-        dci(new EventHandler(OnAppDomainUnload));
+        RegisterModuleUninitializer(new EventHandler(OnAppDomainUnload));
     }
 
     internal static void RunAppExitCallback() => _app_exit_callback();
 
     /// <summary>
-    /// _cexit runs only when lq is set, so the C runtime is torn down once. The startup state is
+    /// _cexit runs only when InitializedNativeFromCCTOR is set, so the C runtime is torn down once. The startup state is
     /// then reset to uninitialized.
     /// </summary>
     internal unsafe static int RunExitCleanup(void* cookie)
     {
         _exit_callback();
-        lk = false;
-        if (lq)
+        InitializedPerProcess = false;
+        if (InitializedNativeFromCCTOR)
         {
             _cexit();
             __native_startup_state = __enative_startup_state.__uninitialized;
-            lq = false;
+            InitializedNativeFromCCTOR = false;
         }
-        lm = false;
+        InitializedNative = false;
         return 0;
     }
 
     /// <summary>
-    /// Runs at most once per domain: the exchange on ks lets a single caller through. It also does
-    /// nothing if lc was cleared. Native cleanup runs only when the module reference count ln
+    /// Runs at most once per domain: the exchange on CurrentDomainUninitialized lets a single caller through. It also does
+    /// nothing if CurrentDomainInitialized was cleared. Native cleanup runs only when the module reference count AllDomainsCount
     /// reaches zero.
     /// </summary>
     [PrePrepareMethod, ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
     internal static void OnAppDomainUnload(object source, EventArgs arguments)
     {
-        if ((lc == 0) || (Interlocked.Exchange(ref ks, 1) != 0))
+        if ((CurrentDomainInitialized == 0) || (Interlocked.Exchange(ref CurrentDomainUninitialized, 1) != 0))
             return;
-        bool performNativeCleanup = Interlocked.Decrement(ref ln) == 0;
+        bool performNativeCleanup = Interlocked.Decrement(ref AllDomainsCount) == 0;
         _app_exit_callback();
         if (performNativeCleanup)
-            bip();
+            UninitializeDefaultDomain();
     }
 
     /// <summary>
@@ -101,18 +101,18 @@ internal partial class Module1
     {
         try
         {
-            bool flag = Interlocked.Decrement(ref ln) == 0;
+            bool flag = Interlocked.Decrement(ref AllDomainsCount) == 0;
             RunAppExitCallback();
             if (flag)
-                bip();
+                UninitializeDefaultDomain();
         }
         catch (Exception ex2)
         {
-            dch(innerException, ex2);
+            ThrowNestedModuleLoadException(innerException, ex2);
         }
         catch
         {
-            dch(innerException, null);
+            ThrowNestedModuleLoadException(innerException, null);
         }
     }
 
@@ -135,25 +135,25 @@ internal partial class Module1
             }
             finally
             {
-                Interlocked.Increment(ref ln);
+                Interlocked.Increment(ref AllDomainsCount);
                 flag = true;
             }
 
             // If this throws, the stored failure message, whichever was set last, is what gets
             // reported.
-            bim(a);
+            InitializeLanguageSupport(a);
         }
         catch (Exception ex2)
         {
             if (flag)
                 ReleaseAfterFailure(a, ex2);
-            dcf(GetFailureMessage((g*) a), ex2);
+            ThrowModuleLoadException(GetFailureMessage((g*) a), ex2);
         }
         catch
         {
             if (flag)
                 ReleaseAfterFailure(a, null);
-            dcf(GetFailureMessage((g*) a), (Exception) null);
+            ThrowModuleLoadException(GetFailureMessage((g*) a), (Exception) null);
         }
     }
 
@@ -194,10 +194,10 @@ internal partial class Module1
     internal unsafe static string GetFailureMessage(g* a) => (string) GCHandle.FromIntPtr(new IntPtr(*(int*) a)).Target;
 
     [DebuggerStepThrough]
-    internal unsafe static ValueType GetHandleTarget() => lx == null ? null : (ValueType) GCHandle.FromIntPtr(new IntPtr(lx));
+    internal unsafe static ValueType GetHandleTarget() => AtExitLockHandle == null ? null : (ValueType) GCHandle.FromIntPtr(new IntPtr(AtExitLockHandle));
 
     [DebuggerStepThrough]
-    internal unsafe static bool HasHandleTarget() => bjc() != null;
+    internal unsafe static bool HasHandleTarget() => AtExitLockGet() != null;
 
     /// <summary>
     /// Nested calls only raise the depth count. The lock object is created on the first call and
@@ -209,11 +209,11 @@ internal partial class Module1
         if (!HasHandleTarget())
         {
             object lockContext = new();
-            lx = null;
-            bjb(lockContext);
-            ly = 0;
+            AtExitLockHandle = null;
+            AtExitLockSet(lockContext);
+            AtExitLockRefCount = 0;
         }
-        ly++;
+        AtExitLockRefCount++;
     }
 
     [DebuggerStepThrough]
@@ -222,7 +222,7 @@ internal partial class Module1
         bool result = false;
         if (HasHandleTarget())
         {
-            Monitor.Enter(bjc());
+            Monitor.Enter(AtExitLockGet());
             result = true;
         }
         return result;
@@ -234,7 +234,7 @@ internal partial class Module1
         bool result = false;
         if (HasHandleTarget())
         {
-            Monitor.Exit(bjc());
+            Monitor.Exit(AtExitLockGet());
             result = true;
         }
         return result;
@@ -250,9 +250,9 @@ internal partial class Module1
     [DebuggerStepThrough]
     internal unsafe static void DecrementLockDepth()
     {
-        ly--;
-        if (ly == 0)
-            bjd();
+        AtExitLockRefCount--;
+        if (AtExitLockRefCount == 0)
+            AtExitLockDestruct();
     }
 
     /// <summary>
@@ -267,9 +267,9 @@ internal partial class Module1
         if (EnsureAndCheckLock() == flag)
         {
             IntPtr ptr = Marshal.AllocHGlobal(128);
-            lv = (delegate*<void>*) _encode_pointer(ptr.ToPointer());
-            lw = lv;
-            lu = 32u;
+            __onexitbegin_m = (delegate*<void>*) _encode_pointer(ptr.ToPointer());
+            __onexitend_m = __onexitbegin_m;
+            __exit_list_size = 32u;
             result = 1;
         }
         return result;

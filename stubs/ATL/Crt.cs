@@ -52,77 +52,77 @@ internal partial class Module1
 
     internal static unsafe void dcn(uint p) => OperatorDelete((void*)p);
 
-    // The start-up state of the module (the CRT's fields under their short names).
+    // The start-up state of the module: the CRT's fields.
     internal static uint __native_dllmain_reason = 0xFFFFFFFF, __native_vcclrit_reason = 0xFFFFFFFF;
     internal static __enative_startup_state __native_startup_state;
-    internal static int ks, lc, ln, ly;
-    internal static bool kx, lk, lm, lq;
-    internal static Progress.State kv, la, lf, li;
-    internal static unsafe void* lx;
+    internal static int CurrentDomainUninitialized, CurrentDomainInitialized, AllDomainsCount, AtExitLockRefCount;
+    internal static bool IsDefaultDomain, InitializedPerProcess, InitializedNative, InitializedNativeFromCCTOR;
+    internal static Progress.State InitProgress, UnloadProgress, LoadProgress, RegisterProgress;
+    internal static unsafe void* AtExitLockHandle;
     // The atexit lists (begin, end) of function pointers. Mono cannot load a pointer-to-function-
     // pointer type, so they are kept as void*.
-    internal static unsafe void* lv, lw, __onexitbegin_app_domain, __onexitend_app_domain;
-    internal static uint lu, __exit_list_size_app_domain;
+    internal static unsafe void* __onexitbegin_m, __onexitend_m, __onexitbegin_app_domain, __onexitend_app_domain;
+    internal static uint __exit_list_size, __exit_list_size_app_domain;
 
     // The module has per-process initializers: its two file-scope registrars.
-    internal static bool bhv() => true;
+    internal static bool HasPerProcess() => true;
 
     // The native part of the module is its process atexit list.
-    internal static bool bhw() => true;
+    internal static bool HasNative() => true;
 
-    internal static unsafe void bhy()
+    internal static unsafe void InitializeDefaultDomain()
     {
-        if (bhw() && !lm)
+        if (HasNative() && !InitializedNative)
         {
             __native_startup_state = __enative_startup_state.__initializing;
             _initatexit_m();
             __native_startup_state = __enative_startup_state.__initialized;
-            lm = true;
-            lq = true;
+            InitializedNative = true;
+            InitializedNativeFromCCTOR = true;
         }
-        if (bhv() && !lk)
+        if (HasPerProcess() && !InitializedPerProcess)
         {
             RegisterExitHandler();
             RegisterFileScopeDestructor();
-            lk = true;
+            InitializedPerProcess = true;
         }
     }
 
-    internal static unsafe void bim(LanguageSupport* a)
+    internal static unsafe void InitializeLanguageSupport(LanguageSupport* a)
     {
-        kx = AppDomain.CurrentDomain.IsDefaultAppDomain();
-        if (kx)
+        IsDefaultDomain = AppDomain.CurrentDomain.IsDefaultAppDomain();
+        if (IsDefaultDomain)
             ReportAppDomainInitFailure(a);
         _initatexit_app_domain();
         ReportUnloadRegistrationFailure(a);
-        lc = 1;
+        CurrentDomainInitialized = 1;
     }
 
-    internal static unsafe void bip() => RunExitCleanup(null);
+    internal static unsafe void UninitializeDefaultDomain() => RunExitCleanup(null);
 
-    internal static void dci(EventHandler handler)
+    internal static void RegisterModuleUninitializer(EventHandler handler)
     {
         AppDomain.CurrentDomain.DomainUnload += handler;
         AppDomain.CurrentDomain.ProcessExit += handler;
     }
 
-    internal static void dcf(string message, Exception inner) => throw new ModuleLoadException(message, inner);
+    internal static void ThrowModuleLoadException(string message, Exception inner) => throw new ModuleLoadException(message, inner);
 
-    internal static void dch(Exception inner, Exception nested) =>
+    internal static void ThrowNestedModuleLoadException(Exception inner, Exception nested) =>
         throw new ModuleLoadException("A nested exception occurred after the primary exception that caused the C++ module to fail to load.\n", inner) { Nested = nested };
 
-    internal static unsafe void bjb(object value)
+    internal static unsafe void AtExitLockSet(object value)
     {
-        lx = (void*)GCHandle.ToIntPtr(GCHandle.Alloc(value));
+        AtExitLockHandle = (void*)GCHandle.ToIntPtr(GCHandle.Alloc(value));
     }
 
-    internal static unsafe object bjc() => lx == null ? null : GCHandle.FromIntPtr((nint)lx).Target;
+    internal static unsafe object AtExitLockGet() => AtExitLockHandle == null ? null : GCHandle.FromIntPtr((nint)AtExitLockHandle).Target;
 
-    internal static unsafe void bjd()
+    internal static unsafe void AtExitLockDestruct()
     {
-        if (lx != null)
-            GCHandle.FromIntPtr((nint)lx).Free();
-        lx = null;
+        if (AtExitLockHandle != null)
+            GCHandle.FromIntPtr((nint)AtExitLockHandle).Free();
+        AtExitLockHandle = null;
     }
 
     internal static unsafe void* _encode_pointer(void* p) => p;
@@ -162,11 +162,11 @@ internal partial class Module1
     internal static unsafe int _atexit_m(delegate*<void> function)
     {
         TryEnterLock();
-        try { return AddExitEntry(ref lv, ref lw, ref lu, function); }
+        try { return AddExitEntry(ref __onexitbegin_m, ref __onexitend_m, ref __exit_list_size, function); }
         finally { TryExitLock(); }
     }
 
-    internal static unsafe void _exit_callback() => RunExitEntries(ref lv, ref lw);
+    internal static unsafe void _exit_callback() => RunExitEntries(ref __onexitbegin_m, ref __onexitend_m);
 
     internal static unsafe void _app_exit_callback() => RunExitEntries(ref __onexitbegin_app_domain, ref __onexitend_app_domain);
 
