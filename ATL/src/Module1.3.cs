@@ -41,10 +41,10 @@ internal partial class Module1
 
     internal static unsafe EmoticonData* InitEmoticonData(EmoticonData* b)
     {
-        dcw((ComHandle*)b);
+        CStringW_Construct((ComHandle*)b);
         return b;
     }
-    internal static unsafe void DestroyEmoticonData(EmoticonData* b) { dcy((ComHandle*)b); }
+    internal static unsafe void DestroyEmoticonData(EmoticonData* b) { CStringW_Destruct((ComHandle*)b); }
 
     /// <summary>
     /// COM and GDI+ are started first, and the GDI+ token is kept at +232 for ExitInstance. The main
@@ -87,7 +87,7 @@ internal partial class Module1
     {
         GdiplusShutdown(*(uint*)((nint)b + 232));
         CoUninitialize();
-        return dmb((CWinAppEx*)b);
+        return CWinAppEx_ExitInstance((CWinAppEx*)b);
     }
 
     /// <summary>
@@ -642,7 +642,7 @@ internal partial class Module1
     }
     internal static unsafe int OnInitDialog(CdrsProgress2Dlg* b)
     {
-        ddt((CDialog*)b);
+        CDialog_OnInitDialog((CDialog*)b);
         // PBM_SETRANGE (1025) takes the minimum in the low word and the maximum in the high word.
         // The range is 0 up to the value at +208, cut to 16 bits.
         SendMessageW(*(int*)((nint)b + 156), 1025u, 0u, (int)(ushort)*(int*)((nint)b + 208) << 16);
@@ -650,7 +650,7 @@ internal partial class Module1
     }
     /// <summary>
     /// For a WM_KEYDOWN (256) of Esc (27) or Enter (13), the function returns 0 and never calls
-    /// ddm. Other messages go through ddm as usual.
+    /// CDialog_PreTranslateMessage. Other messages go through CDialog_PreTranslateMessage as usual.
     /// </summary>
     internal static unsafe int PreTranslateMessage(CdrsProgress2Dlg* b, tagMSG* pMsg)
     {
@@ -659,7 +659,7 @@ internal partial class Module1
             var i = (uint)*(int*)((nint)pMsg + 8);
             if ((i == 27) || (i == 13)) { return 0; }
         }
-        return ddm((CDialog*)b, pMsg);
+        return CDialog_PreTranslateMessage((CDialog*)b, pMsg);
     }
     /// <summary>
     /// PBM_SETPOS (1026) with the position in wParam.
@@ -900,7 +900,7 @@ internal partial class Module1
         if (CSkinDialog_OnCreate((CSkinDialog*)b, lpCreateStruct) == -1) { return -1; }
         // Starts the window at 320 by 240 at the origin.
         CWnd_MoveWindow((CWnd*)b, 0, 0, 320, 240, 1);
-        dmw((CWnd*)b, 0);
+        CWnd_CenterWindow((CWnd*)b, 0);
         return 0;
     }
 
@@ -944,7 +944,7 @@ internal partial class Module1
                 cma(i, wParam, lParam);
             }
         }
-        return dhb((CWnd*)b, message, wParam, lParam);
+        return CWnd_WindowProc((CWnd*)b, message, wParam, lParam);
     }
 
     internal static unsafe void CloseVideoDialog(CdrsVideoDlg* b) { cje(b); CWnd_Default((CWnd*)b); }
@@ -965,7 +965,7 @@ internal partial class Module1
     /// </summary>
     internal static unsafe void cma(uint child, uint wParam, int lParam) { SendMessageW(*(int*)((nint)child + 32), 32769u, wParam, lParam); }
     internal static unsafe void cmb(uint child, int x, int y, int cx, int cy) { CWnd_MoveWindow((CWnd*)child, x, y, cx, cy, 1); }
-    internal static unsafe int OnInitDialog(CdrsVideoDlg* b) { ddt((CDialog*)b); return 1; }
+    internal static unsafe int OnInitDialog(CdrsVideoDlg* b) { CDialog_OnInitDialog((CDialog*)b); return 1; }
     /// <summary>
     /// Returns 1, 0 or -1 from the sign of the combined products. For a=(0,0), b=(1,0), c=(0,1) the
     /// value is 1, so the result is 1. Large inputs wrap inside the unchecked part instead of

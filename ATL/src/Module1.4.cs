@@ -416,7 +416,7 @@ internal partial class Module1
     }
     internal static unsafe CRuntimeClass* EmtColorBtnGetBaseClass()
     {
-        return dnz();
+        return CButton_GetThisClass();
     }
     internal static unsafe void EmtColorBtnOnLButtonDown(CEmtColorBtn* b, uint nFlags, CPoint point)
     {
@@ -605,7 +605,7 @@ internal partial class Module1
     }
     internal static unsafe CRuntimeClass* MenuBtnGetBaseClass()
     {
-        return dnz();
+        return CButton_GetThisClass();
     }
     internal static unsafe AFX_MSGMAP* MenuBtnGetMessageMap(CMenuBtn* b)
     {
@@ -896,14 +896,14 @@ internal partial class Module1
         InvalidateWindow((CWnd*)b, 1);
     }
     /// <summary>
-    /// Controls whose runtime class derives from the one that dnz returns get the dialog's own
+    /// Controls whose runtime class derives from the one that CButton_GetThisClass returns get the dialog's own
     /// brush, kept at offset 124. All other controls get the default brush.
     /// </summary>
     internal static unsafe HBRUSH__* SkinDialogOnCtlColor(CSkinDialog* b, CDC* pDC, CWnd* pWnd, uint nCtlColor)
     {
         CBrush* brush;
-        HBRUSH__* defaultBrush = dor((CWnd*)b, pDC, pWnd, nCtlColor);
-        if (doq((CObject*)pWnd, dnz()) != 0)
+        HBRUSH__* defaultBrush = CWnd_OnCtlColor((CWnd*)b, pDC, pWnd, nCtlColor);
+        if (CObject_IsKindOf((CObject*)pWnd, CButton_GetThisClass()) != 0)
         {
             brush = (CBrush*)((nint)b + 124);
             int handle;
@@ -1035,7 +1035,7 @@ internal partial class Module1
     internal static unsafe CFont* GetWindowFont(CWnd* b)
     {
         // Message 49 is WM_GETFONT. It returns a null font when the control uses the system font.
-        return (CFont*)dok(SendMessageW(*(int*)((nint)b + 32), 49u, 0u, 0));
+        return (CFont*)CFont_FromHandle(SendMessageW(*(int*)((nint)b + 32), 49u, 0u, 0));
     }
     /// <summary>
     /// The file-scope skin: made as its constructor would (a 1016-byte block, the bitmaps at
@@ -1067,7 +1067,7 @@ internal partial class Module1
     }
     internal static unsafe CRuntimeClass* ToolBtnGetBaseClass()
     {
-        return dnz();
+        return CButton_GetThisClass();
     }
     internal static unsafe AFX_MSGMAP* ToolBtnGetMessageMap(CToolBtn* b)
     {

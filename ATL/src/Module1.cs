@@ -572,7 +572,7 @@ internal partial class Module1
         return (byte) ((Low >= 65 ? Low - 55 : Low - 0x30) + z);
     }
 
-    internal unsafe static void AttachNumericEdit(CNumericEdit* @this) => der((CEdit*) @this);
+    internal unsafe static void AttachNumericEdit(CNumericEdit* @this) => CEdit_Destruct((CEdit*) @this);
 
     internal unsafe static CRuntimeClass* GetRuntimeClassInfo() => CDialog_GetThisClass();
 
@@ -732,7 +732,7 @@ internal partial class Module1
             if (27 == wParam || 13 == wParam)
                 return 0;
         }
-        return ddm((CDialog*) @this, pMsg);
+        return CDialog_PreTranslateMessage((CDialog*) @this, pMsg);
     }
 
     internal unsafe static CDaldarexDesignerFunction.CDaldarexDesignerHeader GetDesignerHeader(PinnedHandleThird* a)
@@ -747,14 +747,14 @@ internal partial class Module1
     internal unsafe static int LoadBitmapResource(CBitmap* obj, uint nIDResource)
     {
         ushort id = (ushort) nIDResource;
-        return ddy((CGdiObject*) obj, (void*) LoadBitmapW(AfxFindResourceHandle(id, 2), id));
+        return CGdiObject_Attach((CGdiObject*) obj, (void*) LoadBitmapW(AfxFindResourceHandle(id, 2), id));
     }
 
     internal unsafe static int CopyBitmapBlock(CDC* obj, int x, int y, int nWidth, int nHeight, CDC* pSrcDC, int xSrc, int ySrc, uint dwRop) => BitBlt(*(HDC__**)((nint) obj + 4), x, y, nWidth, nHeight, null == pSrcDC ? null : *(HDC__**)((nint) pSrcDC + 4), xSrc, ySrc, dwRop);
 
     internal unsafe static void* GetGdiObjectHandle(CGdiObject* obj) => null == obj ? null : *(void**)((nint) obj + 4);
 
-    internal unsafe static int CreateCompatibleDeviceContext(CDC* obj, CDC* pDC) => ddv(obj, CreateCompatibleDC(null == pDC ? null : *(HDC__**)((nint) pDC + 4)));
+    internal unsafe static int CreateCompatibleDeviceContext(CDC* obj, CDC* pDC) => CDC_Attach(obj, CreateCompatibleDC(null == pDC ? null : *(HDC__**)((nint) pDC + 4)));
 
     internal unsafe static void DeleteObjectMemory(void* p) => delete(p);
 
@@ -825,7 +825,7 @@ internal partial class Module1
     /// </summary>
     internal unsafe static void OnConfigInitDialog(CConfigDlg* @this)
     {
-        ddr((CWnd*) @this, 1);
+        CWnd_UpdateData((CWnd*) @this, 1);
         g_mpsuId = *(int*)((nint) @this + 0x6E0);
         CWnd* pParent = CWnd_FromHandle(GetParent(*(int*)((nint) @this + 0x20)));
         uint nIDCtrl = (ushort) CWnd_GetDlgCtrlID((CWnd*) @this) | 0x660000u;
@@ -861,7 +861,7 @@ internal partial class Module1
             if (27 == wParam || 13 == wParam)
                 return 0;
         }
-        return ddm((CDialog*) @this, pMsg);
+        return CDialog_PreTranslateMessage((CDialog*) @this, pMsg);
     }
 
     /// <summary>
@@ -870,10 +870,10 @@ internal partial class Module1
     /// </summary>
     internal unsafe static void ClampConfigValue(CConfigDlg* @this)
     {
-        ddr((CWnd*) @this, 1);
+        CWnd_UpdateData((CWnd*) @this, 1);
         int nValue = Math.Min(*(int*)((nint) @this + 0x6E0), 253);
         *(int*)((nint) @this + 0x6E0) = nValue;
-        ddr((CWnd*) @this, 0);
+        CWnd_UpdateData((CWnd*) @this, 0);
     }
 
     internal unsafe static void ApplyCheckboxState(CConfigDlg* @this)

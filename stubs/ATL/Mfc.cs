@@ -47,15 +47,15 @@ internal partial class Module1
     // is left unhandled.
     internal static unsafe int CDialog_OnCommand(CWnd* w, uint wParam, int lParam) => 0;
 
-    internal static unsafe int dhb(CWnd* w, uint message, uint wParam, int lParam) => 0;
+    internal static unsafe int CWnd_WindowProc(CWnd* w, uint message, uint wParam, int lParam) => 0;
 
-    internal static unsafe int ddm(CDialog* d, tagMSG* msg) => 0;
+    internal static unsafe int CDialog_PreTranslateMessage(CDialog* d, tagMSG* msg) => 0;
 
-    internal static unsafe int dgz(CWnd* w, tagMSG* msg) => 0;
+    internal static unsafe int CWnd_PreTranslateMessage(CWnd* w, tagMSG* msg) => 0;
 
-    internal static unsafe void dpm(CWnd* w, uint code, uint pos, CScrollBar* scrollBar) => CWnd_Default(w);
+    internal static unsafe void CWnd_OnHScroll(CWnd* w, uint code, uint pos, CScrollBar* scrollBar) => CWnd_Default(w);
 
-    internal static unsafe int dmb(CWinAppEx* app) => 0;
+    internal static unsafe int CWinAppEx_ExitInstance(CWinAppEx* app) => 0;
 
     // The message boxes shown, for a caller to read; each is taken as answered OK.
     internal static readonly List<(int Owner, string Text, string Caption, uint Type)> MessageBoxes = new();
@@ -73,18 +73,18 @@ internal partial class Module1
         return 1;
     }
 
-    internal static unsafe int ddt(CDialog* d)
+    internal static unsafe int CDialog_OnInitDialog(CDialog* d)
     {
-        ddr((CWnd*)d, 0);
+        CWnd_UpdateData((CWnd*)d, 0);
         return 1;
     }
 
     // UpdateData: MFC would call the dialog's DoDataExchange through its vtable, which these
     // blocks lack, so there is nothing to exchange and the update succeeds.
-    internal static unsafe int ddr(CWnd* w, int save) => 1;
+    internal static unsafe int CWnd_UpdateData(CWnd* w, int save) => 1;
 
     // CWnd::CenterWindow over the parent (or the 1280x1024 screen when it has none).
-    internal static unsafe void dmw(CWnd* w, int alternateOwner)
+    internal static unsafe void CWnd_CenterWindow(CWnd* w, int alternateOwner)
     {
         var window = Window(HandleOf(w));
         if (window == null)
@@ -95,7 +95,7 @@ internal partial class Module1
     }
 
     // ~CEdit: the control's window goes with it.
-    internal static unsafe void der(CEdit* e)
+    internal static unsafe void CEdit_Destruct(CEdit* e)
     {
         int h = HandleOf((CWnd*)e);
         if (h != 0)
@@ -146,7 +146,7 @@ internal partial class Module1
 
     static unsafe void SetCString(void* s, string text)
     {
-        dcy((ComHandle*)s);
+        CStringW_Destruct((ComHandle*)s);
         if (text.Length == 0)
             return;
         char* chars = (char*)OperatorNew((uint)(2 * text.Length + 2));
@@ -155,15 +155,15 @@ internal partial class Module1
         *(uint*)s = (uint)chars;
     }
 
-    internal static unsafe void dcw(ComHandle* s) => *(uint*)s = 0;
+    internal static unsafe void CStringW_Construct(ComHandle* s) => *(uint*)s = 0;
 
-    internal static unsafe void dcw(ComHandle* s, ComHandle* source)
+    internal static unsafe void CStringW_Construct(ComHandle* s, ComHandle* source)
     {
         *(uint*)s = 0;
         SetCString(s, CStringText(source));
     }
 
-    internal static unsafe void dcy(ComHandle* s)
+    internal static unsafe void CStringW_Destruct(ComHandle* s)
     {
         OperatorDelete((void*)*(uint*)s);
         *(uint*)s = 0;
@@ -183,7 +183,7 @@ internal partial class Module1
     internal static unsafe int __wide_strcmp(ComHandle* s, char* psz) => string.CompareOrdinal(CStringText(s), psz == null ? "" : new string(psz));
 
     // CGdiObject / CDC / CFont: the handle is at +4.
-    internal static unsafe int ddy(CGdiObject* o, void* h)
+    internal static unsafe int CGdiObject_Attach(CGdiObject* o, void* h)
     {
         if (h == null)
             return 0;
@@ -191,7 +191,7 @@ internal partial class Module1
         return 1;
     }
 
-    internal static unsafe int ddv(CDC* dc, HDC__* h)
+    internal static unsafe int CDC_Attach(CDC* dc, HDC__* h)
     {
         if (h == null)
             return 0;
@@ -209,12 +209,12 @@ internal partial class Module1
         return DeleteObject((void*)h);
     }
 
-    internal static unsafe void* dok(int hFont) => hFont == 0 ? null : (void*)WrapperOf(FontObjects, hFont, 8u, 4);
+    internal static unsafe void* CFont_FromHandle(int hFont) => hFont == 0 ? null : (void*)WrapperOf(FontObjects, hFont, 8u, 4);
 
     static int DefaultControlBrush;
 
     // CWnd::OnCtlColor: the default brush for the control's colour.
-    internal static unsafe HBRUSH__* dor(CWnd* w, CDC* dc, CWnd* control, uint ctlColor)
+    internal static unsafe HBRUSH__* CWnd_OnCtlColor(CWnd* w, CDC* dc, CWnd* control, uint ctlColor)
     {
         if (DefaultControlBrush == 0)
             DefaultControlBrush = NewGdiObject();
@@ -238,9 +238,9 @@ internal partial class Module1
 
     internal static unsafe CRuntimeClass* CEdit_GetThisClass() => RuntimeClass("CEdit");
 
-    internal static unsafe CRuntimeClass* dnz() => RuntimeClass("CButton");
+    internal static unsafe CRuntimeClass* CButton_GetThisClass() => RuntimeClass("CButton");
 
-    internal static unsafe int doq(CObject* o, CRuntimeClass* rc) => 0;
+    internal static unsafe int CObject_IsKindOf(CObject* o, CRuntimeClass* rc) => 0;
 
     // The module state: +4 the application object, +8 the instance handle. The program reads the
     // application as a pointer at +4, so on this 64-bit host +8 (this module's instance) stays 0.

@@ -490,7 +490,7 @@ internal unsafe partial class Module1
         // Every message is first sent to another window as WM_USER+7, with the message pointer in
         // lParam, before normal translation runs.
         SendMessageW(*(HWND__**)((byte*)window + 62932), WM_USER + 7, 0u, (int)pMsg);
-        return dgz((CWnd*)window, pMsg);
+        return CWnd_PreTranslateMessage((CWnd*)window, pMsg);
     }
 
     internal static unsafe void FreeContainerBuffer(std.ContainerBuffer* buffer)
@@ -701,7 +701,7 @@ internal unsafe partial class Module1
         }
         cyd(window);
         InvalidateRect(*(HWND__**)(w + 32), null, 1);
-        dpm((CWnd*)window, nSBCode, nPos, pScrollBar);
+        CWnd_OnHScroll((CWnd*)window, nSBCode, nPos, pScrollBar);
     }
 
     internal static unsafe void OnSizeTimeLine(CTimeLineWnd* window, uint nType, int cx, int cy)
@@ -960,7 +960,7 @@ internal unsafe partial class Module1
 
     internal static unsafe CRuntimeClass* GetButtonRuntimeClass()
     {
-        return dnz();
+        return CButton_GetThisClass();
     }
 
     internal static unsafe AFX_MSGMAP* GetButtonMessageMap(CHButton* button)
@@ -1023,13 +1023,13 @@ namespace ATL
         [System.Runtime.CompilerServices.SpecialName]
         public static unsafe void AssignFrom(ComHandle* target, ComHandle* source)
         {
-            Module1.dcw(target, source);
+            Module1.CStringW_Construct(target, source);
         }
 
         [System.Runtime.CompilerServices.SpecialName]
         public static unsafe void Release(ComHandle* handle)
         {
-            Module1.dcy(handle);
+            Module1.CStringW_Destruct(handle);
         }
     }
 }
