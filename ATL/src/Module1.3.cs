@@ -535,7 +535,7 @@ internal partial class Module1
         var i = (uint)*(int*)b;
         if (i != 0)
         {
-            dcn(i);
+            free(i);
             *(int*)b = 0;
         }
         *(int*)((nint)b + 8) = 0;
@@ -543,7 +543,7 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// Any earlier buffer is freed first, so calling this again does not leak. If dcz returns null,
+    /// Any earlier buffer is freed first, so calling this again does not leak. If malloc returns null,
     /// the function returns 0 with both sizes already zeroed.
     /// </summary>
     internal static unsafe int InitQueue(CirQueue* b, int nBufferSize)
@@ -551,12 +551,12 @@ internal partial class Module1
         var i = (uint)*(int*)b;
         if (i != 0)
         {
-            dcn(i);
+            free(i);
             *(int*)b = 0;
         }
         *(int*)((nint)b + 8) = 0;
         *(int*)((nint)b + 4) = 0;
-        var n = dcz((uint)nBufferSize);
+        var n = malloc((uint)nBufferSize);
         *(int*)b = (int)n;
         if (n == (void*)0)
         {

@@ -1047,7 +1047,7 @@ internal partial class Module1
         SkinGlobalLoadBitmaps(skin);
         SkinGlobalLoadIcons(skin);
         skinGlobal = (nint)skin;
-        _atexit_m((delegate*<void>)(&cqd));
+        _atexit_m((delegate*<void>)(&DestroySkinGlobal));
     }
     /// <summary>
     /// The skin that the skinned dialogs share.
@@ -1056,7 +1056,7 @@ internal partial class Module1
     /// <summary>
     /// The skin's destructor, run at exit: its bitmaps and icons are freed.
     /// </summary>
-    internal static unsafe void cqd()
+    internal static unsafe void DestroySkinGlobal()
     {
         CSkinGlobal* skin = (CSkinGlobal*)skinGlobal;
         if (skin != null)

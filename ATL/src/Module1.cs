@@ -292,7 +292,7 @@ internal partial class Module1
         return 1;
     }
 
-    internal unsafe static sbyte* GetExceptionMessage(std.logic_error* a) => dcm((std.z*)((nint) a + 12));
+    internal unsafe static sbyte* GetExceptionMessage(std.logic_error* a) => basic_string_c_str((std.z*)((nint) a + 12));
 
     [DebuggerStepThrough]
     internal static ModuleHandle GetThisModuleHandle() => typeof(ThisModule).Module.ModuleHandle;
@@ -432,27 +432,27 @@ internal partial class Module1
         if (0xFFFF != Address)
         {
             SendSetAddress(pBootloader, (ushort) Address);
-            nb = Address;
-            na = Address & 0x7F;
-            na =  na << 1;
+            WordAddress = Address;
+            PageOffset = Address & 0x7F;
+            PageOffset =  PageOffset << 1;
             ReadPageToBuffer(pBootloader, dBuffer);
         }
-        *(byte*) (na + dBuffer) = Data;
+        *(byte*) (PageOffset + dBuffer) = Data;
         // An odd offset means the high byte of a word was just stored, so the word address moves
         // to the next word.
-        if ((na & 1) == 1)
-            nb++;
+        if ((PageOffset & 1) == 1)
+            WordAddress++;
         // Offset 0xFF is the last byte of the page. The page is flushed, the next page is loaded,
         // and the offset wraps to 0.
-        if (na == 0xFF)
+        if (PageOffset == 0xFF)
         {
             WritePageFromBuffer(pBootloader, dBuffer);
-            SendSetAddress(pBootloader, (ushort) nb);
+            SendSetAddress(pBootloader, (ushort) WordAddress);
             ReadPageToBuffer(pBootloader, dBuffer);
-            na = 0;
+            PageOffset = 0;
             return;
         }
-        na++;
+        PageOffset++;
     }
 
     /// <summary>
@@ -470,23 +470,23 @@ internal partial class Module1
         if (Address != 0)
         {
             SendSetAddress(pBootloader, Address);
-            mz = Address;
-            my = (ushort)(Address % 128);
-            my <<= 1;
+            WordAddressShort = Address;
+            PageOffsetShort = (ushort)(Address % 128);
+            PageOffsetShort <<= 1;
             ReadPageToBuffer(pBootloader, dBuffer);
         }
-        *(byte*) (my + dBuffer) = Data;
-        if (my % 2 == 1)
-            mz++;
-        if (my == 0xFF)
+        *(byte*) (PageOffsetShort + dBuffer) = Data;
+        if (PageOffsetShort % 2 == 1)
+            WordAddressShort++;
+        if (PageOffsetShort == 0xFF)
         {
             WritePageFromBuffer(pBootloader, dBuffer);
-            SendSetAddress(pBootloader, mz);
+            SendSetAddress(pBootloader, WordAddressShort);
             ReadPageToBuffer(pBootloader, dBuffer);
-            my = 0;
+            PageOffsetShort = 0;
             return;
         }
-        my++;
+        PageOffsetShort++;
     }
 
     /// <summary>

@@ -48,9 +48,9 @@ internal partial class Module1
 
     internal static unsafe void delete(int p) => OperatorDelete((void*)(uint)p);
 
-    internal static unsafe void* dcz(uint size) => OperatorNew(size);
+    internal static unsafe void* malloc(uint size) => OperatorNew(size);
 
-    internal static unsafe void dcn(uint p) => OperatorDelete((void*)p);
+    internal static unsafe void free(uint p) => OperatorDelete((void*)p);
 
     // The start-up state of the module: the CRT's fields.
     internal static uint __native_dllmain_reason = 0xFFFFFFFF, __native_vcclrit_reason = 0xFFFFFFFF;
@@ -222,12 +222,12 @@ internal partial class Module1
 
     // std::string::c_str of the 32-bit layout: the text is inline at +0 while the capacity at
     // +20 is below 16, else +0 holds its pointer.
-    internal static unsafe sbyte* dcm(std.z* s) => *(uint*)((nint)s + 20) < 16 ? (sbyte*)s : (sbyte*)*(uint*)s;
+    internal static unsafe sbyte* basic_string_c_str(std.z* s) => *(uint*)((nint)s + 20) < 16 ? (sbyte*)s : (sbyte*)*(uint*)s;
 
     // std::list::insert(where, first, last): a copy of each node's value (4 bytes at +8) goes in
     // before where; the list keeps its head at +4 and its size at +8, a node its next at +0 and
     // its previous at +4.
-    internal static unsafe void daz(std.NodeList* list, std.NodeList.NodeIteratorB position, std.NodeList.NodeIteratorB first, std.NodeList.NodeIteratorB last, std.forward_iterator_tag tag)
+    internal static unsafe void NodeList_Insert(std.NodeList* list, std.NodeList.NodeIteratorB position, std.NodeList.NodeIteratorB first, std.NodeList.NodeIteratorB last, std.forward_iterator_tag tag)
     {
         uint where = *(uint*)((nint)(&position) + 4);
         for (uint node = *(uint*)((nint)(&first) + 4); node != *(uint*)((nint)(&last) + 4); node = *(uint*)node)

@@ -915,7 +915,7 @@ internal unsafe partial class Module1
     internal static unsafe void InsertRangeWithTag(std.NodeList* list, std.NodeList.NodeIteratorB position, std.NodeList.NodeIteratorB first, std.NodeList.NodeIteratorB last)
     {
         std.forward_iterator_tag tag = default(std.forward_iterator_tag);
-        daz(list, position, first, last, tag);
+        NodeList_Insert(list, position, first, last, tag);
     }
 
     internal static unsafe void NormalizeRect(CRect* rect)

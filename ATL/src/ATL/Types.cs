@@ -53,8 +53,8 @@ internal struct Vector4 { }
 
 internal partial class Module1
 {
-    // The bootloader's write position: the static locals of WriteBufferedByte (nb word address,
-    // na byte in the page) and WriteBufferedByteShort (mz, my).
-    internal static uint na, nb;
-    internal static ushort my, mz;
+    // The bootloader's write position, the word address and the byte offset in the page: the
+    // static locals of WriteBufferedByte and of WriteBufferedByteShort.
+    internal static uint PageOffset, WordAddress;
+    internal static ushort PageOffsetShort, WordAddressShort;
 }
