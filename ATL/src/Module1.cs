@@ -4,7 +4,7 @@ using System.Runtime.CompilerServices;
 using System.Runtime.ConstrainedExecution;
 using System.Runtime.InteropServices;
 using System.Threading;
-using c;
+using CrtImplementationDetails;
 
 internal partial class Module1
 {
@@ -45,14 +45,14 @@ internal partial class Module1
 
     internal unsafe static void ReportAppDomainInitFailure(LanguageSupport* a)
     {
-        SetFailureMessage((g*) a, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
+        SetFailureMessage((gcroot*) a, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
         InitializeDefaultDomain();
     }
 
     [DebuggerStepThrough]
     internal unsafe static void ReportUnloadRegistrationFailure(LanguageSupport* a)
     {
-        SetFailureMessage((g*) a, "The C++ module failed to load during registration for the unload events.\n");
+        SetFailureMessage((gcroot*) a, "The C++ module failed to load during registration for the unload events.\n");
         RegisterModuleUninitializer(new EventHandler(OnAppDomainUnload));
     }
 
@@ -128,7 +128,7 @@ internal partial class Module1
         RuntimeHelpers.PrepareConstrainedRegions();
         try
         {
-            SetFailureMessage((g*) a, "The C++ module failed to load.\n");
+            SetFailureMessage((gcroot*) a, "The C++ module failed to load.\n");
             RuntimeHelpers.PrepareConstrainedRegions();
             try
             {
@@ -147,51 +147,51 @@ internal partial class Module1
         {
             if (flag)
                 ReleaseAfterFailure(a, ex2);
-            ThrowModuleLoadException(GetFailureMessage((g*) a), ex2);
+            ThrowModuleLoadException(GetFailureMessage((gcroot*) a), ex2);
         }
         catch
         {
             if (flag)
                 ReleaseAfterFailure(a, null);
-            ThrowModuleLoadException(GetFailureMessage((g*) a), (Exception) null);
+            ThrowModuleLoadException(GetFailureMessage((gcroot*) a), (Exception) null);
         }
     }
 
     internal unsafe static LanguageSupport* AllocGcHandleSlotPtr(LanguageSupport* a)
     {
-        AllocGcHandleSlot((g*) a);
+        AllocGcHandleSlot((gcroot*) a);
         return a;
     }
 
-    internal unsafe static void ReleaseGcHandleSlot(LanguageSupport* a) => FreeGcHandleSlotValue((g*) a);
+    internal unsafe static void ReleaseGcHandleSlot(LanguageSupport* a) => FreeGcHandleSlotValue((gcroot*) a);
 
     /// <summary>
     /// The slot stores a GCHandle as a 32-bit int, so this layout assumes a 32-bit process. The
     /// handle must be released with FreeGcHandleSlotValue or it leaks.
     /// </summary>
     [DebuggerStepThrough]
-    internal unsafe static g* AllocGcHandleSlot(g* a)
+    internal unsafe static gcroot* AllocGcHandleSlot(gcroot* a)
     {
         *(int*) a = (int) GCHandle.ToIntPtr(GCHandle.Alloc(null));
         return a;
     }
 
     [DebuggerStepThrough]
-    internal unsafe static void FreeGcHandleSlotValue(g* a)
+    internal unsafe static void FreeGcHandleSlotValue(gcroot* a)
     {
         GCHandle.FromIntPtr(new IntPtr(*(int*) a)).Free();
         *(int*) a = 0;
     }
 
     [DebuggerStepThrough]
-    internal unsafe static g* SetFailureMessage(g* a, string value)
+    internal unsafe static gcroot* SetFailureMessage(gcroot* a, string value)
     {
         GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(int*) a));
         handle.Target = value;
         return a;
     }
 
-    internal unsafe static string GetFailureMessage(g* a) => (string) GCHandle.FromIntPtr(new IntPtr(*(int*) a)).Target;
+    internal unsafe static string GetFailureMessage(gcroot* a) => (string) GCHandle.FromIntPtr(new IntPtr(*(int*) a)).Target;
 
     [DebuggerStepThrough]
     internal unsafe static ValueType GetHandleTarget() => AtExitLockHandle == null ? null : (ValueType) GCHandle.FromIntPtr(new IntPtr(AtExitLockHandle));
@@ -292,7 +292,7 @@ internal partial class Module1
         return 1;
     }
 
-    internal unsafe static sbyte* GetExceptionMessage(std.logic_error* a) => basic_string_c_str((std.z*)((nint) a + 12));
+    internal unsafe static sbyte* GetExceptionMessage(std.logic_error* a) => basic_string_c_str((std.basic_string*)((nint) a + 12));
 
     [DebuggerStepThrough]
     internal static ModuleHandle GetThisModuleHandle() => typeof(ThisModule).Module.ModuleHandle;
@@ -735,7 +735,7 @@ internal partial class Module1
         return CDialog_PreTranslateMessage((CDialog*) @this, pMsg);
     }
 
-    internal unsafe static CDaldarexDesignerFunction.CDaldarexDesignerHeader GetDesignerHeader(PinnedHandleThird* a)
+    internal unsafe static CDaldarexDesignerFunction.CDaldarexDesignerHeader GetDesignerHeader(DesignerHeaderHandle* a)
     {
         nint ptr = new IntPtr(*(int*) a);
         GCHandle castHandle = GCHandle.FromIntPtr(ptr);

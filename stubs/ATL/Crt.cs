@@ -5,7 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using System.Threading;
-using c;
+using CrtImplementationDetails;
 
 internal partial class Module1
 {
@@ -222,7 +222,7 @@ internal partial class Module1
 
     // std::string::c_str of the 32-bit layout: the text is inline at +0 while the capacity at
     // +20 is below 16, else +0 holds its pointer.
-    internal static unsafe sbyte* basic_string_c_str(std.z* s) => *(uint*)((nint)s + 20) < 16 ? (sbyte*)s : (sbyte*)*(uint*)s;
+    internal static unsafe sbyte* basic_string_c_str(std.basic_string* s) => *(uint*)((nint)s + 20) < 16 ? (sbyte*)s : (sbyte*)*(uint*)s;
 
     // std::list::insert(where, first, last): a copy of each node's value (4 bytes at +8) goes in
     // before where; the list keeps its head at +4 and its size at +8, a node its next at +0 and
@@ -244,7 +244,7 @@ internal partial class Module1
     }
 }
 
-namespace c
+namespace CrtImplementationDetails
 {
     internal sealed class ModuleLoadException : Exception
     {

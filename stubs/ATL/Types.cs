@@ -51,10 +51,11 @@ internal struct XmlNodePtr { }
 internal struct SocketHandleRef { }
 internal struct PinnedHandle { }
 internal struct PinnedHandleAlt { }
-internal struct PinnedHandleThird { }
+internal struct DesignerHeaderHandle { }
 internal struct VectorProxy { }
 internal struct VectorProxyConst { }
 internal struct VectorPair { }
+internal struct WideCharBuffer { }
 internal struct ListHolder { }
 internal struct IteratorBase { }
 internal struct IteratorBaseIter { }
@@ -76,15 +77,10 @@ namespace ATL
     internal struct SimpleString { }
 }
 
-namespace a
-{
-    internal struct WideCharBuffer { }
-}
-
-namespace c
+namespace CrtImplementationDetails
 {
     internal struct LanguageSupport { }
-    internal struct g { }
+    internal struct gcroot { }
     internal struct Progress { internal enum State { None, Started, Finished } }
     internal enum __enative_startup_state { __uninitialized, __initializing, __initialized }
 }
@@ -122,7 +118,7 @@ namespace std
     internal struct NodeVector { }
     internal struct forward_iterator_tag { }
     internal struct logic_error { }
-    internal struct z { }
+    internal struct basic_string { }
     internal struct eg { internal struct _Node { } }
     internal struct IteratorBase { internal struct NodeRef { } }
     internal struct NodeList

@@ -597,7 +597,7 @@ internal unsafe partial class Module1
         return result;
     }
 
-    internal static unsafe int CopyWideString(a.WideCharBuffer* destination, char* source)
+    internal static unsafe int CopyWideString(WideCharBuffer* destination, char* source)
     {
         return wcscpy_s((char*)destination, 260u, source);
     }

@@ -1,5 +1,5 @@
 using System;
-using c;
+using CrtImplementationDetails;
 
 internal unsafe partial class Module1
 {
