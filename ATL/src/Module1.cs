@@ -33,7 +33,7 @@ internal partial class Module1
 
     internal static void ResetExitHandled() => CurrentDomainUninitialized = 0;
 
-    internal static void ClearPendingFlag() => IsDefaultDomain = false;
+    internal static void ClearIsDefaultDomain() => IsDefaultDomain = false;
 
     internal static void ResetLoadProgress() => LoadProgress = Progress.State.None;
 
@@ -43,14 +43,14 @@ internal partial class Module1
 
     internal static void ResetInitProgress() => InitProgress = Progress.State.None;
 
-    internal unsafe static void ReportAppDomainInitFailure(LanguageSupport* a)
+    internal unsafe static void InitializeDefaultAppDomain(LanguageSupport* a)
     {
         SetFailureMessage((gcroot*) a, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
         InitializeDefaultDomain();
     }
 
     [DebuggerStepThrough]
-    internal unsafe static void ReportUnloadRegistrationFailure(LanguageSupport* a)
+    internal unsafe static void InitializeUninitializer(LanguageSupport* a)
     {
         SetFailureMessage((gcroot*) a, "The C++ module failed to load during registration for the unload events.\n");
         RegisterModuleUninitializer(new EventHandler(OnAppDomainUnload));
@@ -194,7 +194,7 @@ internal partial class Module1
     internal unsafe static string GetFailureMessage(gcroot* a) => (string) GCHandle.FromIntPtr(new IntPtr(*(int*) a)).Target;
 
     [DebuggerStepThrough]
-    internal unsafe static ValueType GetHandleTarget() => AtExitLockHandle == null ? null : (ValueType) GCHandle.FromIntPtr(new IntPtr(AtExitLockHandle));
+    internal unsafe static ValueType GetAtExitLockHandle() => AtExitLockHandle == null ? null : (ValueType) GCHandle.FromIntPtr(new IntPtr(AtExitLockHandle));
 
     [DebuggerStepThrough]
     internal unsafe static bool HasHandleTarget() => AtExitLockGet() != null;

@@ -92,9 +92,9 @@ internal partial class Module1
     {
         IsDefaultDomain = AppDomain.CurrentDomain.IsDefaultAppDomain();
         if (IsDefaultDomain)
-            ReportAppDomainInitFailure(a);
+            InitializeDefaultAppDomain(a);
         _initatexit_app_domain();
-        ReportUnloadRegistrationFailure(a);
+        InitializeUninitializer(a);
         CurrentDomainInitialized = 1;
     }
 
