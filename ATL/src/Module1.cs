@@ -27,7 +27,7 @@ internal partial class Module1
         return 0;
     }
 
-    internal static bool NeedsExitCleanup() => (HasPerProcess() && !InitializedPerProcess) || (HasNative() && !InitializedNative && ((int) __native_startup_state == 0));
+    internal static bool NeedsExitCleanup() => (HasPerProcess() && !InitializedPerProcess) || (HasNative() && !InitializedNative && (__native_startup_state == __enative_startup_state.__uninitialized));
 
     internal static void ClearExitGuard() => CurrentDomainInitialized = 0;
 
@@ -153,7 +153,7 @@ internal partial class Module1
         {
             if (flag)
                 ReleaseAfterFailure(a, null);
-            ThrowModuleLoadException(GetFailureMessage((gcroot*) a), (Exception) null);
+            ThrowModuleLoadException(GetFailureMessage((gcroot*) a), null);
         }
     }
 
@@ -208,9 +208,8 @@ internal partial class Module1
     {
         if (!HasHandleTarget())
         {
-            object lockContext = new();
             AtExitLockHandle = null;
-            AtExitLockSet(lockContext);
+            AtExitLockSet(new object());
             AtExitLockRefCount = 0;
         }
         AtExitLockRefCount++;
@@ -262,12 +261,10 @@ internal partial class Module1
     [DebuggerStepThrough]
     internal unsafe static int _initatexit_m()
     {
-        bool flag = true;
         int result = 0;
-        if (EnsureAndCheckLock() == flag)
+        if (EnsureAndCheckLock())
         {
-            IntPtr ptr = Marshal.AllocHGlobal(128);
-            __onexitbegin_m = (delegate*<void>*) _encode_pointer(ptr.ToPointer());
+            __onexitbegin_m = _encode_pointer(Marshal.AllocHGlobal(128).ToPointer());
             __onexitend_m = __onexitbegin_m;
             __exit_list_size = 32u;
             result = 1;
@@ -281,11 +278,9 @@ internal partial class Module1
     [DebuggerStepThrough]
     internal unsafe static int _initatexit_app_domain()
     {
-        bool flag = true;
-        if (EnsureAndCheckLock() == flag)
+        if (EnsureAndCheckLock())
         {
-            IntPtr ptr = Marshal.AllocHGlobal(128);
-            __onexitbegin_app_domain = (delegate*<void>*) _encode_pointer(ptr.ToPointer());
+            __onexitbegin_app_domain = _encode_pointer(Marshal.AllocHGlobal(128).ToPointer());
             __onexitend_app_domain = __onexitbegin_app_domain;
             __exit_list_size_app_domain = 32u;
         }
