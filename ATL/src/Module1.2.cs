@@ -26,8 +26,8 @@ internal partial class Module1 {
         InvalidateRect(*(int*)((nint)dialog + 32), null, 1);
     }
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-    internal static unsafe bool StringsEqual(char* psz1, ATL.ComHandle* str2) {
-        return __wide_strcmp(str2, psz1) == 0;
+    internal static unsafe bool StringsEqual(char* psz1, ATL.CStringW* str2) {
+        return CStringW_Compare(str2, psz1) == 0;
     }
     internal static unsafe MSXML2.IXMLDOMNode* UnwrapXmlNode(XmlNodePtr* pointer) {
         MSXML2.IXMLDOMNode* node = *(MSXML2.IXMLDOMNode**)pointer;

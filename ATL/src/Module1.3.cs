@@ -41,10 +41,10 @@ internal partial class Module1
 
     internal static unsafe EmoticonData* InitEmoticonData(EmoticonData* b)
     {
-        CStringW_Construct((ComHandle*)b);
+        CStringW_Construct((CStringW*)b);
         return b;
     }
-    internal static unsafe void DestroyEmoticonData(EmoticonData* b) { CStringW_Destruct((ComHandle*)b); }
+    internal static unsafe void DestroyEmoticonData(EmoticonData* b) { CStringW_Destruct((CStringW*)b); }
 
     /// <summary>
     /// COM and GDI+ are started first, and the GDI+ token is kept at +232 for ExitInstance. The main
@@ -635,8 +635,8 @@ internal partial class Module1
 
     internal static unsafe void DoDataExchange(CdrsProgress2Dlg* b, CDataExchange* pDX)
     {
-        DDX_Text(pDX, 1060, (ComHandle*)((nint)b + 116));
-        DDX_Text(pDX, 1064, (ComHandle*)((nint)b + 120));
+        DDX_Text(pDX, 1060, (CStringW*)((nint)b + 116));
+        DDX_Text(pDX, 1064, (CStringW*)((nint)b + 120));
         DDX_Control(pDX, 1065, (CWnd*)((nint)b + 124));
         DDX_Control(pDX, 1064, (CWnd*)((nint)b + 212));
     }
@@ -666,7 +666,7 @@ internal partial class Module1
     /// </summary>
     internal static unsafe void SetProgressPosition(CdrsProgress2Dlg* b, int pos) { SendMessageW(*(int*)((nint)b + 156), 1026u, (uint)pos, 0); }
     internal static unsafe CRuntimeClass* GetRuntimeClassTwo() { return CDialog_GetThisClass(); }
-    internal static unsafe void DoDataExchange(CdrsProgressDlg* b, CDataExchange* pDX) { DDX_Text(pDX, 1060, (ComHandle*)((nint)b + 116)); }
+    internal static unsafe void DoDataExchange(CdrsProgressDlg* b, CDataExchange* pDX) { DDX_Text(pDX, 1060, (CStringW*)((nint)b + 116)); }
     internal static unsafe CRuntimeClass* GetRuntimeClassThree() { return CWnd_GetThisClass(); }
     internal static unsafe AFX_MSGMAP* GetMessageMap(CdrsServoWnd* b) { return cgt(); }
     private static nint servoWndMessageMap;

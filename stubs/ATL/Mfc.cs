@@ -132,7 +132,7 @@ internal partial class Module1
             item.Text = (*value).ToString();
     }
 
-    internal static unsafe void DDX_Text(CDataExchange* pDX, int id, ComHandle* value)
+    internal static unsafe void DDX_Text(CDataExchange* pDX, int id, CStringW* value)
     {
         var item = HostWindows[DialogItem(pDX, id)];
         if (*(int*)pDX != 0)
@@ -146,7 +146,7 @@ internal partial class Module1
 
     static unsafe void SetCString(void* s, string text)
     {
-        CStringW_Destruct((ComHandle*)s);
+        CStringW_Destruct((CStringW*)s);
         if (text.Length == 0)
             return;
         char* chars = (char*)OperatorNew((uint)(2 * text.Length + 2));
@@ -155,15 +155,15 @@ internal partial class Module1
         *(uint*)s = (uint)chars;
     }
 
-    internal static unsafe void CStringW_Construct(ComHandle* s) => *(uint*)s = 0;
+    internal static unsafe void CStringW_Construct(CStringW* s) => *(uint*)s = 0;
 
-    internal static unsafe void CStringW_Construct(ComHandle* s, ComHandle* source)
+    internal static unsafe void CStringW_Construct(CStringW* s, CStringW* source)
     {
         *(uint*)s = 0;
         SetCString(s, CStringText(source));
     }
 
-    internal static unsafe void CStringW_Destruct(ComHandle* s)
+    internal static unsafe void CStringW_Destruct(CStringW* s)
     {
         OperatorDelete((void*)*(uint*)s);
         *(uint*)s = 0;
@@ -180,7 +180,7 @@ internal partial class Module1
         return EmptyString;
     }
 
-    internal static unsafe int __wide_strcmp(ComHandle* s, char* psz) => string.CompareOrdinal(CStringText(s), psz == null ? "" : new string(psz));
+    internal static unsafe int CStringW_Compare(CStringW* s, char* psz) => string.CompareOrdinal(CStringText(s), psz == null ? "" : new string(psz));
 
     // CGdiObject / CDC / CFont: the handle is at +4.
     internal static unsafe int CGdiObject_Attach(CGdiObject* o, void* h)

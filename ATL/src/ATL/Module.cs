@@ -1018,16 +1018,16 @@ namespace ATL
     [System.Runtime.CompilerServices.NativeCppClass]
     [Microsoft.VisualC.DebugInfoInPDB]
     [Microsoft.VisualC.MiscellaneousBits(64)]
-    internal struct ComHandle
+    internal struct CStringW
     {
         [System.Runtime.CompilerServices.SpecialName]
-        public static unsafe void AssignFrom(ComHandle* target, ComHandle* source)
+        public static unsafe void AssignFrom(CStringW* target, CStringW* source)
         {
             Module1.CStringW_Construct(target, source);
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        public static unsafe void Release(ComHandle* handle)
+        public static unsafe void Release(CStringW* handle)
         {
             Module1.CStringW_Destruct(handle);
         }
