@@ -294,8 +294,8 @@ internal partial class Module1
         return b;
     }
 
-    internal static unsafe void FreeMapNode(MapNodeHolder* b, MapNodeAlt._Node* _Ptr, uint __unnamed001) { delete((void*)_Ptr); }
-    internal static unsafe void FreeSetNode(SetNodeHolder* b, SetNodeAlt._Node* _Ptr, uint __unnamed001) { delete((void*)_Ptr); }
+    internal static unsafe void FreeMapNode(MapNodeAllocator* b, MapTree._Node* _Ptr, uint __unnamed001) { delete((void*)_Ptr); }
+    internal static unsafe void FreeSetNode(SetNodeAllocator* b, SetTree._Node* _Ptr, uint __unnamed001) { delete((void*)_Ptr); }
 
     internal static unsafe void OnBeforeAppExit(CWinAppEx* b) { }
     internal static unsafe void OnAfterAppLoad(CWinAppEx* b) { }
@@ -630,7 +630,7 @@ internal partial class Module1
         return b;
     }
 
-    internal static unsafe void FreeListNode(ListNodeHolderAlt* b, ListNodeHolder._Node* _Ptr, uint __unnamed001) { delete((void*)_Ptr); }
+    internal static unsafe void FreeListNode(ListNodeAllocator* b, ListNodeHolder._Node* _Ptr, uint __unnamed001) { delete((void*)_Ptr); }
     internal static unsafe CRuntimeClass* GetRuntimeClassOne() { return CDialog_GetThisClass(); }
 
     internal static unsafe void DoDataExchange(CdrsProgress2Dlg* b, CDataExchange* pDX)

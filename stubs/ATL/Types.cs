@@ -65,12 +65,12 @@ internal struct BufferA { }
 internal struct BufferB { }
 internal struct BufferC { }
 internal struct BufferD { }
-internal struct SetNodeHolder { }
-internal struct MapNodeHolder { }
-internal struct ListNodeHolderAlt { }
+internal struct SetNodeAllocator { }
+internal struct MapNodeAllocator { }
+internal struct ListNodeAllocator { }
 internal struct ListNodeHolder { internal struct _Node { } }
-internal struct MapNodeAlt { internal struct _Node { } }
-internal struct SetNodeAlt { internal struct _Node { } }
+internal struct MapTree { internal struct _Node { } }
+internal struct SetTree { internal struct _Node { } }
 
 namespace ATL
 {
