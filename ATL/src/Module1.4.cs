@@ -896,8 +896,8 @@ internal partial class Module1
         InvalidateWindow((CWnd*)b, 1);
     }
     /// <summary>
-    /// Controls whose runtime class derives from the one that CButton_GetThisClass returns get the dialog's own
-    /// brush, kept at offset 124. All other controls get the default brush.
+    /// Controls whose runtime class derives from CButton's (CButton_GetThisClass) get the dialog's
+    /// own brush, kept at offset 124. All other controls get the default brush.
     /// </summary>
     internal static unsafe HBRUSH__* SkinDialogOnCtlColor(CSkinDialog* b, CDC* pDC, CWnd* pWnd, uint nCtlColor)
     {

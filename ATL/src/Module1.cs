@@ -59,8 +59,8 @@ internal partial class Module1
     internal static void RunAppExitCallback() => _app_exit_callback();
 
     /// <summary>
-    /// _cexit runs only when InitializedNativeFromCCTOR is set, so the C runtime is torn down once. The startup state is
-    /// then reset to uninitialized.
+    /// _cexit runs only when InitializedNativeFromCCTOR is set, so the C runtime is torn down
+    /// once. The startup state is then reset to uninitialized.
     /// </summary>
     internal unsafe static int RunExitCleanup(void* cookie)
     {
@@ -77,9 +77,9 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// Runs at most once per domain: the exchange on CurrentDomainUninitialized lets a single caller through. It also does
-    /// nothing if CurrentDomainInitialized was cleared. Native cleanup runs only when the module reference count AllDomainsCount
-    /// reaches zero.
+    /// Runs at most once per domain: the exchange on CurrentDomainUninitialized lets a single
+    /// caller through. It also does nothing if CurrentDomainInitialized was cleared. Native cleanup
+    /// runs only when the module reference count AllDomainsCount reaches zero.
     /// </summary>
     [PrePrepareMethod, ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
     internal static void OnAppDomainUnload(object source, EventArgs arguments)
