@@ -21,7 +21,7 @@ internal partial class Module1
     // fits the program's 32-bit pointer slots.
     internal static unsafe void* OperatorNew(uint size)
     {
-        nuint length = (nuint)(size == 0 ? 1 : size);
+        nuint length = size == 0 ? 1 : size;
         void* p = mmap(null, length, 3, 0x02 | 0x20 | 0x40, -1, 0);
         if (p == (void*)-1)
             return null;
