@@ -72,7 +72,7 @@ internal partial class Module1
     /// </summary>
     internal static unsafe CdrsMotionEditorDlg* InitMotionEditorDlg(CdrsMotionEditorDlg* b)
     {
-        *(int*)((nint)b + 7856) = (int)daa();
+        *(int*)((nint)b + 7856) = (int)TimeLine2WndGetThisMessageMap();
         *(int*)((nint)b + 6184 + 32) = CreateHostWindow(*(int*)((nint)b + 32), 1);
         *(int*)((nint)b + 7856 + 32) = CreateHostWindow(*(int*)((nint)b + 32), 2);
         CRenderWnd_Create((CRenderWnd*)((nint)b + 9628), 0, 0, 400, 400, 1342177280, (CWnd*)b, 100u, 426u, 227u);
@@ -320,9 +320,9 @@ internal partial class Module1
 
     internal static unsafe void OnTimeLineReset(CTimeLine2Wnd* b) { }
     internal static unsafe void DoDataExchange(CdrsMotionEditorDlg* b, CDataExchange* pDX) { }
-    internal static unsafe AFX_MSGMAP* GetMessageMap(CdrsMotionEditorDlg* b) { return cae(); }
+    internal static unsafe AFX_MSGMAP* GetMessageMap(CdrsMotionEditorDlg* b) { return MotionEditorDlgGetThisMessageMap(); }
     private static nint motionEditorDlgMessageMap;
-    internal static unsafe AFX_MSGMAP* cae() { return GetClassMessageMap(ref motionEditorDlgMessageMap); }
+    internal static unsafe AFX_MSGMAP* MotionEditorDlgGetThisMessageMap() { return GetClassMessageMap(ref motionEditorDlgMessageMap); }
     internal static unsafe HICON__* GetDialogIcon(CdrsMotionEditorDlg* b) { return (HICON__*)*(int*)((nint)b + 324); }
     internal static unsafe void OnSize(CdrsMotionEditorDlg* b, uint nType, int cx, int cy) { CSkinDialog_OnSize((CSkinDialog*)b, nType, cx, cy); caj(b); }
     /// <summary>
@@ -668,13 +668,13 @@ internal partial class Module1
     internal static unsafe CRuntimeClass* GetRuntimeClassTwo() { return CDialog_GetThisClass(); }
     internal static unsafe void DoDataExchange(CdrsProgressDlg* b, CDataExchange* pDX) { DDX_Text(pDX, 1060, (CStringW*)((nint)b + 116)); }
     internal static unsafe CRuntimeClass* GetRuntimeClassThree() { return CWnd_GetThisClass(); }
-    internal static unsafe AFX_MSGMAP* GetMessageMap(CdrsServoWnd* b) { return cgt(); }
+    internal static unsafe AFX_MSGMAP* GetMessageMap(CdrsServoWnd* b) { return ServoWndGetThisMessageMap(); }
     private static nint servoWndMessageMap;
-    internal static unsafe AFX_MSGMAP* cgt() { return GetClassMessageMap(ref servoWndMessageMap); }
+    internal static unsafe AFX_MSGMAP* ServoWndGetThisMessageMap() { return GetClassMessageMap(ref servoWndMessageMap); }
     internal static unsafe CRuntimeClass* GetRuntimeClassFour() { return CWnd_GetThisClass(); }
-    internal static unsafe AFX_MSGMAP* GetMessageMap(CdrsTool* b) { return chm(); }
+    internal static unsafe AFX_MSGMAP* GetMessageMap(CdrsTool* b) { return ToolGetThisMessageMap(); }
     private static nint toolMessageMap;
-    internal static unsafe AFX_MSGMAP* chm() { return GetClassMessageMap(ref toolMessageMap); }
+    internal static unsafe AFX_MSGMAP* ToolGetThisMessageMap() { return GetClassMessageMap(ref toolMessageMap); }
 
     /// <summary>
     /// Only the low word of wParam, the command ID, is compared. Whether or not an ID matched, the
@@ -891,9 +891,9 @@ internal partial class Module1
     internal static unsafe void cik(CdrsTool* b) { InvalidateRect(*(int*)((nint)b + 32), 0, 1); }
     internal static unsafe CRuntimeClass* GetRuntimeClassFive() { return CDialog_GetThisClass(); }
     internal static unsafe void DoDataExchange(CdrsVideoDlg* b, CDataExchange* pDX) { }
-    internal static unsafe AFX_MSGMAP* GetMessageMap(CdrsVideoDlg* b) { return cja(); }
+    internal static unsafe AFX_MSGMAP* GetMessageMap(CdrsVideoDlg* b) { return VideoDlgGetThisMessageMap(); }
     private static nint videoDlgMessageMap;
-    internal static unsafe AFX_MSGMAP* cja() { return GetClassMessageMap(ref videoDlgMessageMap); }
+    internal static unsafe AFX_MSGMAP* VideoDlgGetThisMessageMap() { return GetClassMessageMap(ref videoDlgMessageMap); }
 
     internal static unsafe int OnCreate(CdrsVideoDlg* b, tagCREATESTRUCTW* lpCreateStruct)
     {

@@ -93,10 +93,10 @@ internal partial class Module1
     }
     internal static unsafe AFX_MSGMAP* EmoticonWndGetMessageMap(CEmoticonWnd* b)
     {
-        return cjy();
+        return EmoticonWndGetThisMessageMap();
     }
     private static nint emoticonWndMessageMap;
-    internal static unsafe AFX_MSGMAP* cjy()
+    internal static unsafe AFX_MSGMAP* EmoticonWndGetThisMessageMap()
     {
         return GetClassMessageMap(ref emoticonWndMessageMap);
     }
@@ -609,10 +609,10 @@ internal partial class Module1
     }
     internal static unsafe AFX_MSGMAP* MenuBtnGetMessageMap(CMenuBtn* b)
     {
-        return cmp();
+        return MenuBtnGetThisMessageMap();
     }
     private static nint menuBtnMessageMap;
-    internal static unsafe AFX_MSGMAP* cmp()
+    internal static unsafe AFX_MSGMAP* MenuBtnGetThisMessageMap()
     {
         return GetClassMessageMap(ref menuBtnMessageMap);
     }
@@ -641,10 +641,10 @@ internal partial class Module1
     }
     internal static unsafe AFX_MSGMAP* MotorTorqueDlgGetMessageMap(CMotorTorqueDlg* b)
     {
-        return cnd();
+        return MotorTorqueDlgGetThisMessageMap();
     }
     private static nint motorTorqueDlgMessageMap;
-    internal static unsafe AFX_MSGMAP* cnd()
+    internal static unsafe AFX_MSGMAP* MotorTorqueDlgGetThisMessageMap()
     {
         return GetClassMessageMap(ref motorTorqueDlgMessageMap);
     }
@@ -695,10 +695,10 @@ internal partial class Module1
     }
     internal static unsafe AFX_MSGMAP* RgbWndGetMessageMap(CRgbWnd* b)
     {
-        return cnw();
+        return RgbWndGetThisMessageMap();
     }
     private static nint rgbWndMessageMap;
-    internal static unsafe AFX_MSGMAP* cnw()
+    internal static unsafe AFX_MSGMAP* RgbWndGetThisMessageMap()
     {
         return GetClassMessageMap(ref rgbWndMessageMap);
     }
@@ -733,10 +733,10 @@ internal partial class Module1
     }
     internal static unsafe AFX_MSGMAP* ServoLedWndGetMessageMap(CServoLedWnd* b)
     {
-        return coh();
+        return ServoLedWndGetThisMessageMap();
     }
     private static nint servoLedWndMessageMap;
-    internal static unsafe AFX_MSGMAP* coh()
+    internal static unsafe AFX_MSGMAP* ServoLedWndGetThisMessageMap()
     {
         return GetClassMessageMap(ref servoLedWndMessageMap);
     }
@@ -819,10 +819,10 @@ internal partial class Module1
     }
     internal static unsafe AFX_MSGMAP* ServoMotorWndGetMessageMap(CServoMotorWnd* b)
     {
-        return cow();
+        return ServoMotorWndGetThisMessageMap();
     }
     private static nint servoMotorWndMessageMap;
-    internal static unsafe AFX_MSGMAP* cow()
+    internal static unsafe AFX_MSGMAP* ServoMotorWndGetThisMessageMap()
     {
         return GetClassMessageMap(ref servoMotorWndMessageMap);
     }
@@ -868,10 +868,10 @@ internal partial class Module1
     }
     internal static unsafe AFX_MSGMAP* SkinDialogGetMessageMap(CSkinDialog* b)
     {
-        return cpj();
+        return SkinDialogGetThisMessageMap();
     }
     private static nint skinDialogMessageMap;
-    internal static unsafe AFX_MSGMAP* cpj()
+    internal static unsafe AFX_MSGMAP* SkinDialogGetThisMessageMap()
     {
         return GetClassMessageMap(ref skinDialogMessageMap);
     }
@@ -1071,10 +1071,10 @@ internal partial class Module1
     }
     internal static unsafe AFX_MSGMAP* ToolBtnGetMessageMap(CToolBtn* b)
     {
-        return cqq();
+        return ToolBtnGetThisMessageMap();
     }
     private static nint toolBtnMessageMap;
-    internal static unsafe AFX_MSGMAP* cqq()
+    internal static unsafe AFX_MSGMAP* ToolBtnGetThisMessageMap()
     {
         return GetClassMessageMap(ref toolBtnMessageMap);
     }

@@ -637,11 +637,11 @@ internal partial class Module1
         DDX_Control(pDX, 1039, (CWnd*)((nint) @this + 5332));
     }
 
-    internal unsafe static AFX_MSGMAP* GetCalibrationMessageMap(CCalibrationDlg* @this) => bkq();
+    internal unsafe static AFX_MSGMAP* GetCalibrationMessageMap(CCalibrationDlg* @this) => CalibrationDlgGetThisMessageMap();
 
     private static nint calibrationDlgMessageMap;
 
-    internal unsafe static AFX_MSGMAP* bkq() => GetClassMessageMap(ref calibrationDlgMessageMap);
+    internal unsafe static AFX_MSGMAP* CalibrationDlgGetThisMessageMap() => GetClassMessageMap(ref calibrationDlgMessageMap);
 
     /// <summary>
     /// The event call of Windows CE: code 1 (EVENT_PULSE) pulses the event, releasing the waiting
@@ -794,11 +794,11 @@ internal partial class Module1
         DDX_Text(pDX, 1067, (int*)((nint) @this + 1760));
     }
 
-    internal unsafe static AFX_MSGMAP* GetConfigMessageMap(CConfigDlg* @this) => bnd();
+    internal unsafe static AFX_MSGMAP* GetConfigMessageMap(CConfigDlg* @this) => ConfigDlgGetThisMessageMap();
 
     private static nint configDlgMessageMap;
 
-    internal unsafe static AFX_MSGMAP* bnd() => GetClassMessageMap(ref configDlgMessageMap);
+    internal unsafe static AFX_MSGMAP* ConfigDlgGetThisMessageMap() => GetClassMessageMap(ref configDlgMessageMap);
 
     /// <summary>
     /// The MPSU id that the config dialog last took from its field (id 1067).

@@ -254,7 +254,7 @@ internal unsafe partial class Module1
 
     internal static unsafe AFX_MSGMAP* GetRenderMessageMap(CRenderWnd* window)
     {
-        return cuz();
+        return RenderWndGetThisMessageMap();
     }
 
     /// <summary>
@@ -270,7 +270,7 @@ internal unsafe partial class Module1
 
     private static nint renderWndMessageMap;
 
-    internal static unsafe AFX_MSGMAP* cuz()
+    internal static unsafe AFX_MSGMAP* RenderWndGetThisMessageMap()
     {
         return GetClassMessageMap(ref renderWndMessageMap);
     }
@@ -609,12 +609,12 @@ internal unsafe partial class Module1
 
     internal static unsafe AFX_MSGMAP* GetTimeLineMessageMap(CTimeLineWnd* window)
     {
-        return cxz();
+        return TimeLineWndGetThisMessageMap();
     }
 
     private static nint timeLineWndMessageMap;
 
-    internal static unsafe AFX_MSGMAP* cxz()
+    internal static unsafe AFX_MSGMAP* TimeLineWndGetThisMessageMap()
     {
         return GetClassMessageMap(ref timeLineWndMessageMap);
     }
@@ -822,7 +822,7 @@ internal unsafe partial class Module1
     {
         byte* w = (byte*)window;
         int zoomStep = *(int*)(w + 100);
-        int pixelsPerFrame = *(int*)w == (int)daa() ? GetZoomFactor((CTimeLine2Wnd*)window, zoomStep) : GetPixelsPerFrame(window, zoomStep);
+        int pixelsPerFrame = *(int*)w == (int)TimeLine2WndGetThisMessageMap() ? GetZoomFactor((CTimeLine2Wnd*)window, zoomStep) : GetPixelsPerFrame(window, zoomStep);
         int old = *(int*)(w + 104);
         if (old != 0)
             *(int*)(w + 108) = *(int*)(w + 108) * pixelsPerFrame / old;
@@ -853,12 +853,12 @@ internal unsafe partial class Module1
 
     internal static unsafe AFX_MSGMAP* GetTimeLine2MessageMap(CTimeLine2Wnd* window)
     {
-        return daa();
+        return TimeLine2WndGetThisMessageMap();
     }
 
     private static nint timeLine2WndMessageMap;
 
-    internal static unsafe AFX_MSGMAP* daa()
+    internal static unsafe AFX_MSGMAP* TimeLine2WndGetThisMessageMap()
     {
         return GetClassMessageMap(ref timeLine2WndMessageMap);
     }
@@ -965,12 +965,12 @@ internal unsafe partial class Module1
 
     internal static unsafe AFX_MSGMAP* GetButtonMessageMap(CHButton* button)
     {
-        return dbo();
+        return HButtonGetThisMessageMap();
     }
 
     private static nint hButtonMessageMap;
 
-    internal static unsafe AFX_MSGMAP* dbo()
+    internal static unsafe AFX_MSGMAP* HButtonGetThisMessageMap()
     {
         return GetClassMessageMap(ref hButtonMessageMap);
     }
