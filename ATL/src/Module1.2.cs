@@ -580,31 +580,31 @@ internal partial class Module1 {
         ushort commandId = (ushort)wParam;
         if (200 == commandId)
         {
-            buc(dialog);
+            SendEmoticonDlgCommand200(dialog);
         }
         else if (201 == commandId)
         {
-            bud(dialog);
+            SendEmoticonDlgCommand201(dialog);
         }
         else if (202 == commandId)
         {
-            bug(dialog);
+            SendEmoticonDlgCommand202(dialog);
         }
         return CDialog_OnCommand((CWnd*)dialog, wParam, lParam);
     }
-    internal static unsafe void buc(CdrsEmoticonDlg* dialog) {
+    internal static unsafe void SendEmoticonDlgCommand200(CdrsEmoticonDlg* dialog) {
         // Commands 200 to 202 go up to the parent with the command id as the code, under this
         // dialog's own id.
         CWnd* parent = CWnd_FromHandle(GetParent(*(int*)((nint)dialog + 32)));
         uint command = (ushort)CWnd_GetDlgCtrlID((CWnd*)dialog) | 200u << 16;
         SendMessageW(*(int*)((nint)parent + 32), 273u, command, 0);
     }
-    internal static unsafe void bud(CdrsEmoticonDlg* dialog) {
+    internal static unsafe void SendEmoticonDlgCommand201(CdrsEmoticonDlg* dialog) {
         CWnd* parent = CWnd_FromHandle(GetParent(*(int*)((nint)dialog + 32)));
         uint command = (ushort)CWnd_GetDlgCtrlID((CWnd*)dialog) | 201u << 16;
         SendMessageW(*(int*)((nint)parent + 32), 273u, command, 0);
     }
-    internal static unsafe void bug(CdrsEmoticonDlg* dialog) {
+    internal static unsafe void SendEmoticonDlgCommand202(CdrsEmoticonDlg* dialog) {
         CWnd* parent = CWnd_FromHandle(GetParent(*(int*)((nint)dialog + 32)));
         uint command = (ushort)CWnd_GetDlgCtrlID((CWnd*)dialog) | 202u << 16;
         SendMessageW(*(int*)((nint)parent + 32), 273u, command, 0);
@@ -671,31 +671,31 @@ internal partial class Module1 {
         ushort commandId = (ushort)wParam;
         if (100 == commandId)
         {
-            bvq(menu);
+            SendMenuCommand100(menu);
         }
         else if (101 == commandId)
         {
-            bvr(menu);
+            SendMenuCommand101(menu);
         }
         else if (102 == commandId)
         {
-            bvs(menu);
+            SendMenuCommand102(menu);
         }
         else if (103 == commandId)
         {
-            bvt(menu);
+            SendMenuCommand103(menu);
         }
         else if (104 == commandId)
         {
-            bvu(menu);
+            SendMenuCommand104(menu);
         }
         else if (105 == commandId)
         {
-            bvv(menu);
+            SendMenuCommand105(menu);
         }
         else if (106 == commandId)
         {
-            bvw(menu);
+            SendMenuCommand106(menu);
         }
         else if (200 == commandId)
         {
@@ -711,45 +711,45 @@ internal partial class Module1 {
         }
         else if (203 == commandId)
         {
-            bxr(menu);
+            SendMenuCommand203(menu);
         }
         // The base OnCommand still runs after any match. An ID not listed here goes only to the
         // base handler.
         return CDialog_OnCommand((CWnd*)menu, wParam, lParam);
     }
-    internal static unsafe void bvq(CdrsMenu* menu) {
+    internal static unsafe void SendMenuCommand100(CdrsMenu* menu) {
         // Buttons 100 to 106 send their place in the row as the code, 0 to 6, as the control menu
         // sends 0 and 1 for its buttons 100 and 101.
         CWnd* parent = CWnd_FromHandle(GetParent(*(int*)((nint)menu + 32)));
         uint command = (ushort)CWnd_GetDlgCtrlID((CWnd*)menu);
         SendMessageW(*(int*)((nint)parent + 32), 273u, command, 0);
     }
-    internal static unsafe void bvr(CdrsMenu* menu) {
+    internal static unsafe void SendMenuCommand101(CdrsMenu* menu) {
         CWnd* parent = CWnd_FromHandle(GetParent(*(int*)((nint)menu + 32)));
         uint command = (ushort)CWnd_GetDlgCtrlID((CWnd*)menu) | 65536u;
         SendMessageW(*(int*)((nint)parent + 32), 273u, command, 0);
     }
-    internal static unsafe void bvs(CdrsMenu* menu) {
+    internal static unsafe void SendMenuCommand102(CdrsMenu* menu) {
         CWnd* parent = CWnd_FromHandle(GetParent(*(int*)((nint)menu + 32)));
         uint command = (ushort)CWnd_GetDlgCtrlID((CWnd*)menu) | 131072u;
         SendMessageW(*(int*)((nint)parent + 32), 273u, command, 0);
     }
-    internal static unsafe void bvt(CdrsMenu* menu) {
+    internal static unsafe void SendMenuCommand103(CdrsMenu* menu) {
         CWnd* parent = CWnd_FromHandle(GetParent(*(int*)((nint)menu + 32)));
         uint command = (ushort)CWnd_GetDlgCtrlID((CWnd*)menu) | 196608u;
         SendMessageW(*(int*)((nint)parent + 32), 273u, command, 0);
     }
-    internal static unsafe void bvu(CdrsMenu* menu) {
+    internal static unsafe void SendMenuCommand104(CdrsMenu* menu) {
         CWnd* parent = CWnd_FromHandle(GetParent(*(int*)((nint)menu + 32)));
         uint command = (ushort)CWnd_GetDlgCtrlID((CWnd*)menu) | 262144u;
         SendMessageW(*(int*)((nint)parent + 32), 273u, command, 0);
     }
-    internal static unsafe void bvv(CdrsMenu* menu) {
+    internal static unsafe void SendMenuCommand105(CdrsMenu* menu) {
         CWnd* parent = CWnd_FromHandle(GetParent(*(int*)((nint)menu + 32)));
         uint command = (ushort)CWnd_GetDlgCtrlID((CWnd*)menu) | 327680u;
         SendMessageW(*(int*)((nint)parent + 32), 273u, command, 0);
     }
-    internal static unsafe void bvw(CdrsMenu* menu) {
+    internal static unsafe void SendMenuCommand106(CdrsMenu* menu) {
         CWnd* parent = CWnd_FromHandle(GetParent(*(int*)((nint)menu + 32)));
         uint command = (ushort)CWnd_GetDlgCtrlID((CWnd*)menu) | 393216u;
         SendMessageW(*(int*)((nint)parent + 32), 273u, command, 0);

@@ -17,7 +17,7 @@ internal partial class Module1
     /// <summary>
     /// Command 203 takes the code after those of 200 to 202 (0x8080 to 0x8083).
     /// </summary>
-    internal static unsafe void bxr(CdrsMenu* b)
+    internal static unsafe void SendMenuCommand203(CdrsMenu* b)
     {
         var i = CWnd_FromHandle(GetParent(*(int*)((nint)b + 32)));
         var l = (uint)((ushort)CWnd_GetDlgCtrlID((CWnd*)b) | 0x80840000u);
@@ -31,7 +31,7 @@ internal partial class Module1
         return b;
     }
 
-    internal static unsafe void ResetTimeLine2(CTimeLine2Wnd* b) { cxx((CTimeLineWnd*)b); }
+    internal static unsafe void ResetTimeLine2(CTimeLine2Wnd* b) { ResetTimeLineZoom((CTimeLineWnd*)b); }
 
     internal static unsafe void RegisterExitHandler()
     {
@@ -324,14 +324,14 @@ internal partial class Module1
     private static nint motionEditorDlgMessageMap;
     internal static unsafe AFX_MSGMAP* MotionEditorDlgGetThisMessageMap() { return GetClassMessageMap(ref motionEditorDlgMessageMap); }
     internal static unsafe HICON__* GetDialogIcon(CdrsMotionEditorDlg* b) { return (HICON__*)*(int*)((nint)b + 324); }
-    internal static unsafe void OnSize(CdrsMotionEditorDlg* b, uint nType, int cx, int cy) { CSkinDialog_OnSize((CSkinDialog*)b, nType, cx, cy); caj(b); }
+    internal static unsafe void OnSize(CdrsMotionEditorDlg* b, uint nType, int cx, int cy) { CSkinDialog_OnSize((CSkinDialog*)b, nType, cx, cy); RecalcLayout(b); }
     /// <summary>
     /// The timelines recompute their layout, and the dialog is repainted with its children.
     /// </summary>
-    internal static unsafe void caj(CdrsMotionEditorDlg* b)
+    internal static unsafe void RecalcLayout(CdrsMotionEditorDlg* b)
     {
-        czf((CTimeLineWnd*)((nint)b + 6184));
-        czf((CTimeLineWnd*)((nint)b + 7856));
+        UpdateTimeLineLayout((CTimeLineWnd*)((nint)b + 6184));
+        UpdateTimeLineLayout((CTimeLineWnd*)((nint)b + 7856));
         InvalidateWindow((CWnd*)b, 1);
     }
     /// <summary>
@@ -350,51 +350,51 @@ internal partial class Module1
     {
         var m = (CTimeLineWnd*)((nint)b + 6184);
         *(int*)((nint)m + 100) = 3;
-        czm(m);
+        ApplyTimeLineZoom(m);
         var f = (CTimeLineWnd*)((nint)b + 7856);
         *(int*)((nint)f + 100) = 3;
-        czm(f);
+        ApplyTimeLineZoom(f);
     }
 
     internal static unsafe void SetTimeLinesStateTwo(CdrsMotionEditorDlg* b)
     {
         var m = (CTimeLineWnd*)((nint)b + 6184);
         *(int*)((nint)m + 100) = 2;
-        czm(m);
+        ApplyTimeLineZoom(m);
         var f = (CTimeLineWnd*)((nint)b + 7856);
         *(int*)((nint)f + 100) = 2;
-        czm(f);
+        ApplyTimeLineZoom(f);
     }
 
     internal static unsafe void SetTimeLinesStateOne(CdrsMotionEditorDlg* b)
     {
         var m = (CTimeLineWnd*)((nint)b + 6184);
         *(int*)((nint)m + 100) = 1;
-        czm(m);
+        ApplyTimeLineZoom(m);
         var f = (CTimeLineWnd*)((nint)b + 7856);
         *(int*)((nint)f + 100) = 1;
-        czm(f);
+        ApplyTimeLineZoom(f);
     }
 
-    internal static unsafe void SelectPrevTimeLine(CdrsMotionEditorDlg* b) { czi((CTimeLineWnd*)((nint)b + 6184)); }
-    internal static unsafe void SelectNextTimeLine(CdrsMotionEditorDlg* b) { czj((CTimeLineWnd*)((nint)b + 6184)); }
-    internal static unsafe void RefreshTimeLine(CdrsMotionEditorDlg* b) { czf((CTimeLineWnd*)((nint)b + 6184)); }
+    internal static unsafe void SelectPrevTimeLine(CdrsMotionEditorDlg* b) { StepTimeLineBack((CTimeLineWnd*)((nint)b + 6184)); }
+    internal static unsafe void SelectNextTimeLine(CdrsMotionEditorDlg* b) { StepTimeLineForward((CTimeLineWnd*)((nint)b + 6184)); }
+    internal static unsafe void RefreshTimeLine(CdrsMotionEditorDlg* b) { UpdateTimeLineLayout((CTimeLineWnd*)((nint)b + 6184)); }
 
     internal static unsafe void RefreshAndRedrawTimeLine(CdrsMotionEditorDlg* b)
     {
         var l = (CTimeLineWnd*)((nint)b + 6184);
-        czf(l);
-        czh(l);
+        UpdateTimeLineLayout(l);
+        InvalidateTimeLine(l);
     }
 
-    internal static unsafe void ClearTimeLine(CdrsMotionEditorDlg* b) { czg((CTimeLineWnd*)((nint)b + 6184)); }
-    internal static unsafe void RedrawTimeLine(CdrsMotionEditorDlg* b) { czh((CTimeLineWnd*)((nint)b + 6184)); }
+    internal static unsafe void ClearTimeLine(CdrsMotionEditorDlg* b) { ScrollTimeLineToStart((CTimeLineWnd*)((nint)b + 6184)); }
+    internal static unsafe void RedrawTimeLine(CdrsMotionEditorDlg* b) { InvalidateTimeLine((CTimeLineWnd*)((nint)b + 6184)); }
     internal static unsafe void OnPlaybackStopped(CdrsMotionEditorDlg* b) { }
     internal static unsafe void OnPlaybackPaused(CdrsMotionEditorDlg* b) { }
 
     /// <summary>
     /// Each render window keeps a ring of 50 entries with indices at +10284 and +10288. The count
-    /// wraps, for example 3 and 48 give 3 - 48 + 50 = 5. cvz is called only when that count exceeds
+    /// wraps, for example 3 and 48 give 3 - 48 + 50 = 5. RedoViewState is called only when that count exceeds
     /// the value at +10280 by more than one.
     /// </summary>
     internal static unsafe void FlushRenderQueues(CdrsMotionEditorDlg* b)
@@ -405,7 +405,7 @@ internal partial class Module1
         var pending = (head >= tail) ? (head - tail) : (head - tail + 50);
         if (pending - *(int*)((nint)mainWnd + 10280) - 1 > 0)
         {
-            cvz(mainWnd);
+            RedoViewState(mainWnd);
         }
         // Three optional extra windows hang off pointer slots. A zero slot is skipped, and a set
         // slot points at an object whose render window sits 324 bytes in.
@@ -421,7 +421,7 @@ internal partial class Module1
                 pending = (head >= tail) ? (head - tail) : (head - tail + 50);
                 if (pending - *(int*)((nint)wnd + 10280) - 1 > 0)
                 {
-                    cvz(wnd);
+                    RedoViewState(wnd);
                 }
             }
         }
@@ -433,57 +433,57 @@ internal partial class Module1
     /// </summary>
     internal static unsafe void ResetAllRenderWindows(CdrsMotionEditorDlg* b)
     {
-        cvt((CRenderWnd*)((nint)b + 9628));
+        ResetViewHistory((CRenderWnd*)((nint)b + 9628));
         for (nint i = 0; i != 3; i++)
         {
             var n = *(int*)((nint)b + 270240);
             if (n != 0)
             {
-                cvt((CRenderWnd*)(nint)(n + 324));
+                ResetViewHistory((CRenderWnd*)(nint)(n + 324));
             }
             // This moves b itself. After the loop, b no longer points at the dialog.
             b = (CdrsMotionEditorDlg*)((nint)b + 4);
         }
     }
 
-    internal static unsafe void ClearRenderWindow(CdrsMotionEditorDlg* b) { cvu((CRenderWnd*)((nint)b + 9628)); }
-    internal static unsafe void ResetMainRenderWindow(CdrsMotionEditorDlg* b) { cvt((CRenderWnd*)((nint)b + 9628)); }
-    internal static unsafe void UpdateLayout(CdrsMotionEditorDlg* b) { ccl(b); }
-    internal static unsafe void ccl(CdrsMotionEditorDlg* b) { caj(b); }
+    internal static unsafe void ClearRenderWindow(CdrsMotionEditorDlg* b) { ClearRenderSelection((CRenderWnd*)((nint)b + 9628)); }
+    internal static unsafe void ResetMainRenderWindow(CdrsMotionEditorDlg* b) { ResetViewHistory((CRenderWnd*)((nint)b + 9628)); }
+    internal static unsafe void UpdateLayout(CdrsMotionEditorDlg* b) { DoUpdateLayout(b); }
+    internal static unsafe void DoUpdateLayout(CdrsMotionEditorDlg* b) { RecalcLayout(b); }
     internal static unsafe void OnPreCreateHook(CdrsMotionEditorDlg* b) { }
 
     /// <summary>
     /// Both timelines step their mode through 0 to 5 and wrap, so 5 becomes 0. Each is redrawn with
-    /// czm after its change.
+    /// ApplyTimeLineZoom after its change.
     /// </summary>
     internal static unsafe void CycleTimeLineMode(CdrsMotionEditorDlg* b)
     {
         var l = (CTimeLineWnd*)((nint)b + 6184);
         *(int*)((nint)l + 100) = unchecked(*(int*)((nint)l + 100) + 1) % 6;
-        czm(l);
+        ApplyTimeLineZoom(l);
         var f = (CTimeLineWnd*)((nint)b + 7856);
         *(int*)((nint)f + 100) = unchecked(*(int*)((nint)f + 100) + 1) % 6;
-        czm(f);
+        ApplyTimeLineZoom(f);
     }
 
     internal static unsafe int OnCommandHandler(CdrsMotionEditorDlg* b, uint wParam, int lParam)
     {
-        ccv(b, (int)wParam);
+        SendCommandToSelf(b, (int)wParam);
         return 0;
     }
     internal static unsafe int OnCommandUpdate(CdrsMotionEditorDlg* b, uint wParam, int lParam)
     {
-        ccf(b);
+        UpdateMainRenderState(b);
         return 0;
     }
     /// <summary>
     /// The id in wParam is handled as the command that it names.
     /// </summary>
-    internal static unsafe void ccv(CdrsMotionEditorDlg* b, int nID) { SendMessageW(*(int*)((nint)b + 32), 273u, (uint)nID, 0); }
+    internal static unsafe void SendCommandToSelf(CdrsMotionEditorDlg* b, int nID) { SendMessageW(*(int*)((nint)b + 32), 273u, (uint)nID, 0); }
     /// <summary>
     /// The undo and redo states of the main render window are brought up to date.
     /// </summary>
-    internal static unsafe void ccf(CdrsMotionEditorDlg* b) { UpdateScrollState((CRenderWnd*)((nint)b + 9628)); }
+    internal static unsafe void UpdateMainRenderState(CdrsMotionEditorDlg* b) { UpdateScrollState((CRenderWnd*)((nint)b + 9628)); }
     internal static unsafe int OnHelpInfo(CdrsMotionEditorDlg* b, tagHELPINFO* pHelpInfo) { return 0; }
     internal static unsafe void OnMenuSelect(CdrsMotionEditorDlg* b, uint dwData, uint nCmd) { }
 
@@ -887,8 +887,8 @@ internal partial class Module1
         SendMessageW(*(int*)((nint)i + 32), 273u, l, 0);
     }
 
-    internal static unsafe void OnToolSize(CdrsTool* b, uint nType, int cx, int cy) { CWnd_Default((CWnd*)b); cik(b); }
-    internal static unsafe void cik(CdrsTool* b) { InvalidateRect(*(int*)((nint)b + 32), 0, 1); }
+    internal static unsafe void OnToolSize(CdrsTool* b, uint nType, int cx, int cy) { CWnd_Default((CWnd*)b); RepaintTool(b); }
+    internal static unsafe void RepaintTool(CdrsTool* b) { InvalidateRect(*(int*)((nint)b + 32), 0, 1); }
     internal static unsafe CRuntimeClass* GetRuntimeClassFive() { return CDialog_GetThisClass(); }
     internal static unsafe void DoDataExchange(CdrsVideoDlg* b, CDataExchange* pDX) { }
     internal static unsafe AFX_MSGMAP* GetMessageMap(CdrsVideoDlg* b) { return VideoDlgGetThisMessageMap(); }
@@ -905,14 +905,14 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// Two GDI objects at +116 and +124 are released before cje runs.
+    /// Two GDI objects at +116 and +124 are released before DetachVideoChild runs.
     /// </summary>
     internal static unsafe void OnDestroy(CdrsVideoDlg* b)
     {
         CWnd_OnDestroy((CWnd*)b);
         CGdiObject_DeleteObject((CGdiObject*)((nint)b + 124));
         CGdiObject_DeleteObject((CGdiObject*)((nint)b + 116));
-        cje(b);
+        DetachVideoChild(b);
     }
 
     /// <summary>
@@ -925,7 +925,7 @@ internal partial class Module1
         var i = (uint)*(int*)((nint)b + 324);
         if (i != 0)
         {
-            cmb(i, 0, 0, cx, cy);
+            MoveVideoChild(i, 0, 0, cx, cy);
         }
         InvalidateRect(*(int*)((nint)b + 32), 0, 0);
     }
@@ -941,17 +941,17 @@ internal partial class Module1
             var i = (uint)*(int*)((nint)b + 324);
             if (i != 0)
             {
-                cma(i, wParam, lParam);
+                ForwardToVideoChild(i, wParam, lParam);
             }
         }
         return CWnd_WindowProc((CWnd*)b, message, wParam, lParam);
     }
 
-    internal static unsafe void CloseVideoDialog(CdrsVideoDlg* b) { cje(b); CWnd_Default((CWnd*)b); }
+    internal static unsafe void CloseVideoDialog(CdrsVideoDlg* b) { DetachVideoChild(b); CWnd_Default((CWnd*)b); }
     /// <summary>
     /// The video child at +324 is hidden and let go, so no frame message or size reaches it again.
     /// </summary>
-    internal static unsafe void cje(CdrsVideoDlg* b)
+    internal static unsafe void DetachVideoChild(CdrsVideoDlg* b)
     {
         var i = (uint)*(int*)((nint)b + 324);
         if (i != 0)
@@ -963,8 +963,8 @@ internal partial class Module1
     /// <summary>
     /// The frame message goes on to the child's window.
     /// </summary>
-    internal static unsafe void cma(uint child, uint wParam, int lParam) { SendMessageW(*(int*)((nint)child + 32), 32769u, wParam, lParam); }
-    internal static unsafe void cmb(uint child, int x, int y, int cx, int cy) { CWnd_MoveWindow((CWnd*)child, x, y, cx, cy, 1); }
+    internal static unsafe void ForwardToVideoChild(uint child, uint wParam, int lParam) { SendMessageW(*(int*)((nint)child + 32), 32769u, wParam, lParam); }
+    internal static unsafe void MoveVideoChild(uint child, int x, int y, int cx, int cy) { CWnd_MoveWindow((CWnd*)child, x, y, cx, cy, 1); }
     internal static unsafe int OnInitDialog(CdrsVideoDlg* b) { CDialog_OnInitDialog((CDialog*)b); return 1; }
     /// <summary>
     /// Returns 1, 0 or -1 from the sign of the combined products. For a=(0,0), b=(1,0), c=(0,1) the

@@ -106,16 +106,16 @@ internal partial class Module1
         {
             return -1;
         }
-        ckc(b);
-        ckd(b);
-        cki(b);
+        EmoticonWndCreateColorButtons(b);
+        EmoticonWndClearGrid(b);
+        EmoticonWndSelectFirstColor(b);
         return 0;
     }
     /// <summary>
     /// Creates the 16 colour buttons, whose handles sit 96 bytes apart from offset 2128, with the
     /// ids 200 to 215 that EmoticonWndOnCommand turns into colours 0 to 15.
     /// </summary>
-    internal static unsafe void ckc(CEmoticonWnd* b)
+    internal static unsafe void EmoticonWndCreateColorButtons(CEmoticonWnd* b)
     {
         for (int index = 0; index < 16; index++)
         {
@@ -125,7 +125,7 @@ internal partial class Module1
     /// <summary>
     /// The grid starts empty.
     /// </summary>
-    internal static unsafe void ckd(CEmoticonWnd* b)
+    internal static unsafe void EmoticonWndClearGrid(CEmoticonWnd* b)
     {
         EmoticonWndClearFirstHalf(b);
         EmoticonWndClearSecondHalf(b);
@@ -133,7 +133,7 @@ internal partial class Module1
     /// <summary>
     /// Colour 0 starts selected.
     /// </summary>
-    internal static unsafe void cki(CEmoticonWnd* b)
+    internal static unsafe void EmoticonWndSelectFirstColor(CEmoticonWnd* b)
     {
         EmoticonWndSelectColor(b, 0);
     }
@@ -192,7 +192,7 @@ internal partial class Module1
     /// <summary>
     /// Command 104 clears all 16 cells, as 100 and 101 clear a half each, then repaints.
     /// </summary>
-    internal static unsafe void ckh(CEmoticonWnd* b)
+    internal static unsafe void EmoticonWndClearAll(CEmoticonWnd* b)
     {
         for (int index = 0; index < 16; index++)
         {
@@ -224,7 +224,7 @@ internal partial class Module1
             }
             else if (104 == id)
             {
-                ckh(b);
+                EmoticonWndClearAll(b);
             }
             else if (105 != id && 106 != id && 107 != id && 108 != id && (ushort)(id - 200) <= 15u)
             {
@@ -457,7 +457,7 @@ internal partial class Module1
     /// Deletes the bitmaps whose handles sit 28 bytes apart from offset 16 to 940, each before its
     /// BITMAP header, and zeroes each slot, as SkinGlobalDestroyIcons does for the icons.
     /// </summary>
-    internal static unsafe void clp(CSkinGlobal* b)
+    internal static unsafe void SkinGlobalDeleteBitmaps(CSkinGlobal* b)
     {
         for (nint offset = 16; offset <= 940; offset += 28)
         {
@@ -476,7 +476,7 @@ internal partial class Module1
     /// </summary>
     internal static unsafe void SkinGlobalLoadBitmaps(CSkinGlobal* b)
     {
-        clp(b);
+        SkinGlobalDeleteBitmaps(b);
         int bitmap;
         bitmap = LoadImageW(*(int*)((nint)AfxGetModuleState() + 8), 142, 0u, 0, 0, 8256u);
         *(int*)((nint)b + 16) = bitmap;
@@ -665,11 +665,11 @@ internal partial class Module1
         ushort id = (ushort)wParam;
         if (id >= 100u && id < 200u)
         {
-            cng(b, id - 100);
+            MotorTorqueDlgForwardFirstRange(b, id - 100);
         }
         else if (id >= 200u && id < 300u)
         {
-            cnh(b, id - 200);
+            MotorTorqueDlgForwardSecondRange(b, id - 200);
         }
         return CDialog_OnCommand((CWnd*)b, wParam, lParam);
     }
@@ -677,13 +677,13 @@ internal partial class Module1
     /// The motor's command goes up to the parent as the code, under this dialog's own id: 100 plus
     /// the index for the first range, 200 plus the index for the second.
     /// </summary>
-    internal static unsafe void cng(CMotorTorqueDlg* b, int index)
+    internal static unsafe void MotorTorqueDlgForwardFirstRange(CMotorTorqueDlg* b, int index)
     {
         CWnd* parent = CWnd_FromHandle(GetParent(*(int*)((nint)b + 32)));
         uint command = (ushort)CWnd_GetDlgCtrlID((CWnd*)b) | (uint)(100 + index) << 16;
         SendMessageW(*(int*)((nint)parent + 32), 273u, command, 0);
     }
-    internal static unsafe void cnh(CMotorTorqueDlg* b, int index)
+    internal static unsafe void MotorTorqueDlgForwardSecondRange(CMotorTorqueDlg* b, int index)
     {
         CWnd* parent = CWnd_FromHandle(GetParent(*(int*)((nint)b + 32)));
         uint command = (ushort)CWnd_GetDlgCtrlID((CWnd*)b) | (uint)(200 + index) << 16;
@@ -930,7 +930,7 @@ internal partial class Module1
     /// the top of the window, the left end (16), the middle stretched across (44) and the right end
     /// (72), each with its size from the BITMAP header that follows its handle.
     /// </summary>
-    internal static unsafe void cpq(CSkinDialog* b)
+    internal static unsafe void SkinDialogDrawFrame(CSkinDialog* b)
     {
         int hwnd = *(int*)((nint)b + 32);
         byte* skin = (byte*)skinGlobal;
@@ -966,7 +966,7 @@ internal partial class Module1
         }
         if ((GetWindowLongW(hwnd, -16) & 12582912) != 0)
         {
-            cpq(b);
+            SkinDialogDrawFrame(b);
         }
     }
     internal static unsafe int SkinDialogOnNcActivate(CSkinDialog* b, int bActive)
@@ -984,7 +984,7 @@ internal partial class Module1
         // non-client painting is skipped.
         if ((GetWindowLongW(hwnd, -16) & 12582912) != 0)
         {
-            cpq(b);
+            SkinDialogDrawFrame(b);
             return 1;
         }
         return CWnd_Default((CWnd*)b);
@@ -1061,7 +1061,7 @@ internal partial class Module1
         CSkinGlobal* skin = (CSkinGlobal*)skinGlobal;
         if (skin != null)
         {
-            clp(skin);
+            SkinGlobalDeleteBitmaps(skin);
             SkinGlobalDestroyIcons(skin);
         }
     }

@@ -163,7 +163,7 @@ internal unsafe partial class Module1
         D3DXCreateSphere(d3dDevice, 1f, 10u, 10u, (ID3DXMesh**)((byte*)renderer + 2400), null);
         D3DXCreateBox(d3dDevice, 1f, 1f, 1f, (ID3DXMesh**)((byte*)renderer + 2404), null);
         D3DXCreateCylinder(d3dDevice, 1f, 1f, 1f, 16u, 1u, (ID3DXMesh**)((byte*)renderer + 2408), null);
-        ctb(renderer, d3dDevice);
+        CreateLinkLine(renderer, d3dDevice);
         return 1;
     }
 
@@ -171,7 +171,7 @@ internal unsafe partial class Module1
     /// The line that draws the links goes next to the three meshes, as CreateMarkerMeshes puts its
     /// line after its meshes.
     /// </summary>
-    internal static unsafe void ctb(CModelRenderer* renderer, IDirect3DDevice9* d3dDevice)
+    internal static unsafe void CreateLinkLine(CModelRenderer* renderer, IDirect3DDevice9* d3dDevice)
     {
         D3DXCreateLine(d3dDevice, (ID3DXLine**)((byte*)renderer + 2412));
     }
@@ -228,7 +228,7 @@ internal unsafe partial class Module1
     {
         *(float*)((byte*)camera + 36) -= pan;
         *(float*)((byte*)camera + 40) += tilt;
-        cul(camera);
+        UpdateCameraEye(camera);
     }
 
     /// <summary>
@@ -236,7 +236,7 @@ internal unsafe partial class Module1
     /// distance at 44, turned by the pan at 36 about the vertical axis and raised by the tilt at 40,
     /// both in degrees. Pan 0 and tilt 0 put the eye straight out along +z from the look-at point.
     /// </summary>
-    internal static unsafe void cul(CCamera* camera)
+    internal static unsafe void UpdateCameraEye(CCamera* camera)
     {
         float* c = (float*)camera;
         double pan = c[9] * Math.PI / 180.0;
@@ -287,21 +287,21 @@ internal unsafe partial class Module1
         CWnd_MoveWindow((CWnd*)window, x, y, cx, cy, 1);
         if ((style & WS_VISIBLE) != 0)
             CWnd_ShowWindow((CWnd*)window, 5);
-        cvt(window);
+        ResetViewHistory(window);
         return 1;
     }
 
     internal static unsafe void DestroyRenderWindow(CRenderWnd* window)
     {
         CWnd_OnDestroy((CWnd*)window);
-        cuv(window);
+        ReleaseRenderData(window);
     }
 
     /// <summary>
     /// After the window is gone, its undo ring is emptied and its selection and drag are dropped,
     /// so nothing refers to the design data any more.
     /// </summary>
-    internal static unsafe void cuv(CRenderWnd* window)
+    internal static unsafe void ReleaseRenderData(CRenderWnd* window)
     {
         byte* w = (byte*)window;
         *(int*)(w + 10280) = 0;
@@ -317,7 +317,7 @@ internal unsafe partial class Module1
     {
         CCamera* camera = (CCamera*)((byte*)window + 188);
         *(float*)((byte*)camera + 44) = (float)(*(float*)((byte*)camera + 44) - 120.0);
-        cul(camera);
+        UpdateCameraEye(camera);
         InvalidateRect(*(HWND__**)((byte*)window + 32), null, 1);
     }
 
@@ -325,7 +325,7 @@ internal unsafe partial class Module1
     {
         CCamera* camera = (CCamera*)((byte*)window + 188);
         *(float*)((byte*)camera + 44) = (float)(*(float*)((byte*)camera + 44) + 120.0);
-        cul(camera);
+        UpdateCameraEye(camera);
         InvalidateRect(*(HWND__**)((byte*)window + 32), null, 1);
     }
 
@@ -368,9 +368,9 @@ internal unsafe partial class Module1
     {
         // The state is backed up first, so the refresh below runs on the state that was saved.
         if (isBackup != 0)
-            cwb(window);
+            BackupViewState(window);
         UpdateScrollState(window);
-        cwd(window);
+        RecalcView(window);
         InvalidateRect(*(HWND__**)((byte*)window + 32), null, 1);
     }
 
@@ -380,7 +380,7 @@ internal unsafe partial class Module1
     /// and the current entry's place from the tail at 10280. Entries past the current one are
     /// dropped first, as a new state ends the way forward, and a full ring drops its oldest entry.
     /// </summary>
-    internal static unsafe void cwb(CRenderWnd* window)
+    internal static unsafe void BackupViewState(CRenderWnd* window)
     {
         byte* w = (byte*)window;
         int head = *(int*)(w + 10284);
@@ -408,7 +408,7 @@ internal unsafe partial class Module1
     /// Steps one entry forward in the ring and puts that state back into the camera, then refreshes
     /// without a new backup.
     /// </summary>
-    internal static unsafe void cvz(CRenderWnd* window)
+    internal static unsafe void RedoViewState(CRenderWnd* window)
     {
         byte* w = (byte*)window;
         int position = *(int*)(w + 10280) + 1;
@@ -420,15 +420,15 @@ internal unsafe partial class Module1
     /// <summary>
     /// The refresh recomputes the view from the camera.
     /// </summary>
-    internal static unsafe void cwd(CRenderWnd* window)
+    internal static unsafe void RecalcView(CRenderWnd* window)
     {
-        cul((CCamera*)((byte*)window + 188));
+        UpdateCameraEye((CCamera*)((byte*)window + 188));
     }
 
     /// <summary>
     /// Starts the ring again from the view as it is now, its only entry.
     /// </summary>
-    internal static unsafe void cvt(CRenderWnd* window)
+    internal static unsafe void ResetViewHistory(CRenderWnd* window)
     {
         byte* w = (byte*)window;
         *(int*)(w + 10280) = 0;
@@ -440,7 +440,7 @@ internal unsafe partial class Module1
     /// <summary>
     /// Clears the selection (the model index at 10220 and the motor at 10228) and refreshes.
     /// </summary>
-    internal static unsafe void cvu(CRenderWnd* window)
+    internal static unsafe void ClearRenderSelection(CRenderWnd* window)
     {
         *(int*)((byte*)window + 10220) = -1;
         *(int*)((byte*)window + 10228) = -1;
@@ -699,7 +699,7 @@ internal unsafe partial class Module1
                 *offset = (right - left) / 2 + (int)nPos;
                 break;
         }
-        cyd(window);
+        ClampScrollOffset(window);
         InvalidateRect(*(HWND__**)(w + 32), null, 1);
         CWnd_OnHScroll((CWnd*)window, nSBCode, nPos, pScrollBar);
     }
@@ -710,14 +710,14 @@ internal unsafe partial class Module1
         // The client rectangle at 84 is refreshed before the layout is recomputed, because the
         // coordinate functions above read its width.
         SetRect((tagRECT*)((byte*)window + 84), 0, 0, cx, cy);
-        cyd(window);
+        ClampScrollOffset(window);
     }
 
     /// <summary>
     /// Keeps the offset at 108 within the scroll range. The scroll position is the offset less half
     /// the width (see SB_THUMBTRACK), and it starts at 0, where frame 0 sits at the left edge.
     /// </summary>
-    internal static unsafe void cyd(CTimeLineWnd* window)
+    internal static unsafe void ClampScrollOffset(CTimeLineWnd* window)
     {
         byte* w = (byte*)window;
         int half = (*(int*)(w + 92) - *(int*)(w + 84)) / 2;
@@ -728,22 +728,22 @@ internal unsafe partial class Module1
     /// <summary>
     /// Updates the layout without repainting.
     /// </summary>
-    internal static unsafe void czf(CTimeLineWnd* window)
+    internal static unsafe void UpdateTimeLineLayout(CTimeLineWnd* window)
     {
-        cyd(window);
+        ClampScrollOffset(window);
     }
 
     /// <summary>
     /// Scrolls back to the start and repaints.
     /// </summary>
-    internal static unsafe void czg(CTimeLineWnd* window)
+    internal static unsafe void ScrollTimeLineToStart(CTimeLineWnd* window)
     {
         *(int*)((byte*)window + 108) = 0;
-        cyd(window);
-        czh(window);
+        ClampScrollOffset(window);
+        InvalidateTimeLine(window);
     }
 
-    internal static unsafe void czh(CTimeLineWnd* window)
+    internal static unsafe void InvalidateTimeLine(CTimeLineWnd* window)
     {
         InvalidateRect(*(HWND__**)((byte*)window + 32), null, 1);
     }
@@ -751,21 +751,21 @@ internal unsafe partial class Module1
     /// <summary>
     /// Steps one frame back, as SB_LINELEFT does, and repaints.
     /// </summary>
-    internal static unsafe void czi(CTimeLineWnd* window)
+    internal static unsafe void StepTimeLineBack(CTimeLineWnd* window)
     {
         *(int*)((byte*)window + 108) -= *(int*)((byte*)window + 104);
-        cyd(window);
-        czh(window);
+        ClampScrollOffset(window);
+        InvalidateTimeLine(window);
     }
 
     /// <summary>
     /// Steps one frame forward, as SB_LINERIGHT does, and repaints.
     /// </summary>
-    internal static unsafe void czj(CTimeLineWnd* window)
+    internal static unsafe void StepTimeLineForward(CTimeLineWnd* window)
     {
         *(int*)((byte*)window + 108) += *(int*)((byte*)window + 104);
-        cyd(window);
-        czh(window);
+        ClampScrollOffset(window);
+        InvalidateTimeLine(window);
     }
 
     internal static unsafe int OnMouseWheelTimeLine(CTimeLineWnd* window, uint nFlags, short zDelta, CPoint pt)
@@ -775,7 +775,7 @@ internal unsafe partial class Module1
 
     internal static unsafe void OnLeftButtonUpTimeLine(CTimeLineWnd* window, uint nFlags, CPoint point)
     {
-        cyy(window, nFlags, point);
+        EndTimeLineDrag(window, nFlags, point);
         CWnd_Default((CWnd*)window);
     }
 
@@ -783,14 +783,14 @@ internal unsafe partial class Module1
     /// The release ends a drag: while the drag flag at 112 is set, it is cleared and the capture
     /// released, as OnCancelDrag does.
     /// </summary>
-    internal static unsafe void cyy(CTimeLineWnd* window, uint nFlags, CPoint point)
+    internal static unsafe void EndTimeLineDrag(CTimeLineWnd* window, uint nFlags, CPoint point)
     {
         if (*(int*)((byte*)window + 112) != 0)
         {
             *(int*)((byte*)window + 112) = 0;
             ReleaseCapture();
         }
-        czh(window);
+        InvalidateTimeLine(window);
     }
 
     internal static unsafe int GetPixelsPerFrame(CTimeLineWnd* window, int zoomStep)
@@ -818,7 +818,7 @@ internal unsafe partial class Module1
     /// timeline GetPixelsPerFrame. The offset is scaled with it, so the frame at the center stays
     /// there, and the layout and the picture follow.
     /// </summary>
-    internal static unsafe void czm(CTimeLineWnd* window)
+    internal static unsafe void ApplyTimeLineZoom(CTimeLineWnd* window)
     {
         byte* w = (byte*)window;
         int zoomStep = *(int*)(w + 100);
@@ -827,18 +827,18 @@ internal unsafe partial class Module1
         if (old != 0)
             *(int*)(w + 108) = *(int*)(w + 108) * pixelsPerFrame / old;
         *(int*)(w + 104) = pixelsPerFrame;
-        cyd(window);
-        czh(window);
+        ClampScrollOffset(window);
+        InvalidateTimeLine(window);
     }
 
     /// <summary>
     /// Back to the first zoom step, scrolled to the start.
     /// </summary>
-    internal static unsafe void cxx(CTimeLineWnd* window)
+    internal static unsafe void ResetTimeLineZoom(CTimeLineWnd* window)
     {
         *(int*)((byte*)window + 100) = 0;
         *(int*)((byte*)window + 108) = 0;
-        czm(window);
+        ApplyTimeLineZoom(window);
     }
 
     internal static unsafe void OnIdleUpdateTimeLine(CTimeLineWnd* window)
@@ -885,13 +885,13 @@ internal unsafe partial class Module1
 
     internal static unsafe void OnLeftButtonUpTimeLine2(CTimeLine2Wnd* window, uint nFlags, CPoint point)
     {
-        dag((CTimeLineWnd*)window, nFlags, point);
+        OnLeftButtonUpTimeLineBase((CTimeLineWnd*)window, nFlags, point);
     }
 
     /// <summary>
     /// The base class's button-up handler.
     /// </summary>
-    internal static unsafe void dag(CTimeLineWnd* window, uint nFlags, CPoint point)
+    internal static unsafe void OnLeftButtonUpTimeLineBase(CTimeLineWnd* window, uint nFlags, CPoint point)
     {
         OnLeftButtonUpTimeLine(window, nFlags, point);
     }
