@@ -110,8 +110,8 @@ internal partial class Module1
         var hbmOld = (HBITMAP__*)SelectObject(hdcOld, hbmOldTrans);
         var hbmMemOld = (HBITMAP__*)SelectObject(hdcMem, hbmOldImage);
 
-        // Save the untouched source rectangle first. Line 68 overwrites hdcBitmap, and line 71
-        // copies this back so the caller's source is unchanged afterwards.
+        // Save the untouched source rectangle first. The SRCAND below overwrites hdcBitmap, and the
+        // last copy puts this back so the caller's source is unchanged afterwards.
         BitBlt(hdcMem, 0, 0, nWidth, nHeight, hdcBitmap, nCoordX, nCoordY, 13369376u);
         // When a colour block is copied into a monochrome bitmap, pixels equal to the source
         // background colour become 1 (white) and all others 0. Setting the background to the key
@@ -119,7 +119,7 @@ internal partial class Module1
         var oldBkColor = SetBkColor(hdcBitmap, cTransparentColor);
         BitBlt(hdcTrans, 0, 0, nWidth, nHeight, hdcBitmap, nCoordX, nCoordY, 13369376u);
         // Restore the caller's background colour at once, so the only lasting change to hdcBitmap
-        // is the one undone at line 71.
+        // is the one that the last copy undoes.
         SetBkColor(hdcBitmap, oldBkColor);
         // NOTSRCCOPY inverts the mask into hdcImage, giving 1 on opaque pixels and 0 on
         // transparent ones.
@@ -172,8 +172,8 @@ internal partial class Module1
         var hbmOld = (HBITMAP__*)SelectObject(hdcOld, hbmOldTrans);
         var hbmMemOld = (HBITMAP__*)SelectObject(hdcMem, hbmOldImage);
 
-        // Keep this step before any change to hdcBitmap. Line 108 restores the source from this
-        // copy.
+        // Keep this step before any change to hdcBitmap. The last step restores the source from
+        // this copy.
         StretchBlt(hdcMem, 0, 0, wSrc, hSrc, hdcBitmap, xScr, ySrc, wSrc, hSrc, 13369376u);
         // The key colour must be the background colour during the colour-to-monochrome copy, or
         // the mask does not mark the transparent pixels.
