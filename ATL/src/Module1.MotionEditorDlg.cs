@@ -9,9 +9,9 @@ internal partial class Module1
     /// </summary>
     internal static unsafe void SendMenuCommand(CdrsMenu* b)
     {
-        var i = CWnd_FromHandle(GetParent(*(int*)((nint)b + 32)));
-        var l = (uint)((ushort)CWnd_GetDlgCtrlID((CWnd*)b) | 0x80830000u);
-        SendMessageW(*(int*)((nint)i + 32), 273u, l, 0);
+        var parent = CWnd_FromHandle(GetParent(*(int*)((nint)b + 32)));
+        var command = (ushort)CWnd_GetDlgCtrlID((CWnd*)b) | 0x80830000u;
+        SendMessageW(*(int*)((nint)parent + 32), 273u, command, 0);
     }
 
     /// <summary>
@@ -19,9 +19,9 @@ internal partial class Module1
     /// </summary>
     internal static unsafe void SendMenuCommand203(CdrsMenu* b)
     {
-        var i = CWnd_FromHandle(GetParent(*(int*)((nint)b + 32)));
-        var l = (uint)((ushort)CWnd_GetDlgCtrlID((CWnd*)b) | 0x80840000u);
-        SendMessageW(*(int*)((nint)i + 32), 273u, l, 0);
+        var parent = CWnd_FromHandle(GetParent(*(int*)((nint)b + 32)));
+        var command = (ushort)CWnd_GetDlgCtrlID((CWnd*)b) | 0x80840000u;
+        SendMessageW(*(int*)((nint)parent + 32), 273u, command, 0);
     }
 
     internal static unsafe CPoint* InitPoint(CPoint* b, int initX, int initY)
@@ -685,9 +685,9 @@ internal partial class Module1
         var i = (ushort)wParam;
         if (9100 == i)
         {
-            var l = CWnd_FromHandle(GetParent(*(int*)((nint)b + 32)));
-            var n = (uint)((ushort)CWnd_GetDlgCtrlID((CWnd*)b) | 0xE1010000u);
-            SendMessageW(*(int*)((nint)l + 32), 273u, n, 0);
+            var parent = CWnd_FromHandle(GetParent(*(int*)((nint)b + 32)));
+            var command = (ushort)CWnd_GetDlgCtrlID((CWnd*)b) | 0xE1010000u;
+            SendMessageW(*(int*)((nint)parent + 32), 273u, command, 0);
         }
         else if (9101 == i)
         {
@@ -774,117 +774,117 @@ internal partial class Module1
     /// </summary>
     internal static unsafe void ToolCommandFirst(CdrsTool* b)
     {
-        var i = CWnd_FromHandle(GetParent(*(int*)((nint)b + 32)));
-        var l = (uint)((ushort)CWnd_GetDlgCtrlID((CWnd*)b) | 0xE1030000u);
-        SendMessageW(*(int*)((nint)i + 32), 273u, l, 0);
+        var parent = CWnd_FromHandle(GetParent(*(int*)((nint)b + 32)));
+        var command = (ushort)CWnd_GetDlgCtrlID((CWnd*)b) | 0xE1030000u;
+        SendMessageW(*(int*)((nint)parent + 32), 273u, command, 0);
     }
     internal static unsafe void ToolCommandSecond(CdrsTool* b)
     {
-        var i = CWnd_FromHandle(GetParent(*(int*)((nint)b + 32)));
-        var l = (uint)((ushort)CWnd_GetDlgCtrlID((CWnd*)b) | 0x80350000u);
-        SendMessageW(*(int*)((nint)i + 32), 273u, l, 0);
+        var parent = CWnd_FromHandle(GetParent(*(int*)((nint)b + 32)));
+        var command = (ushort)CWnd_GetDlgCtrlID((CWnd*)b) | 0x80350000u;
+        SendMessageW(*(int*)((nint)parent + 32), 273u, command, 0);
     }
     internal static unsafe void ToolCommandThird(CdrsTool* b)
     {
-        var i = CWnd_FromHandle(GetParent(*(int*)((nint)b + 32)));
-        var l = (uint)((ushort)CWnd_GetDlgCtrlID((CWnd*)b) | 0x80360000u);
-        SendMessageW(*(int*)((nint)i + 32), 273u, l, 0);
+        var parent = CWnd_FromHandle(GetParent(*(int*)((nint)b + 32)));
+        var command = (ushort)CWnd_GetDlgCtrlID((CWnd*)b) | 0x80360000u;
+        SendMessageW(*(int*)((nint)parent + 32), 273u, command, 0);
     }
     internal static unsafe void ToolCommandFourth(CdrsTool* b)
     {
-        var i = CWnd_FromHandle(GetParent(*(int*)((nint)b + 32)));
-        var l = (uint)((ushort)CWnd_GetDlgCtrlID((CWnd*)b) | 0x803F0000u);
-        SendMessageW(*(int*)((nint)i + 32), 273u, l, 0);
+        var parent = CWnd_FromHandle(GetParent(*(int*)((nint)b + 32)));
+        var command = (ushort)CWnd_GetDlgCtrlID((CWnd*)b) | 0x803F0000u;
+        SendMessageW(*(int*)((nint)parent + 32), 273u, command, 0);
     }
     internal static unsafe void ToolCommandFifth(CdrsTool* b)
     {
-        var i = CWnd_FromHandle(GetParent(*(int*)((nint)b + 32)));
-        var l = (uint)((ushort)CWnd_GetDlgCtrlID((CWnd*)b) | 0x80400000u);
-        SendMessageW(*(int*)((nint)i + 32), 273u, l, 0);
+        var parent = CWnd_FromHandle(GetParent(*(int*)((nint)b + 32)));
+        var command = (ushort)CWnd_GetDlgCtrlID((CWnd*)b) | 0x80400000u;
+        SendMessageW(*(int*)((nint)parent + 32), 273u, command, 0);
     }
     internal static unsafe void ToolCommandSixth(CdrsTool* b)
     {
-        var i = CWnd_FromHandle(GetParent(*(int*)((nint)b + 32)));
-        var l = (uint)((ushort)CWnd_GetDlgCtrlID((CWnd*)b) | 0x80410000u);
-        SendMessageW(*(int*)((nint)i + 32), 273u, l, 0);
+        var parent = CWnd_FromHandle(GetParent(*(int*)((nint)b + 32)));
+        var command = (ushort)CWnd_GetDlgCtrlID((CWnd*)b) | 0x80410000u;
+        SendMessageW(*(int*)((nint)parent + 32), 273u, command, 0);
     }
     internal static unsafe void ToolCommandSeventh(CdrsTool* b)
     {
-        var i = CWnd_FromHandle(GetParent(*(int*)((nint)b + 32)));
-        var l = (uint)((ushort)CWnd_GetDlgCtrlID((CWnd*)b) | 0x80420000u);
-        SendMessageW(*(int*)((nint)i + 32), 273u, l, 0);
+        var parent = CWnd_FromHandle(GetParent(*(int*)((nint)b + 32)));
+        var command = (ushort)CWnd_GetDlgCtrlID((CWnd*)b) | 0x80420000u;
+        SendMessageW(*(int*)((nint)parent + 32), 273u, command, 0);
     }
     internal static unsafe void ToolCommandEighth(CdrsTool* b)
     {
-        var i = CWnd_FromHandle(GetParent(*(int*)((nint)b + 32)));
-        var l = (uint)((ushort)CWnd_GetDlgCtrlID((CWnd*)b) | 0x80430000u);
-        SendMessageW(*(int*)((nint)i + 32), 273u, l, 0);
+        var parent = CWnd_FromHandle(GetParent(*(int*)((nint)b + 32)));
+        var command = (ushort)CWnd_GetDlgCtrlID((CWnd*)b) | 0x80430000u;
+        SendMessageW(*(int*)((nint)parent + 32), 273u, command, 0);
     }
     internal static unsafe void ToolCommandNinth(CdrsTool* b)
     {
-        var i = CWnd_FromHandle(GetParent(*(int*)((nint)b + 32)));
-        var l = (uint)((ushort)CWnd_GetDlgCtrlID((CWnd*)b) | 0x80440000u);
-        SendMessageW(*(int*)((nint)i + 32), 273u, l, 0);
+        var parent = CWnd_FromHandle(GetParent(*(int*)((nint)b + 32)));
+        var command = (ushort)CWnd_GetDlgCtrlID((CWnd*)b) | 0x80440000u;
+        SendMessageW(*(int*)((nint)parent + 32), 273u, command, 0);
     }
     internal static unsafe void ToolCommandTenth(CdrsTool* b)
     {
-        var i = CWnd_FromHandle(GetParent(*(int*)((nint)b + 32)));
-        var l = (uint)((ushort)CWnd_GetDlgCtrlID((CWnd*)b) | 0x80460000u);
-        SendMessageW(*(int*)((nint)i + 32), 273u, l, 0);
+        var parent = CWnd_FromHandle(GetParent(*(int*)((nint)b + 32)));
+        var command = (ushort)CWnd_GetDlgCtrlID((CWnd*)b) | 0x80460000u;
+        SendMessageW(*(int*)((nint)parent + 32), 273u, command, 0);
     }
     internal static unsafe void ToolCommandEleventh(CdrsTool* b)
     {
-        var i = CWnd_FromHandle(GetParent(*(int*)((nint)b + 32)));
-        var l = (uint)((ushort)CWnd_GetDlgCtrlID((CWnd*)b) | 0x23980000u);
-        SendMessageW(*(int*)((nint)i + 32), 273u, l, 0);
+        var parent = CWnd_FromHandle(GetParent(*(int*)((nint)b + 32)));
+        var command = (ushort)CWnd_GetDlgCtrlID((CWnd*)b) | 0x23980000u;
+        SendMessageW(*(int*)((nint)parent + 32), 273u, command, 0);
     }
     internal static unsafe void ToolCommandTwelfth(CdrsTool* b)
     {
-        var i = CWnd_FromHandle(GetParent(*(int*)((nint)b + 32)));
-        var l = (uint)((ushort)CWnd_GetDlgCtrlID((CWnd*)b) | 0x23990000u);
-        SendMessageW(*(int*)((nint)i + 32), 273u, l, 0);
+        var parent = CWnd_FromHandle(GetParent(*(int*)((nint)b + 32)));
+        var command = (ushort)CWnd_GetDlgCtrlID((CWnd*)b) | 0x23990000u;
+        SendMessageW(*(int*)((nint)parent + 32), 273u, command, 0);
     }
     internal static unsafe void ToolCommandThirteenth(CdrsTool* b)
     {
-        var i = CWnd_FromHandle(GetParent(*(int*)((nint)b + 32)));
-        var l = (uint)((ushort)CWnd_GetDlgCtrlID((CWnd*)b) | 0x239A0000u);
-        SendMessageW(*(int*)((nint)i + 32), 273u, l, 0);
+        var parent = CWnd_FromHandle(GetParent(*(int*)((nint)b + 32)));
+        var command = (ushort)CWnd_GetDlgCtrlID((CWnd*)b) | 0x239A0000u;
+        SendMessageW(*(int*)((nint)parent + 32), 273u, command, 0);
     }
     internal static unsafe void ToolCommandFourteenth(CdrsTool* b)
     {
-        var i = CWnd_FromHandle(GetParent(*(int*)((nint)b + 32)));
-        var l = (uint)((ushort)CWnd_GetDlgCtrlID((CWnd*)b) | 0x239B0000u);
-        SendMessageW(*(int*)((nint)i + 32), 273u, l, 0);
+        var parent = CWnd_FromHandle(GetParent(*(int*)((nint)b + 32)));
+        var command = (ushort)CWnd_GetDlgCtrlID((CWnd*)b) | 0x239B0000u;
+        SendMessageW(*(int*)((nint)parent + 32), 273u, command, 0);
     }
     internal static unsafe void ToolCommandFifteenth(CdrsTool* b)
     {
-        var i = CWnd_FromHandle(GetParent(*(int*)((nint)b + 32)));
-        var l = (uint)((ushort)CWnd_GetDlgCtrlID((CWnd*)b) | 0x239C0000u);
-        SendMessageW(*(int*)((nint)i + 32), 273u, l, 0);
+        var parent = CWnd_FromHandle(GetParent(*(int*)((nint)b + 32)));
+        var command = (ushort)CWnd_GetDlgCtrlID((CWnd*)b) | 0x239C0000u;
+        SendMessageW(*(int*)((nint)parent + 32), 273u, command, 0);
     }
     internal static unsafe void ToolCommandSixteenth(CdrsTool* b)
     {
-        var i = CWnd_FromHandle(GetParent(*(int*)((nint)b + 32)));
-        var l = (uint)((ushort)CWnd_GetDlgCtrlID((CWnd*)b) | 0x239D0000u);
-        SendMessageW(*(int*)((nint)i + 32), 273u, l, 0);
+        var parent = CWnd_FromHandle(GetParent(*(int*)((nint)b + 32)));
+        var command = (ushort)CWnd_GetDlgCtrlID((CWnd*)b) | 0x239D0000u;
+        SendMessageW(*(int*)((nint)parent + 32), 273u, command, 0);
     }
     internal static unsafe void ToolCommandSeventeenth(CdrsTool* b)
     {
-        var i = CWnd_FromHandle(GetParent(*(int*)((nint)b + 32)));
-        var l = (uint)((ushort)CWnd_GetDlgCtrlID((CWnd*)b) | 0x239E0000u);
-        SendMessageW(*(int*)((nint)i + 32), 273u, l, 0);
+        var parent = CWnd_FromHandle(GetParent(*(int*)((nint)b + 32)));
+        var command = (ushort)CWnd_GetDlgCtrlID((CWnd*)b) | 0x239E0000u;
+        SendMessageW(*(int*)((nint)parent + 32), 273u, command, 0);
     }
     internal static unsafe void ToolCommandEighteenth(CdrsTool* b)
     {
-        var i = CWnd_FromHandle(GetParent(*(int*)((nint)b + 32)));
-        var l = (uint)((ushort)CWnd_GetDlgCtrlID((CWnd*)b) | 0x239F0000u);
-        SendMessageW(*(int*)((nint)i + 32), 273u, l, 0);
+        var parent = CWnd_FromHandle(GetParent(*(int*)((nint)b + 32)));
+        var command = (ushort)CWnd_GetDlgCtrlID((CWnd*)b) | 0x239F0000u;
+        SendMessageW(*(int*)((nint)parent + 32), 273u, command, 0);
     }
     internal static unsafe void ToolCommandNineteenth(CdrsTool* b)
     {
-        var i = CWnd_FromHandle(GetParent(*(int*)((nint)b + 32)));
-        var l = (uint)((ushort)CWnd_GetDlgCtrlID((CWnd*)b) | 0x23A00000u);
-        SendMessageW(*(int*)((nint)i + 32), 273u, l, 0);
+        var parent = CWnd_FromHandle(GetParent(*(int*)((nint)b + 32)));
+        var command = (ushort)CWnd_GetDlgCtrlID((CWnd*)b) | 0x23A00000u;
+        SendMessageW(*(int*)((nint)parent + 32), 273u, command, 0);
     }
 
     internal static unsafe void OnToolSize(CdrsTool* b, uint nType, int cx, int cy) { CWnd_Default((CWnd*)b); RepaintTool(b); }
