@@ -204,25 +204,25 @@ internal partial class Module1
     [System.Diagnostics.DebuggerStepThrough]
     internal static unsafe void ReleaseFirstGcHandle(PinnedHandle* b)
     {
-        nint i = new IntPtr(*(int*)b);
-        System.Runtime.InteropServices.GCHandle h = (GCHandle)i;
-        h.Free();
+        nint pointer = new IntPtr(*(int*)b);
+        System.Runtime.InteropServices.GCHandle handle = (GCHandle)pointer;
+        handle.Free();
         *(int*)b = 0;
     }
     [System.Diagnostics.DebuggerStepThrough]
     internal static unsafe void ReleaseSecondGcHandle(PinnedHandleAlt* b)
     {
-        nint i = new IntPtr(*(int*)b);
-        System.Runtime.InteropServices.GCHandle h = (GCHandle)i;
-        h.Free();
+        nint pointer = new IntPtr(*(int*)b);
+        System.Runtime.InteropServices.GCHandle handle = (GCHandle)pointer;
+        handle.Free();
         *(int*)b = 0;
     }
     [System.Diagnostics.DebuggerStepThrough]
     internal static unsafe void ReleaseThirdGcHandle(DesignerHeaderHandle* b)
     {
-        nint i = new IntPtr(*(int*)b);
-        System.Runtime.InteropServices.GCHandle h = (GCHandle)i;
-        h.Free();
+        nint pointer = new IntPtr(*(int*)b);
+        System.Runtime.InteropServices.GCHandle handle = (GCHandle)pointer;
+        handle.Free();
         *(int*)b = 0;
     }
 
@@ -235,62 +235,60 @@ internal partial class Module1
     /// </summary>
     internal static unsafe VectorProxy* AllocateVectorCont(VectorProxy* b, IteratorBaseA* _Al)
     {
-        void* n = OperatorNew(4);
-        std._Aux_cont* h;
-        std._Aux_cont* m = (std._Aux_cont*)n;
-        bool s = false;
+        void* memory = OperatorNew(4);
+        std._Aux_cont* proxy;
+        bool constructed = false;
         try
         {
-            if (n != null)
+            if (memory != null)
             {
-                *(int*)n = (int)(nint)(void*)b;
-                h = (std._Aux_cont*)n;
+                *(int*)memory = (int)(nint)b;
+                proxy = (std._Aux_cont*)memory;
             }
             else
             {
-                h = null;
+                proxy = null;
             }
-            s = true;
+            constructed = true;
         }
         finally
         {
-            // s is set only after the body completes, so the cleanup runs only if an exception
-            // left early.
-            if (!s)
+            // constructed is set only after the body completes, so the cleanup runs only if an
+            // exception left early.
+            if (!constructed)
             {
-                delete((void*)m, n);
+                delete(memory, memory);
             }
         }
-        *(int*)b = (int)(nint)(void*)h;
+        *(int*)b = (int)(nint)proxy;
         return b;
     }
     internal static unsafe VectorProxyConst* AllocateVectorContConst(VectorProxyConst* b, IteratorBaseB* _Al)
     {
-        void* n = OperatorNew(4);
-        std._Aux_cont* h;
-        std._Aux_cont* m = (std._Aux_cont*)n;
-        bool s = false;
+        void* memory = OperatorNew(4);
+        std._Aux_cont* proxy;
+        bool constructed = false;
         try
         {
-            if (n != null)
+            if (memory != null)
             {
-                *(int*)n = (int)(nint)(void*)b;
-                h = (std._Aux_cont*)n;
+                *(int*)memory = (int)(nint)b;
+                proxy = (std._Aux_cont*)memory;
             }
             else
             {
-                h = null;
+                proxy = null;
             }
-            s = true;
+            constructed = true;
         }
         finally
         {
-            if (!s)
+            if (!constructed)
             {
-                delete((void*)m, n);
+                delete(memory, memory);
             }
         }
-        *(int*)b = (int)(nint)(void*)h;
+        *(int*)b = (int)(nint)proxy;
         return b;
     }
 
@@ -311,11 +309,11 @@ internal partial class Module1
     /// </summary>
     internal static unsafe DhfAxisInfo* GetAxisInfo(CDhfData* b, int index)
     {
-        if (((index >= 0) && (index < *(int*)((nint)b + 23040))))
+        if (index >= 0 && index < *(int*)((nint)b + 23040))
         {
-            return (DhfAxisInfo*)(index * 90 + (nint)(void*)b);
+            return (DhfAxisInfo*)(index * 90 + (nint)b);
         }
-        return (DhfAxisInfo*)(void*)0;
+        return null;
     }
 
     internal static unsafe void OnTimeLineReset(CTimeLine2Wnd* b) { }
@@ -348,32 +346,32 @@ internal partial class Module1
     /// </summary>
     internal static unsafe void SetTimeLinesStateThree(CdrsMotionEditorDlg* b)
     {
-        var m = (CTimeLineWnd*)((nint)b + 6184);
-        *(int*)((nint)m + 100) = 3;
-        ApplyTimeLineZoom(m);
-        var f = (CTimeLineWnd*)((nint)b + 7856);
-        *(int*)((nint)f + 100) = 3;
-        ApplyTimeLineZoom(f);
+        var timeLine = (CTimeLineWnd*)((nint)b + 6184);
+        *(int*)((nint)timeLine + 100) = 3;
+        ApplyTimeLineZoom(timeLine);
+        var timeLine2 = (CTimeLineWnd*)((nint)b + 7856);
+        *(int*)((nint)timeLine2 + 100) = 3;
+        ApplyTimeLineZoom(timeLine2);
     }
 
     internal static unsafe void SetTimeLinesStateTwo(CdrsMotionEditorDlg* b)
     {
-        var m = (CTimeLineWnd*)((nint)b + 6184);
-        *(int*)((nint)m + 100) = 2;
-        ApplyTimeLineZoom(m);
-        var f = (CTimeLineWnd*)((nint)b + 7856);
-        *(int*)((nint)f + 100) = 2;
-        ApplyTimeLineZoom(f);
+        var timeLine = (CTimeLineWnd*)((nint)b + 6184);
+        *(int*)((nint)timeLine + 100) = 2;
+        ApplyTimeLineZoom(timeLine);
+        var timeLine2 = (CTimeLineWnd*)((nint)b + 7856);
+        *(int*)((nint)timeLine2 + 100) = 2;
+        ApplyTimeLineZoom(timeLine2);
     }
 
     internal static unsafe void SetTimeLinesStateOne(CdrsMotionEditorDlg* b)
     {
-        var m = (CTimeLineWnd*)((nint)b + 6184);
-        *(int*)((nint)m + 100) = 1;
-        ApplyTimeLineZoom(m);
-        var f = (CTimeLineWnd*)((nint)b + 7856);
-        *(int*)((nint)f + 100) = 1;
-        ApplyTimeLineZoom(f);
+        var timeLine = (CTimeLineWnd*)((nint)b + 6184);
+        *(int*)((nint)timeLine + 100) = 1;
+        ApplyTimeLineZoom(timeLine);
+        var timeLine2 = (CTimeLineWnd*)((nint)b + 7856);
+        *(int*)((nint)timeLine2 + 100) = 1;
+        ApplyTimeLineZoom(timeLine2);
     }
 
     internal static unsafe void SelectPrevTimeLine(CdrsMotionEditorDlg* b) { StepTimeLineBack((CTimeLineWnd*)((nint)b + 6184)); }
@@ -382,9 +380,9 @@ internal partial class Module1
 
     internal static unsafe void RefreshAndRedrawTimeLine(CdrsMotionEditorDlg* b)
     {
-        var l = (CTimeLineWnd*)((nint)b + 6184);
-        UpdateTimeLineLayout(l);
-        InvalidateTimeLine(l);
+        var timeLine = (CTimeLineWnd*)((nint)b + 6184);
+        UpdateTimeLineLayout(timeLine);
+        InvalidateTimeLine(timeLine);
     }
 
     internal static unsafe void ClearTimeLine(CdrsMotionEditorDlg* b) { ScrollTimeLineToStart((CTimeLineWnd*)((nint)b + 6184)); }
@@ -436,10 +434,10 @@ internal partial class Module1
         ResetViewHistory((CRenderWnd*)((nint)b + 9628));
         for (nint i = 0; i != 3; i++)
         {
-            var n = *(int*)((nint)b + 270240);
-            if (n != 0)
+            var owner = *(int*)((nint)b + 270240);
+            if (owner != 0)
             {
-                ResetViewHistory((CRenderWnd*)(nint)(n + 324));
+                ResetViewHistory((CRenderWnd*)(nint)(owner + 324));
             }
             // This moves b itself. After the loop, b no longer points at the dialog.
             b = (CdrsMotionEditorDlg*)((nint)b + 4);
@@ -458,12 +456,12 @@ internal partial class Module1
     /// </summary>
     internal static unsafe void CycleTimeLineMode(CdrsMotionEditorDlg* b)
     {
-        var l = (CTimeLineWnd*)((nint)b + 6184);
-        *(int*)((nint)l + 100) = unchecked(*(int*)((nint)l + 100) + 1) % 6;
-        ApplyTimeLineZoom(l);
-        var f = (CTimeLineWnd*)((nint)b + 7856);
-        *(int*)((nint)f + 100) = unchecked(*(int*)((nint)f + 100) + 1) % 6;
-        ApplyTimeLineZoom(f);
+        var timeLine = (CTimeLineWnd*)((nint)b + 6184);
+        *(int*)((nint)timeLine + 100) = unchecked(*(int*)((nint)timeLine + 100) + 1) % 6;
+        ApplyTimeLineZoom(timeLine);
+        var timeLine2 = (CTimeLineWnd*)((nint)b + 7856);
+        *(int*)((nint)timeLine2 + 100) = unchecked(*(int*)((nint)timeLine2 + 100) + 1) % 6;
+        ApplyTimeLineZoom(timeLine2);
     }
 
     internal static unsafe int OnCommandHandler(CdrsMotionEditorDlg* b, uint wParam, int lParam)
@@ -532,10 +530,10 @@ internal partial class Module1
     /// </summary>
     internal static unsafe void ClearQueue(CirQueue* b)
     {
-        var i = (uint)*(int*)b;
-        if (i != 0)
+        var buffer = (uint)*(int*)b;
+        if (buffer != 0)
         {
-            free(i);
+            free(buffer);
             *(int*)b = 0;
         }
         *(int*)((nint)b + 8) = 0;
@@ -548,17 +546,17 @@ internal partial class Module1
     /// </summary>
     internal static unsafe int InitQueue(CirQueue* b, int nBufferSize)
     {
-        var i = (uint)*(int*)b;
-        if (i != 0)
+        var buffer = (uint)*(int*)b;
+        if (buffer != 0)
         {
-            free(i);
+            free(buffer);
             *(int*)b = 0;
         }
         *(int*)((nint)b + 8) = 0;
         *(int*)((nint)b + 4) = 0;
-        var n = malloc((uint)nBufferSize);
-        *(int*)b = (int)n;
-        if (n == (void*)0)
+        var newBuffer = malloc((uint)nBufferSize);
+        *(int*)b = (int)newBuffer;
+        if (newBuffer == null)
         {
             return 0;
         }
@@ -602,31 +600,30 @@ internal partial class Module1
 
     internal static unsafe ListHolder* AllocateListHolder(ListHolder* b, TraitsTag* _Al)
     {
-        void* m = OperatorNew(4);
-        std._Aux_cont* h;
-        std._Aux_cont* k = (std._Aux_cont*)m;
-        bool q = false;
+        void* memory = OperatorNew(4);
+        std._Aux_cont* proxy;
+        bool constructed = false;
         try
         {
-            if (m != null)
+            if (memory != null)
             {
-                *(int*)m = (int)(nint)(void*)b;
-                h = (std._Aux_cont*)m;
+                *(int*)memory = (int)(nint)b;
+                proxy = (std._Aux_cont*)memory;
             }
             else
             {
-                h = null;
+                proxy = null;
             }
-            q = true;
+            constructed = true;
         }
         finally
         {
-            if (!q)
+            if (!constructed)
             {
-                delete((void*)k, m);
+                delete(memory, memory);
             }
         }
-        *(int*)b = (int)(nint)(void*)h;
+        *(int*)b = (int)(nint)proxy;
         return b;
     }
 
@@ -656,8 +653,8 @@ internal partial class Module1
     {
         if (*(int*)((nint)pMsg + 4) == 256)
         {
-            var i = (uint)*(int*)((nint)pMsg + 8);
-            if ((i == 27) || (i == 13)) { return 0; }
+            var key = (uint)*(int*)((nint)pMsg + 8);
+            if (key == 27 || key == 13) { return 0; }
         }
         return CDialog_PreTranslateMessage((CDialog*)b, pMsg);
     }
@@ -922,10 +919,10 @@ internal partial class Module1
     internal static unsafe void OnSize(CdrsVideoDlg* b, uint nType, int cx, int cy)
     {
         CSkinDialog_OnSize((CSkinDialog*)b, nType, cx, cy);
-        var i = (uint)*(int*)((nint)b + 324);
-        if (i != 0)
+        var child = (uint)*(int*)((nint)b + 324);
+        if (child != 0)
         {
-            MoveVideoChild(i, 0, 0, cx, cy);
+            MoveVideoChild(child, 0, 0, cx, cy);
         }
         InvalidateRect(*(int*)((nint)b + 32), 0, 0);
     }
@@ -938,10 +935,10 @@ internal partial class Module1
     {
         if (message == 32769u)
         {
-            var i = (uint)*(int*)((nint)b + 324);
-            if (i != 0)
+            var child = (uint)*(int*)((nint)b + 324);
+            if (child != 0)
             {
-                ForwardToVideoChild(i, wParam, lParam);
+                ForwardToVideoChild(child, wParam, lParam);
             }
         }
         return CWnd_WindowProc((CWnd*)b, message, wParam, lParam);
@@ -953,10 +950,10 @@ internal partial class Module1
     /// </summary>
     internal static unsafe void DetachVideoChild(CdrsVideoDlg* b)
     {
-        var i = (uint)*(int*)((nint)b + 324);
-        if (i != 0)
+        var child = (uint)*(int*)((nint)b + 324);
+        if (child != 0)
         {
-            CWnd_ShowWindow((CWnd*)i, 0);
+            CWnd_ShowWindow((CWnd*)child, 0);
             *(int*)((nint)b + 324) = 0;
         }
     }
