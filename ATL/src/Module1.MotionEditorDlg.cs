@@ -679,86 +679,86 @@ internal partial class Module1
     /// </summary>
     internal static unsafe int OnCommand(CdrsTool* b, uint wParam, int lParam)
     {
-        var i = (ushort)wParam;
-        if (9100 == i)
+        var commandId = (ushort)wParam;
+        if (9100 == commandId)
         {
             var parent = CWnd_FromHandle(GetParent(*(int*)((nint)b + 32)));
             var command = (ushort)CWnd_GetDlgCtrlID((CWnd*)b) | 0xE1010000u;
             SendMessageW(*(int*)((nint)parent + 32), 273u, command, 0);
         }
-        else if (9101 == i)
+        else if (9101 == commandId)
         {
             ToolCommandFirst(b);
         }
-        else if (9102 == i)
+        else if (9102 == commandId)
         {
             ToolCommandSecond(b);
         }
-        else if (9103 == i)
+        else if (9103 == commandId)
         {
             ToolCommandThird(b);
         }
-        else if (9104 == i)
+        else if (9104 == commandId)
         {
             ToolCommandFourth(b);
         }
-        else if (9105 == i)
+        else if (9105 == commandId)
         {
             ToolCommandFifth(b);
         }
-        else if (9106 == i)
+        else if (9106 == commandId)
         {
             ToolCommandSixth(b);
         }
-        else if (9107 == i)
+        else if (9107 == commandId)
         {
             ToolCommandSeventh(b);
         }
-        else if (9108 == i)
+        else if (9108 == commandId)
         {
             ToolCommandEighth(b);
         }
-        else if (9109 == i)
+        else if (9109 == commandId)
         {
             ToolCommandNinth(b);
         }
-        else if (9111 == i)
+        else if (9111 == commandId)
         {
             ToolCommandTenth(b);
         }
-        else if (9112 == i)
+        else if (9112 == commandId)
         {
             ToolCommandEleventh(b);
         }
-        else if (9113 == i)
+        else if (9113 == commandId)
         {
             ToolCommandTwelfth(b);
         }
-        else if (9114 == i)
+        else if (9114 == commandId)
         {
             ToolCommandThirteenth(b);
         }
-        else if (9115 == i)
+        else if (9115 == commandId)
         {
             ToolCommandFourteenth(b);
         }
-        else if (9116 == i)
+        else if (9116 == commandId)
         {
             ToolCommandFifteenth(b);
         }
-        else if (9117 == i)
+        else if (9117 == commandId)
         {
             ToolCommandSixteenth(b);
         }
-        else if (9118 == i)
+        else if (9118 == commandId)
         {
             ToolCommandSeventeenth(b);
         }
-        else if (9119 == i)
+        else if (9119 == commandId)
         {
             ToolCommandEighteenth(b);
         }
-        else if (9120 == i)
+        else if (9120 == commandId)
         {
             ToolCommandNineteenth(b);
         }
@@ -975,12 +975,10 @@ internal partial class Module1
         {
             return 1;
         }
-        var n = -1;
         if (val >= 0)
         {
-            // ~(-1) is 0, the result for a value of exactly zero.
-            return ~n;
+            return 0;
         }
-        return n;
+        return -1;
     }
 }
