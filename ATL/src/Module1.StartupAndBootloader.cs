@@ -531,8 +531,8 @@ internal partial class Module1
     {
         // The word read here is used only as an address: its page start is where the writes begin,
         // and it is re-sent as the address afterward.
-        ushort p = ReadFlashWord(pBootloader);
-        SendSetAddress(pBootloader, (ushort)(p >> 7 << 7));
+        ushort address = ReadFlashWord(pBootloader);
+        SendSetAddress(pBootloader, (ushort)(address >> 7 << 7));
         for (ushort i = 0; 128 > i; i++)
         {
             *(sbyte*) pBootloader = 0x54;
@@ -540,15 +540,15 @@ internal partial class Module1
             ReadFile(*(nint*)((nint) pBootloader + 0x10), pBootloader, 1, (uint*)((nint) pBootloader + 8), null);
             if (*(int*)((nint) pBootloader + 8) != 1 || *(sbyte*) pBootloader != 0x54)
                 continue;
-            byte* q = dBuffer + (i << 1);
-            *(byte*) pBootloader = *q;
+            byte* word = dBuffer + (i << 1);
+            *(byte*) pBootloader = *word;
             WriteFile(*(nint*)((nint) pBootloader + 0x10), pBootloader, 1, (uint*)((nint) pBootloader + 8), null);
             ReadFile(*(nint*)((nint) pBootloader + 0x10), pBootloader, 1, (uint*)((nint) pBootloader + 8), null);
-            *(byte*) pBootloader = *(byte*) (q + 1);
+            *(byte*) pBootloader = *(byte*) (word + 1);
             WriteFile(*(nint*)((nint) pBootloader + 0x10), pBootloader, 1, (uint*)((nint) pBootloader + 8), null);
             ReadFile(*(nint*)((nint) pBootloader + 0x10), pBootloader, 1, (uint*)((nint) pBootloader + 8), null);
         }
-        SendSetAddress(pBootloader, p);
+        SendSetAddress(pBootloader, address);
         *(sbyte*) pBootloader = 0x45;
         WriteFile(*(nint*)((nint) pBootloader + 0x10), pBootloader, 1, (uint*)((nint) pBootloader + 8), null);
         ReadFile(*(nint*)((nint) pBootloader + 0x10), pBootloader, 1, (uint*)((nint) pBootloader + 8), null);
