@@ -278,7 +278,6 @@ internal partial class Module1 {
         if (0u == wParam)
         {
             *(int*)((nint)dialog + 116) = 0;
-            uint eventHandle;
             if (1 == lParam)
             {
                 uint pulseHandle = (uint)(*(int*)((nint)dialog + 120));
@@ -289,7 +288,7 @@ internal partial class Module1 {
             }
             else
             {
-                eventHandle = (uint)(*(int*)((nint)dialog + 120));
+                uint eventHandle = (uint)(*(int*)((nint)dialog + 120));
                 if (eventHandle != 0u)
                 {
                     EventModify(eventHandle, 2);
@@ -499,7 +498,6 @@ internal partial class Module1 {
     }
     internal static unsafe int OnCdrsControlMenuCommand(CdrsControlMenu* menu, uint wParam, int lParam) {
         ushort commandId = (ushort)wParam;
-        uint releaseCommand;
         if (commandId == 100)
         {
             CWnd* parent = CWnd_FromHandle(GetParent(*(int*)((nint)menu + 32)));
@@ -511,7 +509,7 @@ internal partial class Module1 {
             CWnd* owner = CWnd_FromHandle(GetParent(*(int*)((nint)menu + 32)));
             // 65536 puts 1 in the high word, so the parent receives code 1 for this control
             // instead of the code 0 sent for command 100. For example, ID 7 becomes 0x00010007.
-            releaseCommand = (ushort)CWnd_GetDlgCtrlID((CWnd*)menu) | 65536u;
+            uint releaseCommand = (ushort)CWnd_GetDlgCtrlID((CWnd*)menu) | 65536u;
             SendMessageW(*(int*)((nint)owner + 32), 273u, releaseCommand, 0);
         }
         // The base handler runs after the forwarding, so IDs 100 and 101 also take normal command
@@ -613,7 +611,6 @@ internal partial class Module1 {
         if (0u == wParam)
         {
             *(int*)((nint)dialog + 4428) = 0;
-            uint eventHandle;
             if (1 == lParam)
             {
                 uint pulseHandle = (uint)(*(int*)((nint)dialog + 4432));
@@ -624,7 +621,7 @@ internal partial class Module1 {
             }
             else
             {
-                eventHandle = (uint)(*(int*)((nint)dialog + 4432));
+                uint eventHandle = (uint)(*(int*)((nint)dialog + 4432));
                 if (eventHandle != 0u)
                 {
                     EventModify(eventHandle, 2);
@@ -970,7 +967,6 @@ internal partial class Module1 {
         SendMessageW(*(int*)((nint)parent + 32), 273u, command, 0);
     }
     internal static unsafe void ToggleMenuItemCommand(CdrsMenu* menu) {
-        uint onCommand;
         // A zero in the flag at offset 984 sends the same high-word code as SendSysCommand34. A
         // non-zero flag sends the code of SendSysCommand33. The flag itself is not changed here,
         // so the caller or the parent must update it for the next toggle.
@@ -983,7 +979,7 @@ internal partial class Module1 {
         else
         {
             CWnd* owner = CWnd_FromHandle(GetParent(*(int*)((nint)menu + 32)));
-            onCommand = (ushort)CWnd_GetDlgCtrlID((CWnd*)menu) | 2155872256u;
+            uint onCommand = (ushort)CWnd_GetDlgCtrlID((CWnd*)menu) | 2155872256u;
             SendMessageW(*(int*)((nint)owner + 32), 273u, onCommand, 0);
         }
     }

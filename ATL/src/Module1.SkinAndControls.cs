@@ -717,12 +717,11 @@ internal partial class Module1
     /// </summary>
     internal static unsafe int RgbWndOnCommand(CRgbWnd* b, uint wParam, int lParam)
     {
-        uint ownId;
         ushort id = (ushort)wParam;
         if ((ushort)(id - 9100) <= 2u)
         {
             CWnd* parent = CWnd_FromHandle(GetParent(*(int*)((nint)b + 32)));
-            ownId = (ushort)CWnd_GetDlgCtrlID((CWnd*)b);
+            uint ownId = (ushort)CWnd_GetDlgCtrlID((CWnd*)b);
             SendMessageW(*(int*)((nint)parent + 32), 273u, ownId, 0);
         }
         return CDialog_OnCommand((CWnd*)b, wParam, lParam);
@@ -828,12 +827,11 @@ internal partial class Module1
     }
     internal static unsafe int ServoMotorWndOnCommand(CServoMotorWnd* b, uint wParam, int lParam)
     {
-        uint ownId;
         ushort id = (ushort)wParam;
         if ((ushort)(id - 9100) <= 1u)
         {
             CWnd* parent = CWnd_FromHandle(GetParent(*(int*)((nint)b + 32)));
-            ownId = (ushort)CWnd_GetDlgCtrlID((CWnd*)b);
+            uint ownId = (ushort)CWnd_GetDlgCtrlID((CWnd*)b);
             SendMessageW(*(int*)((nint)parent + 32), 273u, ownId, 0);
         }
         return CDialog_OnCommand((CWnd*)b, wParam, lParam);
