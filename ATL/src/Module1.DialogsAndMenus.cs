@@ -185,20 +185,14 @@ internal partial class Module1 {
         {
             nativeFont = null;
         }
-        Gdiplus.Status result;
         Gdiplus.Status status = GdipDrawString(*(Gdiplus.GpGraphics**)graphics, @string, length, nativeFont, layoutRect, nativeFormat, nativeBrush);
         // Only a failure is stored in the Graphics object's last-status field at offset 4. A
         // success leaves the previous error in place.
         if (status != Gdiplus.Status.Ok)
         {
             *(int*)((nint)graphics + 4) = (int)status;
-            result = status;
         }
-        else
-        {
-            result = Gdiplus.Status.Ok;
-        }
-        return result;
+        return status;
     }
     internal static unsafe void FreeGdiMemory(void* in_pVoid) {
         GdipFree(in_pVoid);
@@ -344,16 +338,7 @@ internal partial class Module1 {
             {
                 loaded = LoadLibraryW(GetStringPointer(moduleName));
                 *(HINSTANCE__**)((nint)wrapper + 4) = loaded;
-                int wasLoaded;
-                if (loaded == null)
-                {
-                    wasLoaded = 0;
-                }
-                else
-                {
-                    wasLoaded = 1;
-                }
-                *(sbyte*)((nint)wrapper + 8) = (sbyte)wasLoaded;
+                *(sbyte*)((nint)wrapper + 8) = (sbyte)(loaded != null ? 1 : 0);
             }
         }
         return *(HINSTANCE__**)((nint)wrapper + 4);
@@ -506,11 +491,11 @@ internal partial class Module1 {
         }
         else if (commandId == 101)
         {
-            CWnd* owner = CWnd_FromHandle(GetParent(*(int*)((nint)menu + 32)));
+            CWnd* parent = CWnd_FromHandle(GetParent(*(int*)((nint)menu + 32)));
             // 65536 puts 1 in the high word, so the parent receives code 1 for this control
             // instead of the code 0 sent for command 100. For example, ID 7 becomes 0x00010007.
             uint releaseCommand = (ushort)CWnd_GetDlgCtrlID((CWnd*)menu) | 65536u;
-            SendMessageW(*(int*)((nint)owner + 32), 273u, releaseCommand, 0);
+            SendMessageW(*(int*)((nint)parent + 32), 273u, releaseCommand, 0);
         }
         // The base handler runs after the forwarding, so IDs 100 and 101 also take normal command
         // routing.
@@ -978,9 +963,9 @@ internal partial class Module1 {
         }
         else
         {
-            CWnd* owner = CWnd_FromHandle(GetParent(*(int*)((nint)menu + 32)));
+            CWnd* parent = CWnd_FromHandle(GetParent(*(int*)((nint)menu + 32)));
             uint onCommand = (ushort)CWnd_GetDlgCtrlID((CWnd*)menu) | 2155872256u;
-            SendMessageW(*(int*)((nint)owner + 32), 273u, onCommand, 0);
+            SendMessageW(*(int*)((nint)parent + 32), 273u, onCommand, 0);
         }
     }
     internal static unsafe void SendMenuItemCommand(CdrsMenu* menu) {
