@@ -471,7 +471,7 @@ internal partial class Module1 {
     internal static unsafe void CdrsControlDlg_DragCenter(CdrsControlDlg* dialog) {
         InvalidateWindow((CWnd*)dialog, 1);
     }
-    internal static unsafe CRuntimeClass* GetCdrsControlDlgClass() {
+    internal static unsafe CRuntimeClass* GetCdrsControlMenuClass() {
         return CWnd_GetThisClass();
     }
     internal static unsafe AFX_MSGMAP* GetCdrsControlMenuMessageMap(CdrsControlMenu* menu) {
@@ -546,7 +546,7 @@ internal partial class Module1 {
         CWnd_Default((CWnd*)edit);
         CWnd_ShowWindow((CWnd*)edit, 0);
     }
-    internal static unsafe CRuntimeClass* GetCdrsEditRuntimeClass() {
+    internal static unsafe CRuntimeClass* GetEmoticonDlgClass() {
         return CDialog_GetThisClass();
     }
     internal static unsafe void DoEmoticonDlgDataExchange(CdrsEmoticonDlg* dialog, CDataExchange* pDX) {

@@ -628,7 +628,7 @@ internal partial class Module1
     }
 
     internal static unsafe void FreeListNode(ListNodeAllocator* b, ListNodeHolder._Node* _Ptr, uint __unnamed001) { delete((void*)_Ptr); }
-    internal static unsafe CRuntimeClass* GetRuntimeClassOne() { return CDialog_GetThisClass(); }
+    internal static unsafe CRuntimeClass* Progress2DlgGetBaseClass() { return CDialog_GetThisClass(); }
 
     internal static unsafe void DoDataExchange(CdrsProgress2Dlg* b, CDataExchange* pDX)
     {
@@ -662,13 +662,13 @@ internal partial class Module1
     /// PBM_SETPOS (1026) with the position in wParam.
     /// </summary>
     internal static unsafe void SetProgressPosition(CdrsProgress2Dlg* b, int pos) { SendMessageW(*(int*)((nint)b + 156), 1026u, (uint)pos, 0); }
-    internal static unsafe CRuntimeClass* GetRuntimeClassTwo() { return CDialog_GetThisClass(); }
+    internal static unsafe CRuntimeClass* ProgressDlgGetBaseClass() { return CDialog_GetThisClass(); }
     internal static unsafe void DoDataExchange(CdrsProgressDlg* b, CDataExchange* pDX) { DDX_Text(pDX, 1060, (CStringW*)((nint)b + 116)); }
-    internal static unsafe CRuntimeClass* GetRuntimeClassThree() { return CWnd_GetThisClass(); }
+    internal static unsafe CRuntimeClass* ServoWndGetBaseClass() { return CWnd_GetThisClass(); }
     internal static unsafe AFX_MSGMAP* GetMessageMap(CdrsServoWnd* b) { return ServoWndGetThisMessageMap(); }
     private static nint servoWndMessageMap;
     internal static unsafe AFX_MSGMAP* ServoWndGetThisMessageMap() { return GetClassMessageMap(ref servoWndMessageMap); }
-    internal static unsafe CRuntimeClass* GetRuntimeClassFour() { return CWnd_GetThisClass(); }
+    internal static unsafe CRuntimeClass* ToolGetBaseClass() { return CWnd_GetThisClass(); }
     internal static unsafe AFX_MSGMAP* GetMessageMap(CdrsTool* b) { return ToolGetThisMessageMap(); }
     private static nint toolMessageMap;
     internal static unsafe AFX_MSGMAP* ToolGetThisMessageMap() { return GetClassMessageMap(ref toolMessageMap); }
@@ -886,7 +886,7 @@ internal partial class Module1
 
     internal static unsafe void OnToolSize(CdrsTool* b, uint nType, int cx, int cy) { CWnd_Default((CWnd*)b); RepaintTool(b); }
     internal static unsafe void RepaintTool(CdrsTool* b) { InvalidateRect(*(int*)((nint)b + 32), 0, 1); }
-    internal static unsafe CRuntimeClass* GetRuntimeClassFive() { return CDialog_GetThisClass(); }
+    internal static unsafe CRuntimeClass* VideoDlgGetBaseClass() { return CDialog_GetThisClass(); }
     internal static unsafe void DoDataExchange(CdrsVideoDlg* b, CDataExchange* pDX) { }
     internal static unsafe AFX_MSGMAP* GetMessageMap(CdrsVideoDlg* b) { return VideoDlgGetThisMessageMap(); }
     private static nint videoDlgMessageMap;

@@ -569,7 +569,7 @@ internal partial class Module1
 
     internal unsafe static void AttachNumericEdit(CNumericEdit* @this) => CEdit_Destruct((CEdit*) @this);
 
-    internal unsafe static CRuntimeClass* GetRuntimeClassInfo() => CDialog_GetThisClass();
+    internal unsafe static CRuntimeClass* GetCalibrationRuntimeClass() => CDialog_GetThisClass();
 
     internal unsafe static void DoCalibrationDataExchange(CCalibrationDlg* @this, CDataExchange* pDX)
     {
@@ -773,7 +773,7 @@ internal partial class Module1
 
     internal unsafe static void EnableWindowInput(CWnd* obj) => EnableWindow(*(int*)((nint) obj + 0x20), 1);
 
-    internal unsafe static CRuntimeClass* GetWindowRuntimeClass() => CDialog_GetThisClass();
+    internal unsafe static CRuntimeClass* GetConfigRuntimeClass() => CDialog_GetThisClass();
 
     internal unsafe static void ExchangeConfigData(CConfigDlg* @this, CDataExchange* pDX)
     {
