@@ -218,7 +218,7 @@ internal partial class Module1
         *(int*)b = 0;
     }
     [System.Diagnostics.DebuggerStepThrough]
-    internal static unsafe void ReleaseThirdGcHandle(DesignerHeaderHandle* b)
+    internal static unsafe void ReleaseDesignerHeaderHandle(DesignerHeaderHandle* b)
     {
         nint pointer = new IntPtr(*(int*)b);
         System.Runtime.InteropServices.GCHandle handle = (GCHandle)pointer;

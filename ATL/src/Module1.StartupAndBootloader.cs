@@ -567,7 +567,7 @@ internal partial class Module1
         return (byte) ((Low >= 65 ? Low - 55 : Low - 0x30) + z);
     }
 
-    internal unsafe static void AttachNumericEdit(CNumericEdit* @this) => CEdit_Destruct((CEdit*) @this);
+    internal unsafe static void DestroyNumericEdit(CNumericEdit* @this) => CEdit_Destruct((CEdit*) @this);
 
     internal unsafe static CRuntimeClass* GetCalibrationRuntimeClass() => CDialog_GetThisClass();
 
@@ -737,7 +737,7 @@ internal partial class Module1
         return (CDaldarexDesignerFunction.CDaldarexDesignerHeader) castHandle.Target;
     }
 
-    internal unsafe static int CreateDialogFromResource(CDialog* obj, uint nIDTemplate, CWnd* pParentWnd) => blu(obj, (ushort) nIDTemplate, pParentWnd);
+    internal unsafe static int CreateDialogFromResource(CDialog* obj, uint nIDTemplate, CWnd* pParentWnd) => CDialog_Create(obj, (ushort) nIDTemplate, pParentWnd);
 
     internal unsafe static int LoadBitmapResource(CBitmap* obj, uint nIDResource)
     {

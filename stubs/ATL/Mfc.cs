@@ -67,7 +67,7 @@ internal partial class Module1
     }
 
     // CDialog::Create: the dialog's window is made under the parent.
-    internal static unsafe int blu(CDialog* d, ushort idTemplate, CWnd* parent)
+    internal static unsafe int CDialog_Create(CDialog* d, ushort idTemplate, CWnd* parent)
     {
         Attach((CWnd*)d, CreateHostWindow(HandleOf(parent), 0));
         return 1;
