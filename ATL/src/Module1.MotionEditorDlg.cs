@@ -157,7 +157,7 @@ internal partial class Module1
     /// intermediate bitmaps are sized to the destination width and height, but the copy that
     /// restores the source is sized to the source.
     /// </summary>
-    internal static unsafe void DrawTransparentStretchBit(HDC__* hdc, HDC__* hdcBitmap, int xDest, int yDest, int wDest, int hDest, int xScr, int ySrc, int wSrc, int hSrc, uint cTransparentColor)
+    internal static unsafe void DrawTransparentStretchBit(HDC__* hdc, HDC__* hdcBitmap, int xDest, int yDest, int wDest, int hDest, int xSrc, int ySrc, int wSrc, int hSrc, uint cTransparentColor)
     {
         var hdcImage = CreateCompatibleDC(hdc);
         var hdcTrans = CreateCompatibleDC(hdc);
@@ -174,19 +174,19 @@ internal partial class Module1
 
         // Keep this step before any change to hdcBitmap. The last step restores the source from
         // this copy.
-        StretchBlt(hdcMem, 0, 0, wSrc, hSrc, hdcBitmap, xScr, ySrc, wSrc, hSrc, 13369376u);
+        StretchBlt(hdcMem, 0, 0, wSrc, hSrc, hdcBitmap, xSrc, ySrc, wSrc, hSrc, 13369376u);
         // The key colour must be the background colour during the colour-to-monochrome copy, or
         // the mask does not mark the transparent pixels.
         var oldBkColor = SetBkColor(hdcBitmap, cTransparentColor);
-        StretchBlt(hdcTrans, 0, 0, wDest, hDest, hdcBitmap, xScr, ySrc, wSrc, hSrc, 13369376u);
+        StretchBlt(hdcTrans, 0, 0, wDest, hDest, hdcBitmap, xSrc, ySrc, wSrc, hSrc, 13369376u);
         SetBkColor(hdcBitmap, oldBkColor);
         StretchBlt(hdcImage, 0, 0, wDest, hDest, hdcTrans, 0, 0, wDest, hDest, 3342344u);
         StretchBlt(hdcOld, 0, 0, wDest, hDest, hdc, xDest, yDest, wDest, hDest, 13369376u);
         StretchBlt(hdcOld, 0, 0, wDest, hDest, hdcTrans, 0, 0, wDest, hDest, 8913094u);
-        StretchBlt(hdcBitmap, xScr, ySrc, wSrc, hSrc, hdcImage, 0, 0, wDest, hDest, 8913094u);
-        StretchBlt(hdcOld, 0, 0, wDest, hDest, hdcBitmap, xScr, ySrc, wSrc, hSrc, 15597702u);
+        StretchBlt(hdcBitmap, xSrc, ySrc, wSrc, hSrc, hdcImage, 0, 0, wDest, hDest, 8913094u);
+        StretchBlt(hdcOld, 0, 0, wDest, hDest, hdcBitmap, xSrc, ySrc, wSrc, hSrc, 15597702u);
         StretchBlt(hdc, xDest, yDest, wDest, hDest, hdcOld, 0, 0, wDest, hDest, 13369376u);
-        StretchBlt(hdcBitmap, xScr, ySrc, wSrc, hSrc, hdcMem, 0, 0, wSrc, hSrc, 13369376u);
+        StretchBlt(hdcBitmap, xSrc, ySrc, wSrc, hSrc, hdcMem, 0, 0, wSrc, hSrc, 13369376u);
 
         DeleteObject(SelectObject(hdcImage, hbmImageOld));
         DeleteObject(SelectObject(hdcTrans, hbmTransOld));

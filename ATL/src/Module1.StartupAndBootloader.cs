@@ -307,10 +307,10 @@ internal partial class Module1
     internal unsafe static int SendSyncHandshake(CBootloader* pBootloader)
     {
         *(sbyte*) pBootloader = 0x53;
-        CBootloader* pNumBytesRead = (CBootloader*)((nint) pBootloader + 8);
-        WriteFile(*(nint*)((nint) pBootloader + 0x10), pBootloader, 1, (uint*) pNumBytesRead, null);
-        ReadFile(*(nint*)((nint) pBootloader + 0x10), pBootloader, 1, (uint*) pNumBytesRead, null);
-        if (*(int*) pNumBytesRead == 1 && *(sbyte*) pBootloader == 0x53)
+        uint* pNumBytesRead = (uint*)((nint) pBootloader + 8);
+        WriteFile(*(nint*)((nint) pBootloader + 0x10), pBootloader, 1, pNumBytesRead, null);
+        ReadFile(*(nint*)((nint) pBootloader + 0x10), pBootloader, 1, pNumBytesRead, null);
+        if (*pNumBytesRead == 1 && *(sbyte*) pBootloader == 0x53)
         {
             *(int*)((nint) pBootloader + 0xC) = 1;
             *(int*)((nint) pBootloader + 0x18) = 0;
@@ -329,10 +329,10 @@ internal partial class Module1
     internal unsafe static int SendQuitCommand(CBootloader* pBootloader)
     {
         *(sbyte*) pBootloader = 0x51;
-        CBootloader* pNumBytesRead = (CBootloader*)((nint) pBootloader + 8);
-        WriteFile(*(nint*)((nint) pBootloader + 0x10), pBootloader, 1, (uint*) pNumBytesRead, null);
-        ReadFile(*(nint*)((nint) pBootloader + 0x10), pBootloader, 1, (uint*) pNumBytesRead, null);
-        if (*(int*) pNumBytesRead == 1 && *(sbyte*) pBootloader == 0x51)
+        uint* pNumBytesRead = (uint*)((nint) pBootloader + 8);
+        WriteFile(*(nint*)((nint) pBootloader + 0x10), pBootloader, 1, pNumBytesRead, null);
+        ReadFile(*(nint*)((nint) pBootloader + 0x10), pBootloader, 1, pNumBytesRead, null);
+        if (*pNumBytesRead == 1 && *(sbyte*) pBootloader == 0x51)
         {
             CloseHandle(*(nint*)((nint) pBootloader + 0x10));
             Sleep(2000);
@@ -351,17 +351,17 @@ internal partial class Module1
     internal unsafe static void SendSetAddress(CBootloader* pBootloader, ushort address)
     {
         *(sbyte*) pBootloader = 0x41;
-        CBootloader* pNumBytesRead = (CBootloader*)((nint) pBootloader + 8);
-        WriteFile(*(nint*)((nint) pBootloader + 0x10), pBootloader, 1, (uint*) pNumBytesRead, null);
-        ReadFile(*(nint*)((nint) pBootloader + 0x10), pBootloader, 1, (uint*) pNumBytesRead, null);
-        if (*(int*) pNumBytesRead != 1 || *(sbyte*) pBootloader != 0x41)
+        uint* pNumBytesRead = (uint*)((nint) pBootloader + 8);
+        WriteFile(*(nint*)((nint) pBootloader + 0x10), pBootloader, 1, pNumBytesRead, null);
+        ReadFile(*(nint*)((nint) pBootloader + 0x10), pBootloader, 1, pNumBytesRead, null);
+        if (*pNumBytesRead != 1 || *(sbyte*) pBootloader != 0x41)
             return;
         *(sbyte*) pBootloader = (sbyte) address;
-        WriteFile(*(nint*)((nint) pBootloader + 0x10), pBootloader, 1, (uint*) pNumBytesRead, null);
-        ReadFile(*(nint*)((nint) pBootloader + 0x10), pBootloader, 1, (uint*) pNumBytesRead, null);
+        WriteFile(*(nint*)((nint) pBootloader + 0x10), pBootloader, 1, pNumBytesRead, null);
+        ReadFile(*(nint*)((nint) pBootloader + 0x10), pBootloader, 1, pNumBytesRead, null);
         *(sbyte*) pBootloader = (sbyte) (address >> 8);
-        WriteFile(*(nint*)((nint) pBootloader + 0x10), pBootloader, 1, (uint*) pNumBytesRead, null);
-        ReadFile(*(nint*)((nint) pBootloader + 0x10), pBootloader, 1, (uint*) pNumBytesRead, null);
+        WriteFile(*(nint*)((nint) pBootloader + 0x10), pBootloader, 1, pNumBytesRead, null);
+        ReadFile(*(nint*)((nint) pBootloader + 0x10), pBootloader, 1, pNumBytesRead, null);
     }
 
     /// <summary>
@@ -372,23 +372,23 @@ internal partial class Module1
     internal unsafe static ushort ReadFlashWord(CBootloader* pBootloader)
     {
         *(sbyte*) pBootloader = 0x61;
-        CBootloader* pNumBytesRead = (CBootloader*)((nint) pBootloader + 8);
-        WriteFile(*(nint*)((nint) pBootloader + 0x10), pBootloader, 1, (uint*) pNumBytesRead, null);
-        ReadFile(*(nint*)((nint) pBootloader + 0x10), pBootloader, 1, (uint*) pNumBytesRead, null);
-        if (*(int*) pNumBytesRead == 1 && *(sbyte*) pBootloader == 0x61)
+        uint* pNumBytesRead = (uint*)((nint) pBootloader + 8);
+        WriteFile(*(nint*)((nint) pBootloader + 0x10), pBootloader, 1, pNumBytesRead, null);
+        ReadFile(*(nint*)((nint) pBootloader + 0x10), pBootloader, 1, pNumBytesRead, null);
+        if (*pNumBytesRead == 1 && *(sbyte*) pBootloader == 0x61)
         {
-            ReadFile(*(nint*)((nint) pBootloader + 0x10), pBootloader, 1, (uint*) pNumBytesRead, null);
-            byte r, q;
-            if (*(int*) pNumBytesRead != 1)
-                q = 0;
+            ReadFile(*(nint*)((nint) pBootloader + 0x10), pBootloader, 1, pNumBytesRead, null);
+            byte high, low;
+            if (*pNumBytesRead != 1)
+                low = 0;
             else
-                q = *(byte*) pBootloader;
-            ReadFile(*(nint*)((nint) pBootloader + 0x10), pBootloader, 1, (uint*) pNumBytesRead, null);
-            if (*(int*) pNumBytesRead != 1)
-                r = 0;
+                low = *(byte*) pBootloader;
+            ReadFile(*(nint*)((nint) pBootloader + 0x10), pBootloader, 1, pNumBytesRead, null);
+            if (*pNumBytesRead != 1)
+                high = 0;
             else
-                r = *(byte*) pBootloader;
-            return (ushort) (r << 8 | q);
+                high = *(byte*) pBootloader;
+            return (ushort) (high << 8 | low);
         }
         return 0xFFFF;
     }
@@ -396,23 +396,23 @@ internal partial class Module1
     internal unsafe static ushort ReadDataWord(CBootloader* pBootloader)
     {
         *(sbyte*) pBootloader = 0x52;
-        CBootloader* pNumBytesRead = (CBootloader*)((nint) pBootloader + 8);
-        WriteFile(*(nint*)((nint) pBootloader + 0x10), pBootloader, 1, (uint*) pNumBytesRead, null);
-        ReadFile(*(nint*)((nint) pBootloader + 0x10), pBootloader, 1, (uint*) pNumBytesRead, null);
-        if (*(int*) pNumBytesRead == 1 && *(sbyte*) pBootloader == 0x52)
+        uint* pNumBytesRead = (uint*)((nint) pBootloader + 8);
+        WriteFile(*(nint*)((nint) pBootloader + 0x10), pBootloader, 1, pNumBytesRead, null);
+        ReadFile(*(nint*)((nint) pBootloader + 0x10), pBootloader, 1, pNumBytesRead, null);
+        if (*pNumBytesRead == 1 && *(sbyte*) pBootloader == 0x52)
         {
-            ReadFile(*(nint*)((nint) pBootloader + 0x10), pBootloader, 1, (uint*) pNumBytesRead, null);
-            byte r, q;
-            if (*(int*) pNumBytesRead != 1)
-                q = 0;
+            ReadFile(*(nint*)((nint) pBootloader + 0x10), pBootloader, 1, pNumBytesRead, null);
+            byte high, low;
+            if (*pNumBytesRead != 1)
+                low = 0;
             else
-                q = *(byte*) pBootloader;
-            ReadFile(*(nint*)((nint) pBootloader + 0x10), pBootloader, 1, (uint*) pNumBytesRead, null);
-            if (*(int*) pNumBytesRead != 1)
-                r = 0;
+                low = *(byte*) pBootloader;
+            ReadFile(*(nint*)((nint) pBootloader + 0x10), pBootloader, 1, pNumBytesRead, null);
+            if (*pNumBytesRead != 1)
+                high = 0;
             else
-                r = *(byte*) pBootloader;
-            return (ushort) (r << 8 | q);
+                high = *(byte*) pBootloader;
+            return (ushort) (high << 8 | low);
         }
         return 0xFFFF;
     }
@@ -502,22 +502,22 @@ internal partial class Module1
             if (*(int*)((nint) pBootloader + 8) != 1 || *(sbyte*) pBootloader != 0x52)
                 continue;
             ReadFile(*(nint*)((nint) pBootloader + 0x10), pBootloader, 1, (uint*)((nint) pBootloader + 8), null);
-            byte r, q;
-            byte* p;
+            byte high, low;
+            byte* word;
             if (*(int*)((nint) pBootloader + 8) != 1)
-                q = 0;
+                low = 0;
             else
-                q = *(byte*) pBootloader;
+                low = *(byte*) pBootloader;
             // Each word fills two buffer bytes, low byte first, so word i lands at offsets 2*i and
             // 2*i+1.
-            p = dBuffer + (i << 1);
-            *p = q;
+            word = dBuffer + (i << 1);
+            *word = low;
             ReadFile(*(nint*)((nint) pBootloader + 0x10), pBootloader, 1, (uint*)((nint) pBootloader + 8), null);
             if (*(int*)((nint) pBootloader + 8) != 1)
-                r = 0;
+                high = 0;
             else
-                r = *(byte*) pBootloader;
-            *(byte*) (p + 1) = r;
+                high = *(byte*) pBootloader;
+            *(byte*) (word + 1) = high;
         }
         SendSetAddress(pBootloader, address);
     }
